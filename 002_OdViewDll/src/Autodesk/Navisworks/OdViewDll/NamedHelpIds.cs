@@ -1,0 +1,453 @@
+namespace Autodesk.Navisworks.OdViewDll
+{
+	using System;
+
+	/// <summary>
+	/// Every member has an explicit int value, so members can be moved or regrouped freely; only
+	/// editing a number changes which topic id is passed. The language allows two members to share
+	/// a value, and any int can be cast to this type whether or not a member names it, so check
+	/// numbers from outside with Enum.IsDefined.
+	/// </summary>
+	public enum NamedHelpIds : int
+	{
+		/// <summary>
+		/// Zero is the default of the type, so an unset field or a new array element reads as None.
+		/// </summary>
+		None = 0,
+
+		//Plugins
+		plugin_IMPORT_PDS_DISPLAY_SETS = 127007,
+		/// <summary>
+		/// The plugin ids run down one at a time from 127007 to 126990, eighteen values with no
+		/// gap.
+		/// </summary>
+		plugin_IMPORT_CURRENT_SEARCH = 127006,
+		plugin_IMPORT_SEARCH_SETS = 127005,
+		plugin_IMPORT_VIEWPOINT_XML = 127004,
+		plugin_IMPORT_CLASH_XML = 127003,
+		plugin_IMPORT_PDS_TAGS = 127002,
+		plugin_EXPORT_VIEWPOINT_REPORT=127001,
+		plugin_EXPORT_PDS_TAGS=127000,
+		plugin_EXPORT_CURRENT_SEARCH=126999,
+		plugin_EXPORT_SEARCH_SETS=126998,
+		plugin_EXPORT_VIEWPOINT_XML=126997,
+		plugin_EXPORT_CLASH_XML=126996,
+		plugin_EXPORT_DWF = 126995,
+		plugin_EXPORT_FBX = 126994,
+		plugin_EXPORT_GOOGLE_EARTH_KML = 126993,
+		plugin_EXPORT_PRESENTER_IMAGE = 126992,
+		plugin_EXPORT_IMAGE = 126991,
+		plugin_EXPORT_ANIMATION = 126990,
+
+		//Dialogs
+		dlg_CLASH_ASSIGN_DLG= 131606,
+		/// <summary>
+		/// The clash dialog ids are not in numeric order and have gaps: 131577, 131579 and 131582
+		/// are not used anywhere in this enum. Check a new value against the whole enum, not just
+		/// its neighbours.
+		/// </summary>
+		dlg_CLASH_RULEPARAM_DLG = 131587,
+		dlg_CLASH_RULEEDIT_DLG = 131586,
+		dlg_CLASH_SORT = 131584,
+		dlg_CLASH_REPORT_TAB = 131583,
+		dlg_CLASH_RESULTS_TAB = 131578,
+		dlg_CLASH_SELECT_TAB = 131580,
+		dlg_CLASH_RULES_TAB = 131581,
+		dlg_CLASH_BATCH_TAB = 131585,
+		dlg_CLASH_WND = 131576,
+
+		//Commands
+		cmd_CLASH_RESULT_RENAME = 106540,
+		cmd_CLASH_TOOL = 76674,
+		cmd_CLASH_HELP = 76673,
+
+		//Presenter Dialogs
+		dlg_PRESENTER_RENDER_BUTTON = 80657,
+		dlg_PRESENTER_MATERIAL_PROPERTIES = 132050,
+		dlg_PRESENTER_WND = 132049,
+		dlg_PRESENTER_RULEPARAM_DLG = 132048,
+		dlg_PRESENTER_RULEEDIT_DLG = 132047,
+		dlg_PRESENTER_RPC_TAB = 131997,
+		dlg_PRESENTER_IMAGE_EXPORT = 131996,
+		dlg_PRESENTER_EDIT_LIGHT_DIALOG = 131994,
+		dlg_PRESENTER_ST_LAYOUT_PROPERTIES = 131989,
+		dlg_PRESENTER_TEXTURE_SPACE_TAB = 131988,
+		dlg_PRESENTER_RENDER_TAB = 131987,
+		dlg_PRESENTER_RULES_TAB = 131985,
+		dlg_PRESENTER_SCENERY_TAB = 131983,
+		dlg_PRESENTER_LIGHTING_TAB = 131982,
+		dlg_PRESENTER_EDIT_MATERIAL_DIALOG = 131981,
+		dlg_PRESENTER_EDIT_TEXTURE_SPACE_DIALOG = 131980,
+		dlg_PRESENTER_MATERIALS_TAB = 131975,
+		dlg_PRESENTER_BACKGROUND = 131693,
+
+		//PresenterCommands
+		cmd_PRESENTER_RPC_REFRESH = 105602,
+		cmd_PRESENTER_RPC_REMOVE = 105601,
+		cmd_PRESENTER_RPC_PICK = 105600,
+		cmd_PRESENTER_CUSTOM_RENDER_UPDATE_LIGHTING = 105597,
+		cmd_PRESENTER_PREVIEW_ACTIVE = 105583,
+		cmd_PRESENTER_NEW_SPOT_LIGHT = 105582,
+		cmd_PRESENTER_PREVIEW_USEMAINWINDOW = 105581,
+		cmd_PRESENTER_PREVIEW_STANDARD= 105580,
+		cmd_PRESENTER_PRESENTER_RENDER_FULL = 105573,
+		cmd_PRESENTER_CONTEXT_TS_EXPLICIT = 105571,
+		cmd_PRESENTER_CONTEXT_TS_CYLINDER = 105570,
+		cmd_PRESENTER_CONTEXT_TS_PLANE = 105569,
+		cmd_PRESENTER_CONTEXT_TS_SPHERE = 105568,
+		cmd_PRESENTER_CONTEXT_TS_BOX = 105567,
+		cmd_PRESENTER_CONTEXT_REMOVE_MATERIAL_ALL = 105566,
+		cmd_PRESENTER_CONTEXT_REMOVE_MATERIAL = 105565,
+		cmd_PRESENTER_CONTEXT_ADD_MATERIAL_ALL = 105564,
+		cmd_PRESENTER_CONTEXT_ADD_MATERIAL = 105563,
+		cmd_PRESENTER_HELP = 105562,
+		cmd_PRESENTER_TOOL = 105561,
+		cmd_PRESENTER_EXPORT_VIEWS = 105559,
+		cmd_PRESENTER_APPLY_TO_ALL_INSTANCES = 105556,
+		cmd_PRESENTER_APPLY_TO_SELECTED = 105542,
+		cmd_PRESENTER_RENDER = 105538,
+		cmd_PRESENTER_CONTEXT_SHADOWS_INHERIT = 66439,
+		cmd_PRESENTER_CONTEXT_SHADOWS_OFF = 66438,
+		cmd_PRESENTER_CONTEXT_SHADOWS_ON = 66437,
+
+		//Timeliner
+		dlg_TIMELINER_PROPPAGE_GANTT = 131789,
+		dlg_TIMELINER_RULEPARAM_DLG = 131788,
+		dlg_TIMELINER_RULEEDIT_DLG = 131787,
+		dlg_TIMELINER_SELECT_LINK = 131786,
+		dlg_TIMELINER_OVERLAY_SETTINGS = 131785,
+		dlg_TIMELINER_SIMULATE_SETTINGS = 131784,
+		dlg_TIMELINER_SELECT_FIELD = 131783,
+		dlg_TIMELINER_PROPPAGE_CONFIGURE = 131782,
+		dlg_TIMELINER_PROPPAGE_REPORT = 131780,
+		dlg_TIMELINER_PROPPAGE_RULES = 131779,
+		dlg_TIMELINER_PROPPAGE_SIMULATE = 131778,
+		dlg_TIMELINER_PROPPAGE_LINKS = 131777,
+		dlg_TIMELINER_PROPPAGE_TASKS = 131776,
+		dlg_TIMELINER_WND = 131775,
+
+		/// <summary>
+		/// 123206 is also the value of cmd_AFX_HELP. With two names on one value, the two compare
+		/// equal, and ToString or Enum.GetName may return either name.
+		/// </summary>
+		cmd_TIMELINER_HELP = 123206,
+
+		/// <summary>
+		/// The AFX preview commands 123648 to 123654 are contiguous. The other AFX commands span
+		/// 123136 to 123207, with gaps.
+		/// </summary>
+		cmd_AFX_PREVIEW_ZOOMOUT = 123654,
+		cmd_AFX_PREVIEW_ZOOMIN = 123653,
+		cmd_AFX_PREVIEW_PRINT = 123652,
+		cmd_AFX_PREVIEW_PREV = 123651,
+		cmd_AFX_PREVIEW_NEXT = 123650,
+		cmd_AFX_PREVIEW_NUMPAGE = 123649,
+		cmd_AFX_PREVIEW_CLOSE = 123648,
+		cmd_AFX_DEFAULT_HELP = 123207,
+		/// <summary>
+		/// Shares its value with cmd_TIMELINER_HELP above.
+		/// </summary>
+		cmd_AFX_HELP = 123206,
+		cmd_AFX_CONTEXT_HELP = 123205,
+		cmd_AFX_HELP_USING = 123204,
+		cmd_AFX_HELP_FINDER = 123203,
+		cmd_AFX_HELP_INDEX = 123202,
+		cmd_AFX_APP_EXIT = 123201,
+		cmd_AFX_APP_ABOUT = 123200,
+		cmd_AFX_WINDOW_SPLIT = 123189,
+		cmd_AFX_EDIT_REDO = 123180,
+		cmd_AFX_EDIT_UNDO = 123179,
+		cmd_AFX_EDIT_SELECT_ALL = 123178,
+		cmd_AFX_EDIT_REPLACE = 123177,
+		cmd_AFX_EDIT_REPEAT = 123176,
+		cmd_AFX_EDIT_PASTE_SPECIAL = 123175,
+		cmd_AFX_EDIT_PASTE_LINK = 123174,
+		cmd_AFX_EDIT_PASTE = 123173,
+		cmd_AFX_EDIT_FIND = 123172,
+		cmd_AFX_EDIT_CUT = 123171,
+		cmd_AFX_EDIT_COPY = 123170,
+		cmd_AFX_EDIT_CLEAR_ALL = 123169,
+		cmd_AFX_EDIT_CLEAR = 123168,
+		cmd_AFX_FILE_SEND_MAIL = 123148,
+		cmd_AFX_FILE_SAVE_COPY_AS = 123147,
+		cmd_AFX_FILE_UPDATE = 123146,
+		cmd_AFX_FILE_PRINT_PREVIEW = 123145,
+		cmd_AFX_FILE_PRINT_DIRECT = 123144,
+		cmd_AFX_FILE_PRINT = 123143,
+		cmd_AFX_FILE_PRINT_SETUP = 123142,
+		cmd_AFX_FILE_PAGE_SETUP = 123141,
+		cmd_AFX_FILE_SAVE_AS = 123140,
+		cmd_AFX_FILE_SAVE = 123139,
+		cmd_AFX_FILE_CLOSE = 123138,
+		cmd_AFX_FILE_OPEN = 123137,
+		cmd_AFX_FILE_NEW = 123136,
+
+		/// <summary>
+		/// The dock bar ids 190491 to 190495 and the bar ids 190464 to 190469 are each contiguous.
+		/// Nothing here uses 190470 to 190490.
+		/// </summary>
+		dlg_AFX_DOCKBAR_FLOAT = 190495,
+		dlg_AFX_DOCKBAR_BOTTOM = 190494,
+		dlg_AFX_DOCKBAR_RIGHT = 190493,
+		dlg_AFX_DOCKBAR_LEFT = 190492,
+		dlg_AFX_DOCKBAR_TOP = 190491,
+		dlg_AFX_DIALOGBAR = 190469,
+		dlg_AFX_REBAR = 190468,
+		dlg_AFX_RESIZE_BAR = 190467,
+		dlg_AFX_PREVIEW_BAR = 190466,
+		dlg_AFX_STATUS_BAR = 190465,
+		dlg_AFX_TOOLBAR = 190464,
+
+		/// <summary>
+		/// The members from here to the plugin help block are not sorted; their values range from
+		/// 65642 to 144539.
+		/// </summary>
+		dlg_STEREO_OPTIONS = 144539,
+		dlg_RULEPARAM_DLG = 144538,
+		dlg_RULEEDIT_DLG = 144537,
+		dlg_SELECTION_LIST = 144310,
+		dlg_FBX_OPTIONS = 144249,
+		dlg_KML_OPTIONS = 144247,
+		dlg_DB_OPTIONS = 144242,
+		dlg_RENDERWND_OPTS = 144240,
+		dlg_OVERRIDE_TRANSFORM = 144239,
+		dlg_HELP_EDIT_BACKGROUND = 144237,
+		dlg_PNG_OPTIONS = 144236,
+		dlg_JPG_OPTIONS = 144235,
+		dlg_IMAGE_EXPORT = 144234,
+		dlg_ANIM_EXPORT = 144233,
+		dlg_ORIENTATION = 144231,
+		dlg_FIND_TAG = 144230,
+		dlg_NWD_CACHING = 144228,
+		dlg_COLLISION_OPTS = 144227,
+		dlg_PERFORMANCE_OPTS = 144226,
+		dlg_OPEN_URL_DLG = 144225,
+		dlg_QUICK_FIND_DLG = 144223,
+		dlg_SMART_TAGS = 144221,
+		dlg_ODPROP_FORM = 144220,
+		dlg_PROFILES = 144219,
+		dlg_ADD_EDIT_URL_DIALOG = 144218,
+		dlg_SCENE_SPEED = 144217,
+		dlg_UNITS = 144215,
+		dlg_SELECTION_TREE_TAB_BLANK_PROPPAGE = 144214,
+		dlg_EDIT_TRANSFORM_DIALOG = 144213,
+		dlg_EDIT_URL = 144212,
+		dlg_NAME_VALUE_ATTRIBUTES = 144208,
+		dlg_ENABLE_LIST_DIALOG = 144206,
+		dlg_ELEMENTRECORD_OPTIONS = 144205,
+		dlg_MEASURE_OPTIONS = 144204,
+		dlg_LINK_OPT_DLG = 144197,
+		dlg_REDLINE = 144192,
+		dlg_FIND_PLUGINS = 144186,
+		dlg_NWF = 144184,
+		dlg_NWD = 144183,
+		dlg_SELECTION_SETS = 144181,
+		dlg_FIND_DATE = 144178,
+		dlg_FIND_NAME = 144177,
+		dlg_FIND = 144176,
+		dlg_EDIT_BOX = 144174,
+		dlg_LICENCE_ADVANCED_NEW = 144164,
+		dlg_MESSAGES = 144163,
+		dlg_EDIT_ANIM_CUT = 144162,
+		dlg_UNDO = 144161,
+		dlg_FIND_PROPERTIES = 144159,
+		dlg_FIND_CLASS_USER_NAME = 144158,
+		dlg_FIND_OBJECT = 144157,
+		dlg_EPIX_EXPORT = 144155,
+		dlg_ANIM_EDIT = 144154,
+		dlg_AVI_FILEDLG = 144149,
+		dlg_MEASURE = 144128,
+		dlg_TRANSPARENCY = 144127,
+		dlg_LICENSE = 144126,
+		dlg_SCENELIGHT = 144125,
+		dlg_HEADLIGHT = 144124,
+		dlg_CACHING = 144111,
+		dlg_CULLING = 144100,
+		dlg_SELECTION = 144093,
+		dlg_SELECTIONTREE = 144092,
+		dlg_VIEWPOINT_EDIT = 144090,
+		dlg_VIEWPOINT_RENAME = 144088,
+		dlg_VIEWPOINT_ORG = 144079,
+		dlg_TILTBAR = 144075,
+		dlg_MESSAGE_BOARD = 131312,
+		dlg_MAIN_WINDOW = 131200,	
+		dlg_COMPARE_TOOL = 131177,	
+		dlg_DB_READ_LINK = 131176,	
+		dlg_SCENE_STATS = 131175,	
+		dlg_ANIMATIONBAR = 131173,	
+		dlg_ABOUTBOX = 131172,		
+		dlg_EDIT_TRANSFORM = 78624,		
+		dlg_THUMBNAIL =  78563,	
+		dlg_VIEWPOINTS_DLG = 78552,
+		dlg_TEXT_ATTRIBUTE	= 65642,
+		dlg_PROPERTIES_WND	= 108691,
+		dlg_COMMENTS	= 108793,
+		dlg_VIEW_XSECT_THUMBNAIL	= 108699,
+		dlg_VIEW_PLAN_THUMBNAIL	= 108698,
+
+		//Plugin Help IDs
+		plugin_HELP_NWNAVIGATOR = 109008,
+		plugin_HELP_COMPARETOOL = 109000,
+		plugin_HELP_EXPORT_TIMELINER_CSV = 109039,
+		plugin_HELP_EXPORT_REVIT = 108994,
+		plugin_HELP_EXPORT_AVI = 108993,
+		plugin_HELP_EXPORT_EPIX = 108992,
+		plugin_HELP_PUBLISHER_HELP = 108988,
+		plugin_HELP_PUBLISHER = 108987,
+		plugin_HELP_FILETOOLS = 109151,
+		plugin_HELP_TIMELINER_OPTIONS = 90681,
+		plugin_HELP_LCLDREVIT_PARAMS = 109150,
+		plugin_HELP_LCLDFEASTEP_PARAMS = 109149,
+		plugin_HELP_LCLDFEAIFC_PARAMS = 109148,
+		plugin_HELP_LCLDFEACIS2_PARAMS = 109147,
+		plugin_HELP_LCLDFBX_PARAMS = 109146,
+		plugin_HELP_LCLDADP_PARAMS = 109145,
+		plugin_HELP_LCLDPARASOLID_PARAMS = 109144,
+		plugin_HELP_LCLDACIS_PARAMS = 109143,
+		plugin_HELP_JTOPEN_PARAMS = 109139,
+		plugin_HELP_LCODPDS_PARAMS = 109138,
+		plugin_HELP_EXPORT_AVI_OPTIONS = 108997,
+		plugin_HELP_EXPORT_EPIX_OPTIONS = 108996,
+		plugin_HELP_PRESENTER_OPTIONS = 108989,
+		plugin_HELP_LCODP3DXWARE_PARAMS = 109024,
+		plugin_HELP_LCLDIFC_PARAMS = 109031,
+		plugin_HELP_LCLDASCIISCAN_PARAMS = 109030,
+		plugin_HELP_LCLDSTL_PARAMS = 109029,
+		plugin_HELP_LCLDZF_PARAMS = 109028,
+		plugin_HELP_LCLDLEICA_PARAMS = 109027,
+		plugin_HELP_LCLDIQV_PARAMS = 109026,
+		plugin_HELP_LCLDRIEGL_PARAMS = 109025,
+		plugin_HELP_LCLDVRML_PARAMS = 109023,
+		plugin_HELP_LCLDMENSI_PARAMS = 109022,
+		plugin_HELP_LCLDSKP_PARAMS = 108995,
+		plugin_HELP_LCLDDWF_PARAMS = 108991,
+		plugin_HELP_LCLDISI_PARAMS = 108990,
+		plugin_HELP_LCLDSOLIDEDGE_PARAMS = 108986,
+		plugin_HELP_LCLDRVM_PARAMS = 108984,
+		plugin_HELP_ARCHICAD_EXPORT_PARAMS = 108979,
+		plugin_HELP_MS_EXPORT_PARAMS = 108978,
+		plugin_HELP_ACAD_EXPORT_PARAMS = 108977,
+		plugin_HELP_VIZ_EXPORT_PARAMS = 108976,
+		plugin_HELP_LCLDINV_PARAMS = 108975,
+		plugin_HELP_LCLDSTEP_PARAMS = 108974,
+		plugin_HELP_LCLDIGES_PARAMS = 108973,
+		plugin_HELP_LCLDDGN_PARAMS = 108972,
+		plugin_HELP_LCODP3DS_PARAMS = 108970,
+		plugin_HELP_LCODPDBX_PARAMS = 108969,
+
+		/// <summary>
+		/// The two dynamic blocks and button_cmd_OM_MEASURE_OPTIONS together fill 108817 to 108826,
+		/// an unbroken run of ten.
+		/// </summary>
+		cxt_dynamic_ExportPlugins = 108826,
+		cmd_dynamic_HELP_PLUGIN = 108825,
+		cmd_dynamic_SelectionSets = 108824,
+		cmd_dynamic_EDIT_SELECT_PROPERTY = 108823,
+		cmd_dynamic_FILE_IMPORT = 108822,
+		cmd_dynamic_FILE_EXPORT = 108821,
+		cmd_dynamic_EDIT_TOOL = 108820,
+		cmd_dynamic_Hyperlinks = 108819,
+		cmd_dynamic_SavedViewpoints = 108818,
+
+		button_cmd_OM_MEASURE_OPTIONS = 108817,
+
+		/// <summary>
+		/// The find condition ids and the hyperlink menu ids share 108849 to 108963 and are
+		/// interleaved rather than grouped.
+		/// </summary>
+		cxt_FIND_CONDITION_FLAG_START_GROUP = 108963,
+		cxt_EDIT_HYPERLINK_MENU_ADD_ATTACH_POINT = 108960,
+		cxt_EDIT_HYPERLINK_MENU_CLEAR_ATTACH_POINTS = 108959,
+		cxt_FIND_CONDITION_FLAG_IGNORE_ATTRIB_INTERNAL_NAME = 108958,
+		cxt_FIND_CONDITION_FLAG_NEGATE_CONDITION = 108954,
+		cxt_FIND_CONDITION_FLAG_IGNORE_STRING_VALUE_CASE	= 108953,
+		cxt_FIND_CONDITION_FLAG_IGNORE_PROP_INTERNAL_NAME = 108952,
+		cxt_FIND_CONDITION_FLAG_IGNORE_PROP_USER_NAME	= 108951,
+		cxt_FIND_CONDITION_FLAG_IGNORE_ATTRIB_USER_NAME = 108950,
+		cxt_EDIT_HYPERLINK_MENU_MOVE_DOWN = 108868,
+		cxt_EDIT_HYPERLINK_MENU_MOVE_UP	 = 108867,
+		cxt_EDIT_HYPERLINK_MENU_MAKE_DEFAULT	= 108866,
+		cxt_EDIT_HYPERLINK_MENU_DELETE	= 108865,
+		cxt_EDIT_HYPERLINK_MENU_ADD	= 108864,
+		cxt_EDIT_HYPERLINK_MENU_FOLLOW	= 108863,
+		cxt_EDIT_HYPERLINK_MENU_EDIT	= 108862,
+		cxt_SET_AS_CURRENT_SEL	= 108854,
+		cxt_IMPORT_CURRENT_SELECTION	= 108853,
+		cxt_DELETE_ALL_CONDITIONS	= 108850,
+		cxt_DELETE_CONDITION = 108849,
+
+		cxt_OM_THUMBNAIL_UPDATE_VIEW = 108718,
+		cxt_OM_THUMBNAIL_EDIT_VIEW = 108714,
+		cxt_OM_THUMBNAIL_LOCK_ASPECT = 108713,
+		cxt_THUMBNAIL_LOOK_FROM_RIGHT = 108712,
+		cxt_THUMBNAIL_LOOK_FROM_LEFT = 108711,
+		cxt_THUMBNAIL_LOOK_FROM_BACK = 108710,
+		cxt_THUMBNAIL_LOOK_FROM_FRONT = 108709,
+		cxt_THUMBNAIL_LOOK_FROM_BOTTOM = 108708,
+		cxt_THUMBNAIL_LOOK_FROM_TOP = 108707,
+		cxt_OM_THUMBNAIL_USE_CURRENT = 108706,
+		cxt_OM_THUMBNAIL_REFRESH = 108705,
+		/// <summary>
+		/// 108635 stands apart from the status bar ids 124946 to 124948 listed below.
+		/// </summary>
+		cmd_statusbar_MEM_USAGE = 108635,
+
+		cmd_statusbar_FILEURL_RENDER = 124948,
+		cmd_statusbar_FILEURL_WORKER = 124947,
+		cmd_statusbar_FILEURL_DISK = 124946,
+		cmd_comapi_OM_SPEED_USE_HARDWARE = 108694,
+		/// <summary>
+		/// The OM frame rate ids are contiguous from 108607 (_1) to 108615 (_20).
+		/// </summary>
+		cmd_comapi_OM_FRAME_RATE_20 = 108615,
+		cmd_comapi_OM_FRAME_RATE_15 = 108614,
+		cmd_comapi_OM_FRAME_RATE_10 = 108613,
+		cmd_comapi_OM_FRAME_RATE_7H = 108612,
+		cmd_comapi_OM_FRAME_RATE_5 = 108611,
+		cmd_comapi_OM_FRAME_RATE_4 = 108610,
+		cmd_comapi_OM_FRAME_RATE_3 = 108609,
+		cmd_comapi_OM_FRAME_RATE_2 = 108608,
+		cmd_comapi_OM_FRAME_RATE_1 = 108607,
+		/// <summary>
+		/// This second frame rate group occupies 98353 to 98357, far below the OM group, with one
+		/// name per id.
+		/// </summary>
+		cmd_comapi_FRAME_RATE_12 = 98357,
+		cmd_comapi_FRAME_RATE_9 = 98356,
+		cmd_comapi_FRAME_RATE_8 = 98355,
+		cmd_comapi_FRAME_RATE_7 = 98354,
+		cmd_comapi_FRAME_RATE_6 = 98353,
+
+	} // !enum NamedHelpIds
+
+	/// <summary> Enumerates the Toolbars which can be shown or hidden</summary>
+	[CLSCompliant(true)]
+	public enum ToolbarEnum
+	{
+		/// <summary>
+		/// This is the highest value in the enum, 71 above eBAR_ATTRIB_ID; nothing is named from
+		/// 59422 to 59491. With no base type given the values are int. Zero is not a member, so
+		/// default(ToolbarEnum) names no toolbar.
+		/// </summary>
+		eBAR_FIRST_PLUGIN_ID = 59492,
+		/// <summary>
+		/// The ids fall in two contiguous blocks, 59418 to 59421 and 59395 to 59405; 59406 to 59417
+		/// are unnamed.
+		/// </summary>
+		eBAR_ATTRIB_ID = 59421,
+		eBAR_PLUGIN_PRESENTER_ID = 59420,
+		eBAR_PLUGIN_CLASH_ID = 59419,
+		eBAR_TILT_ID = 59418,
+		eBAR_TREE_ID = 59405,
+		eBAR_VIEWPOINTS_ID = 59404,
+		eBAR_XSECTHUMB_ID = 59403,
+		eBAR_PLANTHUMB_ID = 59402,
+		eBAR_FINDOBJECT_ID = 59401,
+		eBAR_MEASURE_ID = 59400,
+		eBAR_REDLINE_ID = 59399,
+		eBAR_SELECTIONSETS_ID = 59398,
+		eBAR_FIND_ID = 59397,
+		eBAR_MESSAGE_ID = 59396,
+		eBAR_CTRL_ID = 59395,
+	} // !enum ToolbarEnum;
+} // !namespace Autodesk.Navisworks.OdViewDll
