@@ -911,7 +911,7 @@ internal partial class Module1
 
     internal static unsafe void ClearSlist(stlp_std.sq* b)
     {
-        Module1.bnm((stlp_std.sz*)b);
+        Module1.ClearSlistNodes((stlp_std.tl*)b);
     }
 
     internal static unsafe stlp_std.priv.sr* AssignIteratorBase(stlp_std.priv.sr* b, stlp_std.priv.sr* e)
@@ -958,9 +958,9 @@ internal partial class Module1
     internal static unsafe void SetVisible(Doc* b, int bNewValue)
     {
         Module1.cob(true);
-        if (bNewValue == 1 && Module1.bvv())
+        if (bNewValue == 1 && Module1.IsMainWindowHidden())
         {
-            Module1.bvx();
+            Module1.RestoreMainWindow();
         }
 
         Frame* frame = *(Frame**)Module1.bat;

@@ -623,6 +623,7 @@ namespace Autodesk.Navisworks.OdViewDll {
 
     public int Value {
       get { return m_value; }
+      set { m_value = value; Invalidate(); }
     }
 
     protected override void OnPaint(PaintEventArgs e) {
