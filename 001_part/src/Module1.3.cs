@@ -69,7 +69,7 @@ internal partial class Module1 {
             // dictionary.
             int handle = *(int*)dictionary;
             Autodesk.Internal.Windows.HideableDialogSettingsDictionary settings = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary;
-            ars(handle, settings);
+            SettingsDictionaryRootAssign((dn*)handle, settings);
         }
         return qo;
     }
@@ -461,7 +461,7 @@ internal partial class Module1 {
             return SendMessageW(window, 1132u, 0u, (int)content) != 0;
         }
         string text = new string(content);
-        return arr((dm*)((nint)dialog + 8)).SetContentText(text);
+        return ActiveDialogRootDeref((dm*)((nint)dialog + 8)).SetContentText(text);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -471,7 +471,7 @@ internal partial class Module1 {
             return SendMessageW(window, 1132u, 3u, (int)mainInstruction) != 0;
         }
         string text = new string(mainInstruction);
-        return arr((dm*)((nint)dialog + 8)).SetMainInstruction(text);
+        return ActiveDialogRootDeref((dm*)((nint)dialog + 8)).SetMainInstruction(text);
     }
 
     internal static unsafe void EnableActiveButton(AdImpActiveTaskDialog* dialog, int buttonId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable) {
@@ -479,7 +479,7 @@ internal partial class Module1 {
         if (window != null) {
             SendMessageW(window, 1135u, (uint)buttonId, enable ? 1 : 0);
         } else {
-            arr((dm*)((nint)dialog + 8)).EnableButton(buttonId, enable);
+            ActiveDialogRootDeref((dm*)((nint)dialog + 8)).EnableButton(buttonId, enable);
         }
     }
 
@@ -488,7 +488,7 @@ internal partial class Module1 {
         if (window != null) {
             SendMessageW(window, 1137u, (uint)(checkedState ? 1 : 0), setKeyboardFocusToCheckBox ? 1 : 0);
         } else {
-            arr((dm*)((nint)dialog + 8)).ClickVerification(checkedState, setKeyboardFocusToCheckBox);
+            ActiveDialogRootDeref((dm*)((nint)dialog + 8)).ClickVerification(checkedState, setKeyboardFocusToCheckBox);
         }
     }
 
@@ -496,7 +496,7 @@ internal partial class Module1 {
     internal static unsafe bool SetHideableDialogTitle(AdImpHideableDialogSettingsDictionary* dictionary, char* pszId, char* pszValue) {
         Autodesk.Internal.Windows.HideableDialogSettings settings = null;
         string id = new string(pszId);
-        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)art((dn*)dictionary)).TryGetValue(id, out settings)) {
+        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)SettingsDictionaryRootGet((dn*)dictionary)).TryGetValue(id, out settings)) {
             return false;
         }
         settings.Title = new string(pszValue);
@@ -507,7 +507,7 @@ internal partial class Module1 {
     internal static unsafe bool SetHideableDialogCategory(AdImpHideableDialogSettingsDictionary* dictionary, char* pszId, char* pszValue) {
         Autodesk.Internal.Windows.HideableDialogSettings settings = null;
         string id = new string(pszId);
-        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)art((dn*)dictionary)).TryGetValue(id, out settings)) {
+        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)SettingsDictionaryRootGet((dn*)dictionary)).TryGetValue(id, out settings)) {
             return false;
         }
         settings.Category = new string(pszValue);
@@ -518,7 +518,7 @@ internal partial class Module1 {
     internal static unsafe bool SetHideableDialogApplication(AdImpHideableDialogSettingsDictionary* dictionary, char* pszId, char* pszValue) {
         Autodesk.Internal.Windows.HideableDialogSettings settings = null;
         string id = new string(pszId);
-        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)art((dn*)dictionary)).TryGetValue(id, out settings)) {
+        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)SettingsDictionaryRootGet((dn*)dictionary)).TryGetValue(id, out settings)) {
             return false;
         }
         settings.Application = new string(pszValue);
@@ -529,7 +529,7 @@ internal partial class Module1 {
     internal static unsafe bool SetHideableDialogPreview(AdImpHideableDialogSettingsDictionary* dictionary, char* pszId, char* pszValue) {
         Autodesk.Internal.Windows.HideableDialogSettings settings = null;
         string id = new string(pszId);
-        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)art((dn*)dictionary)).TryGetValue(id, out settings)) {
+        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)SettingsDictionaryRootGet((dn*)dictionary)).TryGetValue(id, out settings)) {
             return false;
         }
         settings.Preview = new string(pszValue);
@@ -542,7 +542,7 @@ internal partial class Module1 {
     internal static unsafe int GetHideableDialogResult(AdImpHideableDialogSettingsDictionary* dictionary, char* pszId) {
         Autodesk.Internal.Windows.HideableDialogSettings settings = null;
         string id = new string(pszId);
-        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)art((dn*)dictionary)).TryGetValue(id, out settings)) {
+        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)SettingsDictionaryRootGet((dn*)dictionary)).TryGetValue(id, out settings)) {
             return 0;
         }
         return settings.Result;
@@ -552,7 +552,7 @@ internal partial class Module1 {
     internal static unsafe bool SetHideableDialogResult(AdImpHideableDialogSettingsDictionary* dictionary, char* pszId, int nResult) {
         Autodesk.Internal.Windows.HideableDialogSettings settings = null;
         string id = new string(pszId);
-        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)art((dn*)dictionary)).TryGetValue(id, out settings)) {
+        if (!((System.Collections.Generic.Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)SettingsDictionaryRootGet((dn*)dictionary)).TryGetValue(id, out settings)) {
             return false;
         }
         settings.Result = nResult;

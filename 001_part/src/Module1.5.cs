@@ -22,9 +22,9 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool axp(std.em* c, std.em* _Right) => *(int*)c != *(int*)_Right;
 
-    internal static AdHideableDialogSettingsDictionary* axr() => aor();
+    internal static AdHideableDialogSettingsDictionary* axr() => GetHideableDialogSettingsDictionary();
 
-    internal static int axs(char* pszTitle) => aos(pszTitle);
+    internal static int axs(char* pszTitle) => SetDefaultWindowTitle(pszTitle);
 
     /// <summary>
     /// This returns 0 when the icon cannot be loaded, without calling aot.
@@ -32,16 +32,16 @@ internal unsafe partial class Module1
     internal static int axt(char* lpIconName)
     {
         HICON__* hIcon = LoadIconW(null, lpIconName);
-        return hIcon == null ? 0 : aot(hIcon);
+        return hIcon == null ? 0 : SetDefaultWindowIcon(hIcon);
     }
 
     internal static int axt(char* lpIconName, HINSTANCE__* hInstance)
     {
         HICON__* hIcon = LoadIconW(hInstance, lpIconName);
-        return hIcon == null ? 0 : aot(hIcon);
+        return hIcon == null ? 0 : SetDefaultWindowIcon(hIcon);
     }
 
-    internal static int axt(HICON__* hIcon) => aot(hIcon);
+    internal static int axt(HICON__* hIcon) => SetDefaultWindowIcon(hIcon);
 
     internal static AdTaskDialog* axu(AdTaskDialog* c)
     {
@@ -91,11 +91,11 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void axw(AdTaskDialog* c, int index) => aow(*(AdImpTaskDialog**)c, index);
+    internal static void axw(AdTaskDialog* c, int index) => SetIndex(*(AdImpTaskDialog**)c, index);
 
     internal static int axx(AdTaskDialog* c, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues) => aoy(*(AdImpTaskDialog**)c, pszXamlFile, pszDictKey, pKeyValues, nKeyValues);
 
-    internal static int axy(AdTaskDialog* c, int val) => apb(*(AdImpTaskDialog**)c, val);
+    internal static int axy(AdTaskDialog* c, int val) => SetFlags(*(AdImpTaskDialog**)c, val);
 
     internal static int axz(AdTaskDialog* c, char* pszVal) => apc(*(AdImpTaskDialog**)c, pszVal);
 
@@ -109,62 +109,62 @@ internal unsafe partial class Module1
     internal static int ayc(AdTaskDialog* c, char* lpIconName)
     {
         HICON__* hIcon = LoadIconW(null, lpIconName);
-        return hIcon == null ? 0 : api(*(AdImpTaskDialog**)c, hIcon);
+        return hIcon == null ? 0 : SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
     }
 
     internal static int ayc(AdTaskDialog* c, char* lpIconName, HINSTANCE__* hInstance)
     {
         HICON__* hIcon = LoadIconW(hInstance, lpIconName);
-        return hIcon == null ? 0 : api(*(AdImpTaskDialog**)c, hIcon);
+        return hIcon == null ? 0 : SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
     }
 
-    internal static void ayd(AdActiveTaskDialog* c, int buttonId, [MarshalAs(UnmanagedType.U1)] bool enable) => aqy(*(AdImpActiveTaskDialog**)c, buttonId, enable);
+    internal static void ayd(AdActiveTaskDialog* c, int buttonId, [MarshalAs(UnmanagedType.U1)] bool enable) => EnableActiveButton(*(AdImpActiveTaskDialog**)c, buttonId, enable);
 
-    internal static int aye(AdTaskDialog* c, char* pszVal) => apo(*(AdImpTaskDialog**)c, pszVal);
+    internal static int aye(AdTaskDialog* c, char* pszVal) => SetExpandedInformation(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayf(AdTaskDialog* c, char* pszVal) => app(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ayf(AdTaskDialog* c, char* pszVal) => SetFooter(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayg(AdTaskDialog* c, char* pszVal) => aps(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ayg(AdTaskDialog* c, char* pszVal) => SetExpandedControlText(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayh(AdTaskDialog* c, char* pszVal) => apt(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ayh(AdTaskDialog* c, char* pszVal) => SetCollapsedControlText(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayi(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => apz(*(AdImpTaskDialog**)c, pButtons, nButtons);
+    internal static int ayi(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => SetRadioButtons(*(AdImpTaskDialog**)c, pButtons, nButtons);
 
-    internal static int ayj(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => aqa(*(AdImpTaskDialog**)c, val, hInstance);
+    internal static int ayj(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => SetMainIcon(*(AdImpTaskDialog**)c, val, hInstance);
 
-    internal static int ayk(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => aqc(*(AdImpTaskDialog**)c, val, hInstance);
+    internal static int ayk(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => SetFooterIcon(*(AdImpTaskDialog**)c, val, hInstance);
 
-    internal static int ayl(AdTaskDialog* c, int nId) => aqf(*(AdImpTaskDialog**)c, nId);
+    internal static int ayl(AdTaskDialog* c, int nId) => SetDefaultRadioButton(*(AdImpTaskDialog**)c, nId);
 
-    internal static int aym(AdTaskDialog* c, int pCallbackData) => aqm(*(AdImpTaskDialog**)c, pCallbackData);
+    internal static int aym(AdTaskDialog* c, int pCallbackData) => SetCallbackData(*(AdImpTaskDialog**)c, pCallbackData);
 
-    internal static int ayn(AdTaskDialog* c, int bVerification) => apf(*(AdImpTaskDialog**)c, bVerification);
+    internal static int ayn(AdTaskDialog* c, int bVerification) => SetEnabled(*(AdImpTaskDialog**)c, bVerification);
 
-    internal static int ayo(AdTaskDialog* c, char* pszVal) => aph(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ayo(AdTaskDialog* c, char* pszVal) => SetWindowTitle(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayp(AdTaskDialog* c, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult) => aqn(*(AdImpTaskDialog**)c, hParent, bVerificationFlagChecked, nRadioButtonResult);
+    internal static int ayp(AdTaskDialog* c, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult) => Show(*(AdImpTaskDialog**)c, hParent, bVerificationFlagChecked, nRadioButtonResult);
 
     internal static char* ayq(AdTaskDialog* c) => aqt(*(AdImpTaskDialog**)c);
 
-    internal static int ayc(AdTaskDialog* c, HICON__* hIcon) => api(*(AdImpTaskDialog**)c, hIcon);
+    internal static int ayc(AdTaskDialog* c, HICON__* hIcon) => SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
 
-    internal static int ayr(AdTaskDialog* c, char* pszVal) => apk(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ayr(AdTaskDialog* c, char* pszVal) => SetMainInstruction(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ays(AdTaskDialog* c, char* pszVal) => apm(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ays(AdTaskDialog* c, char* pszVal) => SetContent(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayt(AdTaskDialog* c, char* pszVal) => apq(*(AdImpTaskDialog**)c, pszVal);
+    internal static int ayt(AdTaskDialog* c, char* pszVal) => SetVerificationText(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayu(AdTaskDialog* c, int val) => apv(*(AdImpTaskDialog**)c, val);
+    internal static int ayu(AdTaskDialog* c, int val) => SetCommonButtons(*(AdImpTaskDialog**)c, val);
 
-    internal static int ayv(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => apy(*(AdImpTaskDialog**)c, pButtons, nButtons);
+    internal static int ayv(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => SetButtons(*(AdImpTaskDialog**)c, pButtons, nButtons);
 
-    internal static int ayj(AdTaskDialog* c, char* val) => aqa(*(AdImpTaskDialog**)c, val);
+    internal static int ayj(AdTaskDialog* c, char* val) => SetMainIcon(*(AdImpTaskDialog**)c, val);
 
-    internal static int ayk(AdTaskDialog* c, char* val) => aqc(*(AdImpTaskDialog**)c, val);
+    internal static int ayk(AdTaskDialog* c, char* val) => SetFooterIcon(*(AdImpTaskDialog**)c, val);
 
-    internal static int ayw(AdTaskDialog* c, int nId) => aqe(*(AdImpTaskDialog**)c, nId);
+    internal static int ayw(AdTaskDialog* c, int nId) => SetDefaultButton(*(AdImpTaskDialog**)c, nId);
 
-    internal static int ayx(AdTaskDialog* c, uint nVal) => aqj(*(AdImpTaskDialog**)c, nVal);
+    internal static int ayx(AdTaskDialog* c, uint nVal) => SetWidth(*(AdImpTaskDialog**)c, nVal);
 
     internal static int ayp(AdTaskDialog* c, HWND__* hParent) => aqn(*(AdImpTaskDialog**)c, hParent);
 
@@ -208,19 +208,19 @@ internal unsafe partial class Module1
             adImpActiveTaskDialog = *(AdImpActiveTaskDialog**)c;
             // Only the member at offset 8 is destroyed explicitly before the block is freed. The
             // earlier bytes are released without further teardown.
-            arp((dm*)((nint)(nuint)adImpActiveTaskDialog + 8));
+            ActiveDialogRootFree((dm*)((nint)(nuint)adImpActiveTaskDialog + 8));
             delete(adImpActiveTaskDialog);
             *(int*)c = 0;
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azb(AdActiveTaskDialog* c, char* content) => aqw(*(AdImpActiveTaskDialog**)c, content);
+    internal static bool azb(AdActiveTaskDialog* c, char* content) => SetActiveContent(*(AdImpActiveTaskDialog**)c, content);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azc(AdActiveTaskDialog* c, char* mainInstruction) => aqx(*(AdImpActiveTaskDialog**)c, mainInstruction);
+    internal static bool azc(AdActiveTaskDialog* c, char* mainInstruction) => SetActiveMainInstruction(*(AdImpActiveTaskDialog**)c, mainInstruction);
 
-    internal static void azd(AdActiveTaskDialog* c, [MarshalAs(UnmanagedType.U1)] bool checkedState, [MarshalAs(UnmanagedType.U1)] bool setKeyboardFocusToCheckBox) => aqz(*(AdImpActiveTaskDialog**)c, checkedState, setKeyboardFocusToCheckBox);
+    internal static void azd(AdActiveTaskDialog* c, [MarshalAs(UnmanagedType.U1)] bool checkedState, [MarshalAs(UnmanagedType.U1)] bool setKeyboardFocusToCheckBox) => ClickActiveVerification(*(AdImpActiveTaskDialog**)c, checkedState, setKeyboardFocusToCheckBox);
 
     internal static AdHideableDialogSettingsDictionary* aze(AdHideableDialogSettingsDictionary* c)
     {
@@ -255,28 +255,28 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static int azf(AdHideableDialogSettingsDictionary* c, char* pszId) => are(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
+    internal static int azf(AdHideableDialogSettingsDictionary* c, char* pszId) => GetHideableDialogResult(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azg(AdHideableDialogSettingsDictionary* c, char* pszId, int nResult) => arf(*(AdImpHideableDialogSettingsDictionary**)c, pszId, nResult);
+    internal static bool azg(AdHideableDialogSettingsDictionary* c, char* pszId, int nResult) => SetHideableDialogResult(*(AdImpHideableDialogSettingsDictionary**)c, pszId, nResult);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azh(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => ara(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool azh(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogTitle(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azi(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => arb(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool azi(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogCategory(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azj(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => arc(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool azj(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogApplication(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azk(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => ard(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool azk(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogPreview(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azl(AdHideableDialogSettingsDictionary* c, char* pszId) => arg(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
+    internal static bool azl(AdHideableDialogSettingsDictionary* c, char* pszId) => HideableDialogSettingsContains(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azm(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszTitle, char* pszCategory, char* pszAppName, char* pszPreview) => arh(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszTitle, pszCategory, pszAppName, pszPreview);
+    internal static bool azm(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszTitle, char* pszCategory, char* pszAppName, char* pszPreview) => HideableDialogSettingsAdd(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszTitle, pszCategory, pszAppName, pszPreview);
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
@@ -296,17 +296,17 @@ internal unsafe partial class Module1
         // ignored rather than forwarded.
         if (*(int*)((nint)(nuint)c + 4) != 0)
         {
-            atu(*(AdWthToolTip**)((nint)(nuint)c + 4), pContentProvider);
+            SetContentProvider((AdImpToolTip*)*(AdWthToolTip**)((nint)(nuint)c + 4), pContentProvider);
         }
     }
 
-    internal static int bar() => ath();
+    internal static int bar() => GetToolTipsFlag();
 
-    internal static void bas(int bToolTipsFlag) => ati(bToolTipsFlag);
+    internal static void bas(int bToolTipsFlag) => SetToolTipsFlag(bToolTipsFlag);
 
-    internal static uint bat() => atw();
+    internal static uint bat() => GetDefaultHoverDelay();
 
-    internal static void bau(uint nDelay) => atx(nDelay);
+    internal static void bau(uint nDelay) => SetDefaultHoverDelay(nDelay);
 
     internal static Gdiplus.Color* acc(Gdiplus.Color* c)
     {
