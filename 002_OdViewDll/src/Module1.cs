@@ -952,8 +952,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// On a show request, bvx runs first when bvv says it is needed, before the window itself is
-    /// shown.
+    /// On a show request, RestoreMainWindow runs first when IsMainWindowHidden says it is needed,
+    /// before the window itself is shown.
     /// </summary>
     internal static unsafe void SetVisible(Doc* b, int bNewValue)
     {

@@ -16,6 +16,7 @@ internal unsafe partial class Module1
         public bool Visible;
         public bool Enabled = true;
         public bool Destroyed;
+        public int ShowCommand;
         public readonly List<uint> Sent = new List<uint>();
         public readonly List<uint> Posted = new List<uint>();
     }
@@ -98,12 +99,13 @@ internal unsafe partial class Module1
         return WindowOf(hWnd).Visible ? 1 : 0;
     }
 
-    /// <summary>SW_HIDE (0) hides, any other command shows; returns nonzero when it was visible.</summary>
+    /// <summary>SW_HIDE (0) hides, any other command shows; keeps the command; returns nonzero when it was visible.</summary>
     internal static int ShowWindow(HWND__* hWnd, int nCmdShow)
     {
         Window window = WindowOf(hWnd);
         bool wasVisible = window.Visible;
         window.Visible = nCmdShow != 0;
+        window.ShowCommand = nCmdShow;
         return wasVisible ? 1 : 0;
     }
 

@@ -14,4 +14,17 @@ public class BridgeTests
         Assert.True(Bridge.GetPartitionLinearUnitsSafe(out units));
         Assert.Equal(Units.Feet, units);
     }
+
+    [Fact]
+    public unsafe void PartitionUnitsAreDefaultWithoutADocumentOrPartition()
+    {
+        HostApplication.Start();
+        HostApplication.OpenDocument(null);
+        Units units;
+        Assert.False(Bridge.GetPartitionLinearUnitsSafe(out units));
+        Assert.Equal(default(Units), units);
+        *Module1.bav = null;
+        Assert.False(Bridge.GetPartitionLinearUnitsSafe(out units));
+        Assert.Equal(default(Units), units);
+    }
 }
