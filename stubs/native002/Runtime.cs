@@ -37,9 +37,15 @@ internal unsafe partial class Module1
         return block;
     }
 
+    /// <summary>The ranges may overlap: a higher destination is copied from the end.</summary>
     internal static void* memmove(void* dest, void* src, uint count)
     {
-        Buffer.MemoryCopy(src, dest, count, count);
+        byte* to = (byte*)dest, from = (byte*)src;
+        for (uint index = 0; index < count; index++)
+        {
+            uint at = to > from ? count - 1 - index : index;
+            to[at] = from[at];
+        }
         return dest;
     }
 
@@ -81,8 +87,12 @@ internal unsafe partial class Module1
         dtor(pointer);
     }
 
+    /// <summary>The sizes cmn was given, in order.</summary>
+    internal static readonly List<uint> s_freedSizes = new List<uint>();
+
     internal static void cmn(void* pointer, uint size, LcUMemory.Alignment alignment)
     {
+        s_freedSizes.Add(size);
         delete(pointer);
     }
 
