@@ -21,8 +21,28 @@ internal class MainWindow : NWForm, IMainWindow
     public void UpdateItemsByNetMeeting(bool enabled) { }
 }
 
-internal static class Program
+internal static unsafe class Program
 {
+    /// <summary>Asks through a task dialog with two buttons; the answer is the pressed button's id.</summary>
+    private static int AskToSave()
+    {
+        AdTaskDialog dialog;
+        Module1.axu(&dialog);
+        fixed (char* title = "Viewer", save = "Save", discard = "Discard")
+        {
+            _TASKDIALOG_BUTTON* buttons = stackalloc _TASKDIALOG_BUTTON[2];
+            buttons[0].nButtonID = 100;
+            buttons[0].pszButtonText = save;
+            buttons[1].nButtonID = 101;
+            buttons[1].pszButtonText = discard;
+            Module1.ayo(&dialog, title);
+            Module1.ayv(&dialog, buttons, 2);
+        }
+        int pressed = Module1.ayp(&dialog, null);
+        Module1.axv(&dialog);
+        return pressed;
+    }
+
     [STAThread]
     private static void Main(string[] args)
     {
@@ -57,6 +77,8 @@ internal static class Program
         Console.WriteLine("GetPartitionLinearUnitsSafe: " + hasUnits + " " + units);
         Bridge.SetCurrentTagId(7);
         Console.WriteLine("GetCurrentTagId after SetCurrentTagId(7): " + Bridge.GetCurrentTagId());
+
+        Console.WriteLine("Task dialog answered with button: " + AskToSave());
 
         if (args.Length > 0)
         {

@@ -14,19 +14,6 @@ internal unsafe partial class Module1
     private static AFX_MSGMAP* s_docMessageMap;
     private static CRuntimeClass* s_docRuntimeClass;
 
-    internal static void* @new(uint size)
-    {
-        return (void*)Marshal.AllocHGlobal((IntPtr)(long)size);
-    }
-
-    internal static void delete(void* pointer)
-    {
-        if (pointer != null)
-        {
-            Marshal.FreeHGlobal((IntPtr)pointer);
-        }
-    }
-
     internal static void* Zeroed(uint size)
     {
         byte* block = (byte*)@new(size);
@@ -35,18 +22,6 @@ internal unsafe partial class Module1
             block[index] = 0;
         }
         return block;
-    }
-
-    /// <summary>The ranges may overlap: a higher destination is copied from the end.</summary>
-    internal static void* memmove(void* dest, void* src, uint count)
-    {
-        byte* to = (byte*)dest, from = (byte*)src;
-        for (uint index = 0; index < count; index++)
-        {
-            uint at = to > from ? count - 1 - index : index;
-            to[at] = from[at];
-        }
-        return dest;
     }
 
     /// <summary>Runs fn when the process exits.</summary>

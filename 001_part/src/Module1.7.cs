@@ -1,0 +1,233 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
+using Autodesk.Internal.Windows;
+using Autodesk.Private.Windows.ToolBars;
+using Autodesk.Windows;
+using Autodesk.Windows.ToolBars;
+
+internal unsafe partial class Module1
+{
+    internal static AdApplicationFrameHostImp* afl(AdApplicationFrameHostImp* c, HWND__* hParent)
+    {
+        ahf((bm*)c);
+        ahk((bn*)((nint)c + 4));
+        ahp((bo*)((nint)c + 8));
+        ahu((bp*)((nint)c + 12));
+        ahz((bq*)((nint)c + 16));
+        aha((bl*)((nint)c + 20));
+        *(int*)((nint)c + 24) = 0;
+        *(byte*)((nint)c + 28) = 0;
+        ahm((bn*)((nint)c + 4), new ToolBarHwndSource((IntPtr)hParent));
+        ahh((bm*)c, new ToolBarTrayControl());
+        ahr((bo*)((nint)c + 8), ComponentManager.QuickAccessToolBar);
+        ComponentManager.PropertyChanged += OnComponentManagerPropertyChanged;
+        QuickAccessToolBarSource toolBar = ComponentManager.QuickAccessToolBar;
+        if (toolBar != null)
+        {
+            // Items already there are watched as OnRibbonItemsChanged watches the ones added later.
+            toolBar.Items.CollectionChanged += OnRibbonItemsChanged;
+            foreach (RibbonItem item in toolBar.Items)
+            {
+                item.PropertyChanged += OnRibbonItemPropertyChanged;
+            }
+        }
+        return c;
+    }
+
+    internal static void afo(AdApplicationFrameHostImp* c)
+    {
+        ComponentManager.PropertyChanged -= OnComponentManagerPropertyChanged;
+        QuickAccessToolBarSource toolBar = ahs((bo*)((nint)c + 8));
+        if (toolBar != null)
+        {
+            toolBar.Items.CollectionChanged -= OnRibbonItemsChanged;
+            foreach (RibbonItem item in toolBar.Items)
+            {
+                item.PropertyChanged -= OnRibbonItemPropertyChanged;
+            }
+        }
+        ahd((bl*)((nint)c + 20))?.Abort();
+        aic((bq*)((nint)c + 16))?.RemoveSizeChangedEvent();
+        aho((bn*)((nint)c + 4))?.Dispose();
+        ahb((bl*)((nint)c + 20));
+        aia((bq*)((nint)c + 16));
+        ahv((bp*)((nint)c + 12));
+        ahq((bo*)((nint)c + 8));
+        ahl((bn*)((nint)c + 4));
+        ahg((bm*)c);
+    }
+
+    /// <summary>
+    /// Queues one relayout of the host's tray control; while one is pending, later calls add none.
+    /// </summary>
+    internal static void afp()
+    {
+        AdApplicationFrameHost* host = GetFrameHost();
+        AdApplicationFrameHostImp* imp = host == null ? null : GetHostImp(host);
+        if (imp == null)
+        {
+            return;
+        }
+        bl* pending = (bl*)((nint)imp + 20);
+        DispatcherOperation operation = ahd(pending);
+        ToolBarTrayControl tray = ahi((bm*)imp);
+        if (tray == null || (operation != null && operation.Status == DispatcherOperationStatus.Pending))
+        {
+            return;
+        }
+        ahc(pending, tray.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
+        {
+            tray.InvalidateMeasure();
+            tray.UpdateLayout();
+        })));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool aga(AdApplicationFrameHostImp* c, double* dWidth, double* dHeight)
+    {
+        ToolBarTrayControl tray = ahi((bm*)c);
+        if (tray == null)
+        {
+            return false;
+        }
+        *dWidth = tray.ActualWidth;
+        *dHeight = tray.ActualHeight;
+        return true;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool agk(AdApplicationFrameHostImp* c, double* dWidth, double* dHeight)
+    {
+        ToolBarControl toolBar = ComponentManager.InfoCenterToolBar;
+        if (toolBar == null)
+        {
+            return false;
+        }
+        *dWidth = toolBar.ActualWidth;
+        *dHeight = toolBar.ActualHeight;
+        return true;
+    }
+
+    /// <summary>
+    /// The counterpart of agp: the expanded state is whether the last InfoCenter item is enabled.
+    /// </summary>
+    internal static void ago(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bExpand)
+    {
+        ToolBarSource source = ComponentManager.InfoCenterToolBar?.Source;
+        if (source != null && source.Items.Count != 0)
+        {
+            source.Items[source.Items.Count - 1].IsEnabled = bExpand;
+        }
+    }
+
+    internal static void aip(object sender, EventArgs e) => ou = true;
+
+    internal static void aiq(object sender, EventArgs e) => ou = false;
+
+    /// <summary>While the menu is open, its key tips stay shown.</summary>
+    internal static void air(object sender, EventArgs e) => ComponentManager.Settings.ApplicationButtonKeyTipPopup.StaysOpen = ou;
+
+    /// <summary>Places the menu below the rectangle at pos with the given size (screen coordinates).</summary>
+    internal static void aiw(AdApplicationMenuImp* c, tagPOINT* pos, tagSIZE* size)
+    {
+        ApplicationMenu menu = ComponentManager.ApplicationMenu;
+        menu.Placement = PlacementMode.Bottom;
+        menu.PlacementRectangle = new Rect(*(int*)pos, *(int*)((nint)pos + 4), *(int*)size, *(int*)((nint)size + 4));
+    }
+
+    /// <summary>
+    /// Creates the tooltip (root at +24) and its timer manager (root at +56), then applies the
+    /// EnableHelp value kept at +64 while there was no tooltip.
+    /// </summary>
+    internal static void aso(AdImpToolTip* self)
+    {
+        dx* tipRoot = (dx*)((nint)self + 24);
+        dy* timerRoot = (dy*)((nint)self + 56);
+        if (*(int*)tipRoot == 0)
+        {
+            ToolTipRootInit(tipRoot);
+        }
+        if (*(int*)timerRoot == 0)
+        {
+            TimerRootInit(timerRoot);
+        }
+        ToolTipRootAssign(tipRoot, new Autodesk.Internal.Windows.ToolTip());
+        TimerRootAssign(timerRoot, new TimerMgr());
+        bool* pendingHelp = *(bool**)((nint)self + 64);
+        if (pendingHelp != null)
+        {
+            ToolTipRootDeref(tipRoot).IsHelpEnabled = *pendingHelp;
+            delete(pendingHelp);
+            *(int*)((nint)self + 64) = 0;
+        }
+    }
+
+    internal static void atb(AdImpToolTip* self, char* strContent)
+    {
+        dx* tipRoot = (dx*)((nint)self + 24);
+        if (*(int*)tipRoot != 0 && ToolTipRootGet(tipRoot) != null)
+        {
+            ((ContentControl)ToolTipRootDeref(tipRoot)).Content = strContent == null ? null : new string(strContent);
+        }
+    }
+
+    internal static void atz(dw* c)
+    {
+        EraseTipSubtree(c, *TipMapRoot(c));
+        FreeNodeBuffer((ee*)c);
+    }
+
+    /// <summary>Help file, lookup file and prefix start empty.</summary>
+    internal static AdWthToolTipContentProvider* bbr(AdWthToolTipContentProvider* c)
+    {
+        abw((std.an*)((nint)c + 4));
+        abw((std.an*)((nint)c + 32));
+        abw((std.an*)((nint)c + 60));
+        return c;
+    }
+}
+
+/// <summary>
+/// Tells the frame service when the InfoCenter toolbar changes size: slot 0 of the service's vtable
+/// (stdcall: service, width, height).
+/// </summary>
+internal sealed unsafe class InfoCenterEventHandler
+{
+    readonly IAdApplicationFrameService* service;
+
+    internal InfoCenterEventHandler(IAdApplicationFrameService* pAppFrameService)
+    {
+        service = pAppFrameService;
+    }
+
+    internal void AddSizeChangedEvent()
+    {
+        ToolBarControl toolBar = ComponentManager.InfoCenterToolBar;
+        if (toolBar != null)
+        {
+            toolBar.SizeChanged += OnSizeChanged;
+        }
+    }
+
+    internal void RemoveSizeChangedEvent()
+    {
+        ToolBarControl toolBar = ComponentManager.InfoCenterToolBar;
+        if (toolBar != null)
+        {
+            toolBar.SizeChanged -= OnSizeChanged;
+        }
+    }
+
+    void OnSizeChanged(object sender, SizeChangedEventArgs e)
+    {
+        if (service != null)
+        {
+            void** vtable = (void**)*(int*)service;
+            ((delegate* unmanaged[Stdcall]<IAdApplicationFrameService*, double, double, void>)vtable[0])(service, e.NewSize.Width, e.NewSize.Height);
+        }
+    }
+}

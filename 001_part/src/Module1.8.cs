@@ -1,0 +1,176 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Windows.Threading;
+using Autodesk.WebServicesUI;
+
+internal unsafe partial class Module1
+{
+    /// <summary>How long the reminder waits once scheduled (bec).</summary>
+    static readonly TimeSpan LoginReminderDelay = TimeSpan.FromMinutes(30);
+
+    static readonly string[] balloonMessageIds = { "SignedInBalloon", "SignedOutBalloon" };
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static fl* bex(fl* c, DispatcherTimer t)
+    {
+        IntPtr intPtr = new((void*)*(int*)c);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        gCHandle.Target = t;
+        return c;
+    }
+
+    [SecuritySafeCritical]
+    internal static DispatcherTimer bey(fl* c)
+    {
+        IntPtr intPtr = new((void*)*(int*)c);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (DispatcherTimer)gCHandle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static DispatcherTimer bez(fl* c)
+    {
+        IntPtr intPtr = new((void*)*(int*)c);
+        GCHandle gCHandle = (GCHandle)intPtr;
+        return (DispatcherTimer)gCHandle.Target;
+    }
+
+    internal static IWebServicesRuntime* bip() => SignInService.Current;
+
+    static SignInService SignInServiceOrNull()
+    {
+        IWebServicesRuntime* runtime = bip();
+        return runtime == null ? null : SignInService.From(runtime);
+    }
+
+    /// <summary>Ends the pending look of the login button (the animation bdf starts).</summary>
+    internal static void bcy(WebServicesWrapper* c)
+    {
+        fi* pButton = (fi*)((nint)(nuint)c + 4);
+        if (bek(pButton) is not null)
+        {
+            bel(pButton).PlayAnimation(WebServicesAnimationType.None);
+        }
+    }
+
+    internal static void bcz(WebServicesWrapper* c)
+    {
+        fi* pButton = (fi*)((nint)(nuint)c + 4);
+        if (bek(pButton) is not null)
+        {
+            SignInService service = SignInServiceOrNull();
+            bool signedIn = service != null && service.IsSignedIn;
+            bel(pButton).IsSignedIn = signedIn;
+            bel(pButton).UserName = signedIn ? service.UserName : null;
+        }
+    }
+
+    /// <summary>
+    /// Shows the balloon of the given type through the sign-in service; nothing without one. A
+    /// shown reminder makes the next one wait a full delay again.
+    /// </summary>
+    internal static void bdc(WebServicesWrapper* c, WebServicesWrapper.BalloonType type, int nOption)
+    {
+        SignInService service = SignInServiceOrNull();
+        if (service != null)
+        {
+            if (type == WebServicesWrapper.BalloonType.Reminder)
+            {
+                *(long*)((nint)(nuint)c + 96) = 0;
+            }
+            service.ShowBalloon((int)type, type == WebServicesWrapper.BalloonType.Reminder ? new string(kLoginReminderBalloon) : balloonMessageIds[(int)type]);
+        }
+    }
+
+    /// <summary>Drops the wrapper's hold on the service: its watcher.</summary>
+    internal static void bdm(WebServicesWrapper* c)
+    {
+        fj* pWatcher = (fj*)((nint)(nuint)c + 88);
+        if (bep(pWatcher) is not null)
+        {
+            beo(pWatcher, null);
+        }
+    }
+
+    /// <summary>Drops the service's sign-in and sign-out events.</summary>
+    internal static void bin(WebServicesWrapper* c)
+    {
+        beq((fj*)((nint)(nuint)c + 88))?.StopWatching();
+    }
+
+    internal static void bdr(WebServicesWrapper* c)
+    {
+        *(sbyte*)((nint)(nuint)c + 108) = 1;
+        beb(c);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool bdt(WebServicesWrapper* c)
+    {
+        SignInService service = SignInServiceOrNull();
+        return *(sbyte*)((nint)(nuint)c + 108) == 0 && (service == null || !service.IsSignedIn);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool bdu(WebServicesWrapper* c)
+    {
+        long due = *(long*)((nint)(nuint)c + 96);
+        return due != 0 && DateTime.UtcNow.Ticks >= due;
+    }
+
+    /// <summary>Schedules the reminder if it is not yet, and sets the timer to wait until it is due.</summary>
+    internal static void bec(WebServicesWrapper* c)
+    {
+        long now = DateTime.UtcNow.Ticks;
+        long* due = (long*)((nint)(nuint)c + 96);
+        if (*due == 0)
+        {
+            *due = now + LoginReminderDelay.Ticks;
+        }
+        fl* pTimer = (fl*)((nint)(nuint)c + 112);
+        if (bey(pTimer) is not null)
+        {
+            bez(pTimer).Interval = new TimeSpan(Math.Max(0L, *due - now));
+        }
+    }
+}
+
+/// <summary>Follows the sign-in service for a wrapper: bdd on sign-in, bde on sign-out.</summary>
+internal sealed unsafe class Watcher
+{
+    readonly WebServicesWrapper* wrapper;
+    SignInService service;
+
+    internal Watcher(WebServicesWrapper* c)
+    {
+        wrapper = c;
+    }
+
+    internal void StartWatching()
+    {
+        IWebServicesRuntime* runtime = Module1.bip();
+        if (runtime != null && service == null)
+        {
+            service = SignInService.From(runtime);
+            service.SignedIn += OnSignedIn;
+            service.SignedOut += OnSignedOut;
+        }
+    }
+
+    internal void StopWatching()
+    {
+        if (service != null)
+        {
+            service.SignedIn -= OnSignedIn;
+            service.SignedOut -= OnSignedOut;
+            service = null;
+        }
+    }
+
+    void OnSignedIn(object sender, EventArgs e) => Module1.bdd(wrapper);
+
+    void OnSignedOut(object sender, EventArgs e) => Module1.bde(wrapper);
+}

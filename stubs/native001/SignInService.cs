@@ -1,0 +1,56 @@
+// Stand-in for the host application's web-services sign-in runtime (the IWebServicesRuntime
+// interface that 001_part reaches through bip()): not the real service. A test or the host makes
+// it present (Load) or absent (Unload), signs in and out (IsSignedIn), and reads the balloons
+// shown through it (Balloons).
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+/// <summary>The service's native face: +0 holds a GCHandle of its SignInService.</summary>
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IWebServicesRuntime { }
+
+internal sealed unsafe class SignInService
+{
+    bool signedIn;
+    internal string UserName;
+    internal event EventHandler SignedIn, SignedOut;
+    /// <summary>Balloons shown: type (0 signed in, 1 signed out, 2 reminder) and message id.</summary>
+    internal readonly List<KeyValuePair<int, string>> Balloons = new List<KeyValuePair<int, string>>();
+
+    /// <summary>The loaded service, or null while there is none.</summary>
+    internal static IWebServicesRuntime* Current { get; private set; }
+
+    internal static SignInService Load()
+    {
+        Unload();
+        SignInService service = new SignInService();
+        Current = (IWebServicesRuntime*)Marshal.AllocHGlobal(4);
+        *(int*)Current = (int)GCHandle.ToIntPtr(GCHandle.Alloc(service));
+        return service;
+    }
+
+    internal static void Unload()
+    {
+        if (Current == null) return;
+        GCHandle.FromIntPtr((IntPtr)(*(int*)Current)).Free();
+        Marshal.FreeHGlobal((IntPtr)Current);
+        Current = null;
+    }
+
+    internal static SignInService From(IWebServicesRuntime* runtime) => (SignInService)GCHandle.FromIntPtr((IntPtr)(*(int*)runtime)).Target;
+
+    /// <summary>Setting it raises SignedIn or SignedOut when the state changes.</summary>
+    internal bool IsSignedIn
+    {
+        get => signedIn;
+        set
+        {
+            if (signedIn == value) return;
+            signedIn = value;
+            (value ? SignedIn : SignedOut)?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    internal void ShowBalloon(int type, string messageId) => Balloons.Add(new KeyValuePair<int, string>(type, messageId));
+}
