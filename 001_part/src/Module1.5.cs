@@ -27,7 +27,7 @@ internal unsafe partial class Module1
     internal static int axs(char* pszTitle) => SetDefaultWindowTitle(pszTitle);
 
     /// <summary>
-    /// This returns 0 when the icon cannot be loaded, without calling aot.
+    /// This returns 0 when the icon cannot be loaded, without calling SetDefaultWindowIcon.
     /// </summary>
     internal static int axt(char* lpIconName)
     {
