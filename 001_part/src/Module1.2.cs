@@ -766,7 +766,7 @@ partial class Module1
         if ((uint)_Val >= v1 || (uint)(*(int*)c) > (uint)_Val)
         {
             // The vector is grown by one only when end has reached the capacity end.
-            if (v1 == *(int*)((nint)c + 8))
+            if (v1 == (uint)*(int*)((nint)c + 8))
             {
                 amc(c, 1u);
             }
@@ -792,7 +792,7 @@ partial class Module1
             // is therefore turned into an index before amc runs. For example, 12 bytes past begin
             // gives index 3, and the value is then read again from the possibly moved buffer.
             int v2 = (int)((nint)_Val - *(int*)c >> 2);
-            if ((uint)v1 == *(int*)((nint)c + 8))
+            if (v1 == (uint)*(int*)((nint)c + 8))
             {
                 amc(c, 1u);
             }

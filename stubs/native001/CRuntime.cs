@@ -1,7 +1,8 @@
-// Stand-in for the C runtime and the C++ standard library pieces 001_part calls (operator
-// new/delete, malloc/free, memmove, wcsncpy_s, std::wstring, std::vector, std::map): not the real
-// MSVC runtime. Memory comes from Marshal.AllocHGlobal; the containers keep the 32-bit MSVC layouts
-// the code reads (std::wstring: 8-char buffer or heap pointer at 0, size at 16, capacity at 20).
+// Stand-in for the C runtime and the C++ standard library pieces 001_part calls (malloc/free,
+// wcsncpy_s, std::wstring, std::vector, std::map; operator new/delete and memmove are in
+// stubs/shared/Heap.cs): not the real MSVC runtime. Memory comes from Marshal.AllocHGlobal; the
+// containers keep the 32-bit MSVC layouts the code reads (std::wstring: 8-char buffer or heap
+// pointer at 0, size at 16, capacity at 20).
 using System;
 using System.Runtime.InteropServices;
 
