@@ -160,10 +160,7 @@ internal unsafe partial class Module1
     /// <summary>Releases the section: its 24 bytes read as zero afterwards.</summary>
     internal static void DeleteCriticalSection(_RTL_CRITICAL_SECTION* lpCriticalSection)
     {
-        for (int index = 0; index < 24; index++)
-        {
-            ((byte*)lpCriticalSection)[index] = 0;
-        }
+        Clear(lpCriticalSection, 24);
     }
 
     internal static int InterlockedIncrement(int* lpAddend)

@@ -105,10 +105,7 @@ internal unsafe partial class Module1
     /// <summary>The document constructor: an empty document with its kernel and view state.</summary>
     internal static Doc* bip(Doc* doc)
     {
-        for (int index = 0; index < sizeof(Doc); index++)
-        {
-            ((byte*)doc)[index] = 0;
-        }
+        Clear(doc, (uint)sizeof(Doc));
         doc->kernel = (LcOpKernel*)Zeroed((uint)sizeof(LcOpKernel));
         doc->state = (LcOpState*)Zeroed((uint)sizeof(LcOpState));
         doc->canClose = 1;

@@ -16,10 +16,14 @@ internal unsafe partial class Module1
 
     internal static void* Zeroed(uint size)
     {
-        byte* block = (byte*)@new(size);
+        return Clear(@new(size), size);
+    }
+
+    internal static void* Clear(void* block, uint size)
+    {
         for (uint index = 0; index < size; index++)
         {
-            block[index] = 0;
+            ((byte*)block)[index] = 0;
         }
         return block;
     }
