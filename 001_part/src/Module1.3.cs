@@ -65,8 +65,8 @@ internal partial class Module1 {
                 }
             }
             qo = dictionary;
-            // The first int of the new object is passed to ars together with the managed
-            // dictionary.
+            // The first int of the new object is passed to SettingsDictionaryRootAssign together
+            // with the managed dictionary.
             int handle = *(int*)dictionary;
             Autodesk.Internal.Windows.HideableDialogSettingsDictionary settings = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary;
             SettingsDictionaryRootAssign((dn*)handle, settings);

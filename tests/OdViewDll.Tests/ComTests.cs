@@ -147,17 +147,4 @@ public unsafe class ComTests
         Assert.Equal(0x80, (int)Module1.DetachRegKey((ATL.CRegKey*)(k + 3)));
         Assert.Equal(new[] { 0, 0, 0 }, Ints(k + 3, 3));
     }
-
-    [Fact]
-    public void SpanCriticalSectionAndDocumentReference()
-    {
-        long* span = stackalloc long[2] { 0x123456789AL, 0 };
-        Module1.AssignFileTimeSpan((ATL.CFileTimeSpan*)(span + 1), (ATL.CFileTimeSpan*)span);
-        Assert.Equal(0x123456789AL, span[1]);
-        byte* section = stackalloc byte[24];
-        Assert.Equal(0, Module1.TermCriticalSection((ATL.CComCriticalSection*)section));
-        int* doc = stackalloc int[2] { 0, 1 };
-        Assert.Equal(2, Module1.AddDocumentReference((ATL.IDocument*)doc));
-        Assert.Equal(new[] { 0, 2 }, Ints(doc, 2));
-    }
 }

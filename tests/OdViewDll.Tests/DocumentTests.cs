@@ -73,14 +73,16 @@ public unsafe class DocumentTests
         using (NWForm form = new NWForm())
         {
             OdViewFrame.MainForm = form;
+            Module1.SetWindowLongW((HWND__*)form.Handle, -20, 0x8);
             Module1.MarkMainWindowHidden();
             Module1.SetVisible(doc, 0);
             Assert.True(Module1.IsMainWindowHidden());
             Assert.False(form.Visible);
             Module1.SetVisible(doc, 1);
-            Assert.False(Module1.IsMainWindowHidden());
+            Assert.False(Module1.IsMainWindowHidden(null));
             Assert.True(form.Visible);
-            Assert.Equal(0x40000, Module1.WindowOf((HWND__*)form.Handle).ExStyle & 0x40000);
+            Assert.Equal(0x40008, Module1.WindowOf((HWND__*)form.Handle).ExStyle);
+            Assert.Equal(form.Handle, (IntPtr)Module1.s_foregroundWindow);
             Assert.True(Module1.WindowOf((*Module1.bat)->m_hWnd).Visible);
             OdViewFrame.MainForm = null;
         }

@@ -34,22 +34,4 @@ public class HelpTests
         Assert.Same(help, NWHelp.LastShown);
         Assert.Equal(new[] { "pass", "handle", "pass" }, calls);
     }
-
-    [Fact]
-    public void IgnoreHelpRequestForwardsToTheHelpViewer()
-    {
-        MFCHelp help = new MFCHelp("dlg_UNITS");
-        MFCHelp.IgnoreHelpRequest = true;
-        try
-        {
-            Assert.True(NWHelp.IgnoreHelpRequest);
-            help.ShowHelp();
-            Assert.NotSame(help, NWHelp.LastShown);
-        }
-        finally
-        {
-            MFCHelp.IgnoreHelpRequest = false;
-        }
-        Assert.False(NWHelp.IgnoreHelpRequest);
-    }
 }

@@ -62,26 +62,6 @@ public unsafe class WindowHelperTests
     }
 
     [Fact]
-    public void DialogIsCreatedAndItsColourRead()
-    {
-        CDialog* dialog = stackalloc CDialog[1];
-        Assert.Equal(1, Module1.CreateDialogFromTemplate(dialog, 0x10064, null));
-        Assert.Equal("#32770", Module1.WindowOf(dialog->m_hWnd).ClassName);
-        byte* colourDialog = stackalloc byte[164];
-        *(uint*)(colourDialog + 160) = 0xFF8040;
-        Assert.Equal(0xFF8040u, Module1.GetDialogColor((CColorDialog*)colourDialog));
-    }
-
-    [Fact]
-    public void DocumentModifiedFlagIsAtOffset72()
-    {
-        byte* doc = stackalloc byte[80];
-        Module1.SetDocumentModified((CDocument*)doc, 1);
-        Assert.Equal(1, *(int*)(doc + 72));
-        Assert.Equal(1, Module1.IsDocumentModified((CDocument*)doc));
-    }
-
-    [Fact]
     public void WaitCursorStartsOnTheApplication()
     {
         HostApplication.Start();

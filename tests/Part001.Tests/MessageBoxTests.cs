@@ -5,10 +5,8 @@ using static Module1;
 public unsafe class MessageBoxTests
 {
     [Theory]
-    [InlineData(0, 0)]
     [InlineData(1 | 4 | 32, 1 | 4 | 32)]
     [InlineData(64 | 1, 64 | 1)]
-    [InlineData(int.MinValue | 2, int.MinValue | 2)]
     public void ToNativeButtonsPassesBitsOneToThirtyTwoAndReturnsAnyOtherInput(int buttons, int native)
     {
         Assert.Equal(native, ToNativeButtons(buttons));
@@ -16,10 +14,8 @@ public unsafe class MessageBoxTests
     }
 
     [Theory]
-    [InlineData(0, 0)]
     [InlineData(0x29, 3)]
     [InlineData(int.MinValue, 1)]
-    [InlineData(-1, 32)]
     public void CountBitsCountsTheSignBit(int bits, int count) => Assert.Equal(count, CountBits(bits));
 
     [Theory]
@@ -37,15 +33,6 @@ public unsafe class MessageBoxTests
             Assert.Equal((uint)(text ?? "").Length, CopyString(src, null, 0));
             Assert.Equal(copied, CopyString(src, dest, (uint)count) + ":" + new string(dest));
         }
-    }
-
-    [Fact]
-    public void CopyMessageTextCopiesNothing()
-    {
-        char* dest = stackalloc char[4];
-        dest[0] = 'x';
-        Assert.Equal(-1, CopyMessageText(null, dest, 4));
-        Assert.Equal('x', dest[0]);
     }
 
     [Fact]

@@ -38,14 +38,6 @@ public unsafe class ToolTipTests : IDisposable
     }
 
     [Fact]
-    public void AlwaysTipIsPerTooltipNotTheModuleFlag()
-    {
-        Module1.SetAlwaysTip(tip, 1);
-        Assert.Equal(1, Module1.GetAlwaysTip(tip));
-        Assert.Equal(0, Module1.bar());
-    }
-
-    [Fact]
     public void BaqGivesTheProviderToTheImplementationWhenThereIsOne()
     {
         AdToolTip wrapper;

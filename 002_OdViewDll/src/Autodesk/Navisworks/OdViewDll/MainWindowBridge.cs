@@ -1,6 +1,5 @@
 namespace Autodesk.Navisworks.OdViewDll
 {
-	using System;
 	using System.Windows.Forms;
 
 	/// <summary>
