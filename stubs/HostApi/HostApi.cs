@@ -93,9 +93,20 @@ namespace Autodesk.Navisworks.Gui.Interface
 
 namespace Autodesk.Navisworks.Gui.Command
 {
+    using Autodesk.Navisworks.Gui.Interface;
+
     public static class CommandManager
     {
         private static readonly Dictionary<string, object> s_commands = new Dictionary<string, object>();
+
+        /// <summary>Decides the toolbar commands' state while set.</summary>
+        public static IOverrideCommandUpdate OverrideCommandUpdate { get; set; }
+
+        /// <summary>The host's update over its toolbar commands; without an override they stay as they are.</summary>
+        public static void UpdateCommands(IList<IToolbarCommand> commands)
+        {
+            OverrideCommandUpdate?.UpdateCommands(commands);
+        }
 
         public static void Register(string id, object command)
         {

@@ -36,13 +36,24 @@ public class CommandOverrideTests
         Command refresh = new Command { Id = "RoamerGUI_OM_COLLAB_REFRESH" };
         Command open = new Command { Id = "RoamerGUI_FILE_OPEN" };
         Command lower = new Command { Id = "roamergui_om_collab_start" };
+        using (TestMainWindow window = new TestMainWindow())
+        {
+            MainWindowBridge.Register(window);
+            Module1.UpdateItemsByNetMeeting(true);
+            CommandManager.UpdateCommands(new List<IToolbarCommand> { start, drive, refresh, open, lower });
 
-        new NetMeetCommandOverride().UpdateCommands(new List<IToolbarCommand> { start, drive, refresh, open, lower });
+            Assert.True(start.Enabled && start.On);
+            Assert.True(drive.Enabled && !drive.On);
+            Assert.True(!refresh.Enabled && refresh.On);
+            Assert.False(open.Enabled);
+            Assert.False(lower.Enabled);
 
-        Assert.True(start.Enabled && start.On);
-        Assert.True(drive.Enabled && !drive.On);
-        Assert.True(!refresh.Enabled && refresh.On);
-        Assert.False(open.Enabled);
-        Assert.False(lower.Enabled);
+            Module1.UpdateItemsByNetMeeting(false);
+            Command save = new Command { Id = "RoamerGUI_FILE_SAVE" };
+            CommandManager.UpdateCommands(new List<IToolbarCommand> { save });
+            Assert.True(save.Enabled);
+            Assert.Equal(new[] { "netmeeting True", "netmeeting False" }, window.Calls);
+            MainWindowBridge.Register(null);
+        }
     }
 }

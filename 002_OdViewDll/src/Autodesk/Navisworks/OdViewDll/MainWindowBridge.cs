@@ -1,6 +1,7 @@
 namespace Autodesk.Navisworks.OdViewDll
 {
 	using System.Windows.Forms;
+	using Autodesk.Navisworks.Gui.Command;
 
 	/// <summary>
 	/// Holds the main window that registers itself at start; the native side reaches it through
@@ -23,6 +24,7 @@ namespace Autodesk.Navisworks.OdViewDll
 
 		public static void UpdateItemsByNetMeeting(bool enabled)
 		{
+			CommandManager.OverrideCommandUpdate = enabled ? new NetMeetCommandOverride() : null;
 			s_main_window.UpdateItemsByNetMeeting(enabled);
 		}
 
