@@ -46,6 +46,62 @@ internal unsafe partial class Module1
         return runtime == null ? null : SignInService.From(runtime);
     }
 
+    /// <summary>
+    /// Creates the process-wide sign-in wrapper (yg) with its login button, follows the sign-in
+    /// runtime and its balloons, starts watching and schedules the reminder.
+    /// </summary>
+    internal static WebServicesWrapper* CreateWebServicesWrapper()
+    {
+        WebServicesWrapper* wrapper = (WebServicesWrapper*)@new(116U);
+        bool constructed = false;
+        try
+        {
+            if (wrapper != null)
+            {
+                for (int index = 0; index < 29; index++)
+                {
+                    ((int*)wrapper)[index] = 0;
+                }
+                bej(beh((fi*)((nint)wrapper + 4)), new WebServicesLoginButton());
+                bem((fj*)((nint)wrapper + 88));
+                bev((fl*)((nint)wrapper + 112));
+            }
+            constructed = true;
+        }
+        finally
+        {
+            // Only a throw above leaves constructed false; the block is then freed.
+            if (!constructed)
+            {
+                delete(wrapper);
+            }
+        }
+        if (wrapper != null)
+        {
+            yg = wrapper;
+            SignInService.RuntimeChanged += bdl;
+            SignInService.BalloonClosed += bdo;
+            bdp(wrapper);
+            bea(wrapper);
+        }
+        return wrapper;
+    }
+
+    /// <summary>Undoes CreateWebServicesWrapper in reverse and frees the wrapper.</summary>
+    internal static void DestroyWebServicesWrapper(WebServicesWrapper* c)
+    {
+        beb(c);
+        bin(c);
+        bdm(c);
+        SignInService.BalloonClosed -= bdo;
+        SignInService.RuntimeChanged -= bdl;
+        bew((fl*)((nint)c + 112));
+        ben((fj*)((nint)c + 88));
+        bei((fi*)((nint)c + 4));
+        yg = null;
+        delete(c);
+    }
+
     /// <summary>Ends the pending look of the login button (the animation bdf starts).</summary>
     internal static void bcy(WebServicesWrapper* c)
     {

@@ -1,10 +1,11 @@
 // Stand-in for the host application's web-services sign-in runtime (the IWebServicesRuntime
 // interface that 001_part reaches through bip()): not the real service. A test or the host makes
-// it present (Load) or absent (Unload), signs in and out (IsSignedIn), and reads the balloons
-// shown through it (Balloons).
+// it present (Load) or absent (Unload), signs in and out (IsSignedIn), reads the balloons
+// shown through it (Balloons) and closes them (CloseBalloon).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Autodesk.Internal.InfoCenter;
 
 /// <summary>The service's native face: +0 holds a GCHandle of its SignInService.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -15,6 +16,10 @@ internal sealed unsafe class SignInService
     bool signedIn;
     internal string UserName;
     internal event EventHandler SignedIn, SignedOut;
+    /// <summary>Raised when the runtime comes (Load) or goes (Unload).</summary>
+    internal static event EventHandler RuntimeChanged;
+    /// <summary>Raised when a balloon is closed, by the user or not.</summary>
+    internal static event EventHandler<BalloonClosedEventArgs> BalloonClosed;
     /// <summary>Balloons shown: type (0 signed in, 1 signed out, 2 reminder) and message id.</summary>
     internal readonly List<KeyValuePair<int, string>> Balloons = new List<KeyValuePair<int, string>>();
 
@@ -27,6 +32,7 @@ internal sealed unsafe class SignInService
         SignInService service = new SignInService();
         Current = (IWebServicesRuntime*)Marshal.AllocHGlobal(4);
         *(int*)Current = (int)GCHandle.ToIntPtr(GCHandle.Alloc(service));
+        RuntimeChanged?.Invoke(service, EventArgs.Empty);
         return service;
     }
 
@@ -36,6 +42,7 @@ internal sealed unsafe class SignInService
         GCHandle.FromIntPtr((IntPtr)(*(int*)Current)).Free();
         Marshal.FreeHGlobal((IntPtr)Current);
         Current = null;
+        RuntimeChanged?.Invoke(null, EventArgs.Empty);
     }
 
     internal static SignInService From(IWebServicesRuntime* runtime) => (SignInService)GCHandle.FromIntPtr((IntPtr)(*(int*)runtime)).Target;
@@ -53,4 +60,6 @@ internal sealed unsafe class SignInService
     }
 
     internal void ShowBalloon(int type, string messageId) => Balloons.Add(new KeyValuePair<int, string>(type, messageId));
+
+    internal void CloseBalloon(string messageId, bool byUser) => BalloonClosed?.Invoke(this, new BalloonClosedEventArgs(messageId, byUser));
 }

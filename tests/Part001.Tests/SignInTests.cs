@@ -1,40 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Threading;
-using Autodesk.Internal.InfoCenter;
 using Autodesk.WebServicesUI;
 using Xunit;
 
-/// <summary>Sign-in notices on a 116-byte wrapper set as yg, with the sign-in service stand-in.</summary>
+/// <summary>Sign-in notices on the wrapper that CreateWebServicesWrapper makes, with the sign-in service stand-in.</summary>
 public unsafe class SignInTests : IDisposable
 {
-    readonly WebServicesWrapper* w;
-    readonly WebServicesLoginButton button = new WebServicesLoginButton();
     readonly SignInService service = SignInService.Load();
-
-    public SignInTests()
-    {
-        w = (WebServicesWrapper*)Marshal.AllocHGlobal(116);
-        for (int i = 0; i < 29; i++) ((int*)w)[i] = 0;
-        Module1.bej(Module1.beh(Button), button);
-        Module1.bem(Watcher);
-        Module1.bev(Timer);
-        Module1.yg = w;
-    }
+    readonly WebServicesWrapper* w = Module1.CreateWebServicesWrapper();
 
     public void Dispose()
     {
-        Module1.beb(w);
-        Module1.bin(w);
-        Module1.bei(Button);
-        Module1.ben(Watcher);
-        Module1.bew(Timer);
-        Module1.yg = null;
+        if (Module1.yg != null) Module1.DestroyWebServicesWrapper(w);
         SignInService.Unload();
-        Marshal.FreeHGlobal((IntPtr)w);
     }
+
+    WebServicesLoginButton button => Module1.bek(Button);
 
     fi* Button => (fi*)((nint)w + 4);
     fj* Watcher => (fj*)((nint)w + 88);
@@ -47,22 +30,32 @@ public unsafe class SignInTests : IDisposable
     static KeyValuePair<int, string> Balloon(int type, string id) => new KeyValuePair<int, string>(type, id);
 
     [Fact]
-    public void WatcherShowsSignInAndSignOutBalloons()
+    public void CreatedWrapperFollowsTheServiceUntilDestroyed()
     {
-        Module1.bdp(w);
+        Assert.True(Module1.yg == w);
+        Assert.True(Running.IsEnabled);
         service.UserName = "ann";
         service.IsSignedIn = true;
         Assert.Equal(new[] { Balloon(0, "SignedInBalloon") }, service.Balloons);
-        Assert.Null(Running);
         service.IsSignedIn = false;
         Assert.Equal(Balloon(1, "SignedOutBalloon"), service.Balloons[1]);
         Assert.False(button.IsSignedIn);
-        Assert.True(Running.IsEnabled);
+
+        Module1.bef(w);
+        service.CloseBalloon("LoginReminderBalloon", true);
+        Assert.Equal(1, Dismissed);
+        SignInService.Unload();
+        Assert.Null(Module1.bep(Watcher));
+
+        Module1.DestroyWebServicesWrapper(w);
+        Assert.True(Module1.yg == null);
+        SignInService.Load().CloseBalloon("LoginReminderBalloon", true);
     }
 
     [Fact]
     public void BdpStartsNoWatcherWhileTheGateIsShut()
     {
+        Module1.bdm(w);
         Gate = 1;
         Module1.bdp(w);
         Assert.Null(Module1.bep(Watcher));
@@ -71,6 +64,7 @@ public unsafe class SignInTests : IDisposable
     [Fact]
     public void BeaStartsTheTimerOnlyWhenGateAndBdtAgreeAndWiresTickOnce()
     {
+        Module1.beb(w);
         Gate = 1;
         Module1.bea(w);
         Assert.Null(Running);
@@ -142,12 +136,11 @@ public unsafe class SignInTests : IDisposable
     [Fact]
     public void OnlyTheUserClosingTheReminderDismissesIt()
     {
-        Module1.bea(w);
-        Module1.bdo(null, new BalloonClosedEventArgs("LoginReminderBalloon", false));
-        Module1.bdo(null, new BalloonClosedEventArgs("SignedOutBalloon", true));
+        service.CloseBalloon("LoginReminderBalloon", false);
+        service.CloseBalloon("SignedOutBalloon", true);
         Assert.Equal(0, Dismissed);
-        Module1.bdo(null, new BalloonClosedEventArgs("LoginReminderBalloon", true));
-        Assert.Equal(1, Dismissed);
+        Assert.True(Running.IsEnabled);
+        service.CloseBalloon("LoginReminderBalloon", true);
         Assert.Null(Running);
         Module1.bea(w);
         Assert.Null(Running);
@@ -156,13 +149,11 @@ public unsafe class SignInTests : IDisposable
     [Fact]
     public void BdlReleasesTheWrapperOnlyWhenTheServiceIsGone()
     {
-        Module1.bdp(w);
         service.IsSignedIn = true;
         Module1.bdl(null, EventArgs.Empty);
         Assert.True(button.IsSignedIn);
-        SignInService.Unload();
         Module1.yg = null;
-        Module1.bdl(null, EventArgs.Empty);
+        SignInService.Unload();
         Assert.NotNull(Module1.bep(Watcher));
         Module1.yg = w;
         Module1.bdl(null, EventArgs.Empty);
