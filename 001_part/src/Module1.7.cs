@@ -140,6 +140,55 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
+    /// Allocates the tooltip's 68-byte implementation with its tooltip root (+24) and timer root
+    /// (+56) and keeps it at +4; aso fills the roots when the tooltip is first needed.
+    /// </summary>
+    internal static AdToolTip* ConstructToolTip(AdToolTip* self)
+    {
+        AdImpToolTip* memory = (AdImpToolTip*)@new(68U);
+        bool constructed = false;
+        AdImpToolTip* imp = null;
+        try
+        {
+            if (memory != null)
+            {
+                for (int index = 0; index < 17; index++)
+                {
+                    ((int*)memory)[index] = 0;
+                }
+                ToolTipRootInit((dx*)((nint)memory + 24));
+                TimerRootInit((dy*)((nint)memory + 56));
+                imp = memory;
+            }
+            constructed = true;
+        }
+        finally
+        {
+            // Only a throw above leaves constructed false; the block is then freed.
+            if (!constructed)
+            {
+                delete(memory);
+            }
+        }
+        *(int*)((nint)self + 4) = (int)imp;
+        return self;
+    }
+
+    /// <summary>Frees both roots, an EnableHelp value still pending at +64, then the implementation.</summary>
+    internal static void DestroyToolTip(AdToolTip* self)
+    {
+        AdImpToolTip* imp = *(AdImpToolTip**)((nint)self + 4);
+        if (imp != null)
+        {
+            ToolTipRootFree((dx*)((nint)imp + 24));
+            TimerRootFree((dy*)((nint)imp + 56));
+            delete(*(void**)((nint)imp + 64));
+            delete(imp);
+            *(int*)((nint)self + 4) = 0;
+        }
+    }
+
+    /// <summary>
     /// Creates the tooltip (root at +24) and its timer manager (root at +56), then applies the
     /// EnableHelp value kept at +64 while there was no tooltip.
     /// </summary>
@@ -147,14 +196,6 @@ internal unsafe partial class Module1
     {
         dx* tipRoot = (dx*)((nint)self + 24);
         dy* timerRoot = (dy*)((nint)self + 56);
-        if (*(int*)tipRoot == 0)
-        {
-            ToolTipRootInit(tipRoot);
-        }
-        if (*(int*)timerRoot == 0)
-        {
-            TimerRootInit(timerRoot);
-        }
         ToolTipRootAssign(tipRoot, new Autodesk.Internal.Windows.ToolTip());
         TimerRootAssign(timerRoot, new TimerMgr());
         bool* pendingHelp = *(bool**)((nint)self + 64);

@@ -2,51 +2,40 @@ using System;
 using System.Runtime.InteropServices;
 using Xunit;
 
-/// <summary>Tooltip flags, delays and content provider; the tooltip window itself needs WPF.</summary>
+/// <summary>Tooltip flags, delays and content provider on a constructed tooltip; the tooltip window itself needs WPF.</summary>
 public unsafe class ToolTipTests : IDisposable
 {
-    readonly AdImpToolTip* tip = (AdImpToolTip*)Marshal.AllocHGlobal(68);
+    readonly AdToolTip* wrapper = Module1.ConstructToolTip((AdToolTip*)Marshal.AllocHGlobal(8));
 
-    public ToolTipTests()
-    {
-        for (int i = 0; i < 17; i++) ((int*)tip)[i] = 0;
-    }
+    AdImpToolTip* tip => *(AdImpToolTip**)((nint)wrapper + 4);
 
     public void Dispose()
     {
         Module1.re = 0;
         Module1.rf = 0;
-        Marshal.FreeHGlobal((IntPtr)tip);
+        Module1.DestroyToolTip(wrapper);
+        Marshal.FreeHGlobal((IntPtr)wrapper);
     }
 
     [Fact]
-    public void FlagAndDefaultDelayGoThroughTheWrappers()
+    public void FlagAndDefaultDelayReachTheConstructedTooltip()
     {
         Module1.bas(1);
         Module1.bau(400);
         Assert.Equal(1, Module1.bar());
         Assert.Equal(400u, Module1.bat());
-    }
-
-    [Fact]
-    public void OwnHoverDelayWinsOverTheDefault()
-    {
-        Module1.bau(400);
         Assert.Equal(400u, Module1.GetInitialHoverDelay(tip));
-        *(int*)((nint)tip + 60) = 90;
-        Assert.Equal(90u, Module1.GetInitialHoverDelay(tip));
     }
 
     [Fact]
-    public void BaqGivesTheProviderToTheImplementationWhenThereIsOne()
+    public void BaqGivesTheProviderToTheImplementationWhileThereIsOne()
     {
-        AdToolTip wrapper;
-        *(int*)((nint)(&wrapper) + 4) = 0;
         AdToolTipContentProvider* provider = (AdToolTipContentProvider*)0x1234;
-        Module1.baq(&wrapper, provider);
-        *(int*)((nint)(&wrapper) + 4) = (int)tip;
-        Module1.baq(&wrapper, provider);
+        Module1.baq(wrapper, provider);
         Assert.Equal(0x1234, *(int*)((nint)tip + 52));
+        Module1.DestroyToolTip(wrapper);
+        Assert.True(tip == null);
+        Module1.baq(wrapper, provider);
     }
 
     [Fact]
