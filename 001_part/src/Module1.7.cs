@@ -147,7 +147,6 @@ internal unsafe partial class Module1
     {
         AdImpToolTip* memory = (AdImpToolTip*)@new(68U);
         bool constructed = false;
-        AdImpToolTip* imp = null;
         try
         {
             if (memory != null)
@@ -158,7 +157,6 @@ internal unsafe partial class Module1
                 }
                 ToolTipRootInit((dx*)((nint)memory + 24));
                 TimerRootInit((dy*)((nint)memory + 56));
-                imp = memory;
             }
             constructed = true;
         }
@@ -170,7 +168,7 @@ internal unsafe partial class Module1
                 delete(memory);
             }
         }
-        *(int*)((nint)self + 4) = (int)imp;
+        *(int*)((nint)self + 4) = (int)memory;
         return self;
     }
 
