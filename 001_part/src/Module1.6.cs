@@ -40,12 +40,18 @@ internal unsafe partial class Module1
 
     static string TaskDialogString(char* value) => value == null ? null : new string(value);
 
+    /// <summary>Zeroes a freshly allocated block of size bytes (a multiple of 4).</summary>
+    static void ClearBlock(void* block, uint size)
+    {
+        for (uint index = 0; index < size / 4; index++)
+        {
+            ((int*)block)[index] = 0;
+        }
+    }
+
     internal static AdImpTaskDialog* aou(AdImpTaskDialog* c, AdTaskDialog* owner)
     {
-        for (int index = 0; index < 81; index++)
-        {
-            ((int*)c)[index] = 0;
-        }
+        ClearBlock(c, 324U);
         *(int*)c = (int)owner;
         // +4..+99 is the TASKDIALOGCONFIG: its size, and the Vista callback with this dialog as data.
         *(int*)((nint)c + 4) = 96;

@@ -151,10 +151,7 @@ internal unsafe partial class Module1
         {
             if (memory != null)
             {
-                for (int index = 0; index < 17; index++)
-                {
-                    ((int*)memory)[index] = 0;
-                }
+                ClearBlock(memory, 68U);
                 ToolTipRootInit((dx*)((nint)memory + 24));
                 TimerRootInit((dy*)((nint)memory + 56));
             }

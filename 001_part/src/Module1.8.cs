@@ -58,10 +58,7 @@ internal unsafe partial class Module1
         {
             if (wrapper != null)
             {
-                for (int index = 0; index < 29; index++)
-                {
-                    ((int*)wrapper)[index] = 0;
-                }
+                ClearBlock(wrapper, 116U);
                 bej(beh((fi*)((nint)wrapper + 4)), new WebServicesLoginButton());
                 bem((fj*)((nint)wrapper + 88));
                 bev((fl*)((nint)wrapper + 112));
