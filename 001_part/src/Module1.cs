@@ -886,9 +886,9 @@ unsafe partial class Module1
 
     internal static void ImpSetOffsetTabs(AdApplicationFrameHostImp* self, [MarshalAs(UnmanagedType.U1)] bool bOffset)
     {
+        *(byte*)((nint)self + 28) = (byte)(bOffset ? 1 : 0);
         if (Autodesk.Windows.ComponentManager.Ribbon != null)
         {
-            *(byte*)((nint)self + 28) = (byte)(bOffset ? 1 : 0);
             Autodesk.Windows.ComponentManager.Ribbon.OffsetTabs = bOffset;
         }
     }

@@ -214,16 +214,15 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// A nonzero frame result means the message was not consumed, so the DefWindowProc result is
-    /// passed back. Zero means it was handled and 0 is returned.
+    /// A nonzero frame result means the message was not consumed, so DefWindowProc runs and its
+    /// result is passed back. Zero means it was handled and 0 is returned.
     /// </summary>
     internal static unsafe int DefaultFrameWindowProc(int lAppFrameResult, HWND__* hWnd, uint uMsg, uint wParam, int lParam)
     {
-        int num = Module1.DefWindowProcW(hWnd, uMsg, wParam, lParam);
         int result;
         if (lAppFrameResult != 0)
         {
-            result = num;
+            result = Module1.DefWindowProcW(hWnd, uMsg, wParam, lParam);
         }
         else
         {
@@ -235,8 +234,7 @@ internal partial class Module1
 
     /// <summary>
     /// Without a frame, the message is treated as unhandled (1), so the default result is returned.
-    /// DefWindowProcW runs in every case, even when the frame handled the message, and its result
-    /// is then discarded.
+    /// DefWindowProcW runs only when the frame left the message unhandled.
     /// </summary>
     internal static unsafe int AppFrameWindowProc(AdApplicationFrame* pAppFrame, HWND__* hWnd, uint uMsg, uint wParam, int lParam)
     {
@@ -250,11 +248,10 @@ internal partial class Module1
             num = 1;
         }
 
-        int num2 = Module1.DefWindowProcW(hWnd, uMsg, wParam, lParam);
         int result;
         if (num != 0)
         {
-            result = num2;
+            result = Module1.DefWindowProcW(hWnd, uMsg, wParam, lParam);
         }
         else
         {

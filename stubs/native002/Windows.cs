@@ -1,7 +1,7 @@
 // Stand-in for the Windows user32 calls OdViewDll makes. Not a window manager: one small
 // in-memory table of windows (class name, styles, text, visible and enabled state, the messages
-// sent and posted to each) that the calls read and write. A handle it has not seen, such as a real
-// WinForms handle, gets an entry on first use.
+// sent and posted to each and given to the default procedure) that the calls read and write. A
+// handle it has not seen, such as a real WinForms handle, gets an entry on first use.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +19,7 @@ internal unsafe partial class Module1
         public int ShowCommand;
         public readonly List<uint> Sent = new List<uint>();
         public readonly List<uint> Posted = new List<uint>();
+        public readonly List<uint> Defaulted = new List<uint>();
     }
 
     private static readonly Dictionary<IntPtr, Window> s_windows = new Dictionary<IntPtr, Window>();
@@ -57,10 +58,12 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    /// <summary>The default handling: WM_SETTEXT, WM_GETTEXTLENGTH and WM_CLOSE; 0 for the rest.</summary>
+    /// <summary>The default handling: WM_SETTEXT, WM_GETTEXTLENGTH and WM_CLOSE; 0 for the rest.
+    /// Keeps every message it was given.</summary>
     internal static int DefWindowProcW(HWND__* hWnd, uint Msg, uint wParam, int lParam)
     {
         Window window = WindowOf(hWnd);
+        window.Defaulted.Add(Msg);
         switch (Msg)
         {
         case 0x000C:

@@ -47,18 +47,21 @@ public unsafe class WindowHelperTests
         CWnd* w = stackalloc CWnd[1];
         Make(w, "abc");
         Assert.Equal(expected, Module1.DefaultFrameWindowProc(frameResult, w->m_hWnd, 0x0E, 0, 0));
+        Module1.DefaultFrameWindowProc(frameResult, w->m_hWnd, 0x10, 0, 0);
+        Assert.Equal(frameResult != 0, Module1.WindowOf(w->m_hWnd).Destroyed);
     }
 
     [Theory]
-    [InlineData(false, 0x0E, 3)]
-    [InlineData(true, 0x0E, 3)]
-    [InlineData(true, 0x84, 0)]
-    public void AppFrameWindowProcTreatsNoFrameAsUnhandled(bool frame, uint message, int expected)
+    [InlineData(false, 0x0E, 3, true)]
+    [InlineData(true, 0x0E, 3, true)]
+    [InlineData(true, 0x84, 0, false)]
+    public void AppFrameWindowProcTreatsNoFrameAsUnhandled(bool frame, uint message, int expected, bool defaulted)
     {
         CWnd* w = stackalloc CWnd[1];
         Make(w, "abc");
         int* appFrame = stackalloc int[1];
         Assert.Equal(expected, Module1.AppFrameWindowProc(frame ? (AdApplicationFrame*)appFrame : null, w->m_hWnd, message, 0, 0));
+        Assert.Equal(defaulted, Module1.WindowOf(w->m_hWnd).Defaulted.Contains(message));
     }
 
     [Fact]
