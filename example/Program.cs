@@ -27,7 +27,7 @@ internal static unsafe class Program
     private static int AskToSave()
     {
         AdTaskDialog dialog;
-        Module1.axu(&dialog);
+        Module1.ConstructTaskDialog(&dialog);
         fixed (char* title = "Viewer", save = "Save", discard = "Discard")
         {
             _TASKDIALOG_BUTTON* buttons = stackalloc _TASKDIALOG_BUTTON[2];
@@ -35,11 +35,11 @@ internal static unsafe class Program
             buttons[0].pszButtonText = save;
             buttons[1].nButtonID = 101;
             buttons[1].pszButtonText = discard;
-            Module1.ayo(&dialog, title);
-            Module1.ayv(&dialog, buttons, 2);
+            Module1.SetWindowTitle(&dialog, title);
+            Module1.SetButtons(&dialog, buttons, 2);
         }
-        int pressed = Module1.ayp(&dialog, null);
-        Module1.axv(&dialog);
+        int pressed = Module1.Show(&dialog, null);
+        Module1.DestroyTaskDialog(&dialog);
         return pressed;
     }
 

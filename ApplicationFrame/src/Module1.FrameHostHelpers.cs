@@ -13,7 +13,7 @@ partial class Module1
     /// here. On a false return *bExpanded is left unchanged.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool agp(AdApplicationFrameHostImp* c, bool* bExpanded)
+    internal unsafe static bool ImpIsExpanded(AdApplicationFrameHostImp* c, bool* bExpanded)
     {
         ToolBarControl infoCenterToolBar = ComponentManager.InfoCenterToolBar;
         ToolBarSource toolBarSource = ((infoCenterToolBar != null) ? infoCenterToolBar.Source : null);
@@ -27,64 +27,64 @@ partial class Module1
         return true;
     }
 
-    internal unsafe static void agq(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bVisible)
+    internal unsafe static void ImpSetApplicationButtonVisible(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bVisible)
     {
         ComponentManager.IsApplicationButtonVisible = bVisible;
     }
 
-    internal unsafe static void agr(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
+    internal unsafe static void ImpSetApplicationButtonEnabled(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
         ComponentManager.IsApplicationButtonEnabled = bEnabled;
     }
 
-    internal unsafe static void ags(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
+    internal unsafe static void ImpSetApplicationFrameEnabled(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
         ComponentManager.IsApplicationFrameEnabled = bEnabled;
     }
 
-    internal unsafe static void agt(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
+    internal unsafe static void ImpSetVistaCompositionEnabled(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
         ComponentManager.IsVistaCompositionEnabled = bEnabled;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool agu(AdApplicationFrameHostImp* c)
+    internal unsafe static bool ImpIsQuickAccessToolBarVisible(AdApplicationFrameHostImp* c)
     {
         // The host keeps a handle slot at offset 8 whose target is the QuickAccessToolBarSource.
-        // Reading before ahr has set a target returns null and throws here.
-        return aht((bo*)((nint)c + 8)).IsVisible;
+        // Reading before QuickAccessToolBarRootAssign has set a target returns null and throws here.
+        return QuickAccessToolBarRootDeref((bo*)((nint)c + 8)).IsVisible;
     }
 
-    internal unsafe static void agv(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bVisible)
+    internal unsafe static void ImpSetQuickAccessToolBarVisible(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bVisible)
     {
-        aht((bo*)((nint)c + 8)).IsVisible = bVisible;
+        QuickAccessToolBarRootDeref((bo*)((nint)c + 8)).IsVisible = bVisible;
     }
 
-    internal unsafe static void agw(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bActive)
+    internal unsafe static void ImpSetApplicationActive(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bActive)
     {
         ComponentManager.IsApplicationActive = bActive;
     }
 
-    internal unsafe static void agx(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bActive)
+    internal unsafe static void ImpSetNonClientActive(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bActive)
     {
         ComponentManager.IsNCActive = bActive;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool agy(AdApplicationFrameHostImp* c)
+    internal unsafe static bool ImpProcessHelp(AdApplicationFrameHostImp* c)
     {
         return ComponentManager.ProcessHelp();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool agz(AdApplicationFrameHostImp* c)
+    internal unsafe static bool ImpIsKeyTipTextEntryInProgress(AdApplicationFrameHostImp* c)
     {
         return ComponentManager.Settings.KeyTipManager.IsTextEntryInProgress();
     }
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static bl* aha(bl* c)
+    internal unsafe static bl* DispatcherOperationRootInit(bl* c)
     {
         // Allocates a normal GCHandle with no target and stores it as a 32-bit int in the first
         // field, so the native owner keeps a managed reference without pinning it. ToInt32 throws
@@ -96,9 +96,9 @@ partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void ahb(bl* c)
+    internal unsafe static void DispatcherOperationRootFree(bl* c)
     {
-        // Must be paired with exactly one aha on the same slot. Freeing a zeroed or already freed
+        // Must be paired with exactly one DispatcherOperationRootInit on the same slot. Freeing a zeroed or already freed
         // slot throws. The slot is zeroed afterwards so a stale handle value is not kept.
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -108,7 +108,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static bl* ahc(bl* c, DispatcherOperation value)
+    internal unsafe static bl* DispatcherOperationRootAssign(bl* c, DispatcherOperation value)
     {
         // Replaces the target in place, so the same handle value stays valid in native storage.
         IntPtr intPtr = new IntPtr(*(int*)c);
@@ -118,7 +118,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static DispatcherOperation ahd(bl* c)
+    internal unsafe static DispatcherOperation DispatcherOperationRootGet(bl* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -128,7 +128,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static DispatcherOperation ahe(bl* c)
+    internal unsafe static DispatcherOperation DispatcherOperationRootDeref(bl* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -137,7 +137,7 @@ partial class Module1
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static bm* ahf(bm* c)
+    internal unsafe static bm* TrayControlRootInit(bm* c)
     {
         IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)c = intPtr.ToInt32();
@@ -146,7 +146,7 @@ partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void ahg(bm* c)
+    internal unsafe static void TrayControlRootFree(bm* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -156,7 +156,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static bm* ahh(bm* c, ToolBarTrayControl value)
+    internal unsafe static bm* TrayControlRootAssign(bm* c, ToolBarTrayControl value)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -165,7 +165,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static ToolBarTrayControl ahi(bm* c)
+    internal unsafe static ToolBarTrayControl TrayControlRootGet(bm* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -173,7 +173,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static ToolBarTrayControl ahj(bm* c)
+    internal unsafe static ToolBarTrayControl TrayControlRootDeref(bm* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -182,7 +182,7 @@ partial class Module1
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static bn* ahk(bn* c)
+    internal unsafe static bn* HwndSourceRootInit(bn* c)
     {
         IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)c = intPtr.ToInt32();
@@ -191,7 +191,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void ahl(bn* c)
+    internal unsafe static void HwndSourceRootFree(bn* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -201,7 +201,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static bn* ahm(bn* c, ToolBarHwndSource value)
+    internal unsafe static bn* HwndSourceRootAssign(bn* c, ToolBarHwndSource value)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -210,7 +210,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static ToolBarHwndSource ahn(bn* c)
+    internal unsafe static ToolBarHwndSource HwndSourceRootGet(bn* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -218,7 +218,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static ToolBarHwndSource aho(bn* c)
+    internal unsafe static ToolBarHwndSource HwndSourceRootDeref(bn* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -227,7 +227,7 @@ partial class Module1
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static bo* ahp(bo* c)
+    internal unsafe static bo* QuickAccessToolBarRootInit(bo* c)
     {
         IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)c = intPtr.ToInt32();
@@ -236,7 +236,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void ahq(bo* c)
+    internal unsafe static void QuickAccessToolBarRootFree(bo* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -246,7 +246,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static bo* ahr(bo* c, QuickAccessToolBarSource value)
+    internal unsafe static bo* QuickAccessToolBarRootAssign(bo* c, QuickAccessToolBarSource value)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -255,7 +255,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static QuickAccessToolBarSource ahs(bo* c)
+    internal unsafe static QuickAccessToolBarSource QuickAccessToolBarRootGet(bo* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -263,7 +263,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static QuickAccessToolBarSource aht(bo* c)
+    internal unsafe static QuickAccessToolBarSource QuickAccessToolBarRootDeref(bo* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -272,7 +272,7 @@ partial class Module1
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static bp* ahu(bp* c)
+    internal unsafe static bp* TraySourceRootInit(bp* c)
     {
         IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)c = intPtr.ToInt32();
@@ -281,7 +281,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void ahv(bp* c)
+    internal unsafe static void TraySourceRootFree(bp* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -291,7 +291,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static bp* ahw(bp* c, QuickAccessToolBarTraySource value)
+    internal unsafe static bp* TraySourceRootAssign(bp* c, QuickAccessToolBarTraySource value)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -300,7 +300,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static QuickAccessToolBarTraySource ahx(bp* c)
+    internal unsafe static QuickAccessToolBarTraySource TraySourceRootGet(bp* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -308,7 +308,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static QuickAccessToolBarTraySource ahy(bp* c)
+    internal unsafe static QuickAccessToolBarTraySource TraySourceRootDeref(bp* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -317,7 +317,7 @@ partial class Module1
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static bq* ahz(bq* c)
+    internal unsafe static bq* InfoCenterHandlerRootInit(bq* c)
     {
         IntPtr intPtr = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)c = intPtr.ToInt32();
@@ -326,7 +326,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void aia(bq* c)
+    internal unsafe static void InfoCenterHandlerRootFree(bq* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -336,7 +336,7 @@ partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static bq* aib(bq* c, InfoCenterEventHandler value)
+    internal unsafe static bq* InfoCenterHandlerRootAssign(bq* c, InfoCenterEventHandler value)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -345,7 +345,7 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static InfoCenterEventHandler aic(bq* c)
+    internal unsafe static InfoCenterEventHandler InfoCenterHandlerRootGet(bq* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -353,18 +353,18 @@ partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static InfoCenterEventHandler aid(bq* c)
+    internal unsafe static InfoCenterEventHandler InfoCenterHandlerRootDeref(bq* c)
     {
         IntPtr intPtr = new IntPtr(*(int*)c);
         GCHandle gcHandle = (GCHandle)intPtr;
         return (InfoCenterEventHandler)gcHandle.Target;
     }
 
-    internal unsafe static AdApplicationMenu* aie()
+    internal unsafe static AdApplicationMenu* CreateApplicationMenu()
     {
         // Lazily creates the single menu wrapper, a 4-byte object holding a pointer to an 8-byte
-        // AdApplicationMenuImp. kx is assigned only after both allocations and ain succeed.
-        if (kx == null)
+        // AdApplicationMenuImp. CurrentApplicationMenu is assigned only after both allocations and ConstructApplicationMenuImp succeed.
+        if (CurrentApplicationMenu == null)
         {
             AdApplicationMenu* ptr = (AdApplicationMenu*)@new(4u);
             try
@@ -374,13 +374,13 @@ partial class Module1
                     AdApplicationMenuImp* ptr2 = (AdApplicationMenuImp*)@new(8u);
                     try
                     {
-                        AdApplicationMenuImp* intPtr = ((ptr2 != null) ? ain(ptr2) : null);
+                        AdApplicationMenuImp* intPtr = ((ptr2 != null) ? ConstructApplicationMenuImp(ptr2) : null);
                         *(AdApplicationMenuImp**)ptr = intPtr;
-                        kx = ptr;
+                        CurrentApplicationMenu = ptr;
                     }
                     catch
                     {
-                        // Frees the inner block if ain throws, then rethrows so the outer catch
+                        // Frees the inner block if ConstructApplicationMenuImp throws, then rethrows so the outer catch
                         // frees the wrapper as well.
                         delete(ptr2);
                         throw;
@@ -388,8 +388,8 @@ partial class Module1
                 }
                 else
                 {
-                    // A failed allocation leaves kx null, so the next call tries again.
-                    kx = null;
+                    // A failed allocation leaves CurrentApplicationMenu null, so the next call tries again.
+                    CurrentApplicationMenu = null;
                 }
             }
             catch
@@ -398,91 +398,91 @@ partial class Module1
                 throw;
             }
         }
-        return kx;
+        return CurrentApplicationMenu;
     }
 
-    internal unsafe static void aif()
+    internal unsafe static void DestroyApplicationMenu()
     {
-        AdApplicationMenu* ptr = kx;
-        if (kx != null)
+        AdApplicationMenu* ptr = CurrentApplicationMenu;
+        if (CurrentApplicationMenu != null)
         {
-            // Tears down in the reverse order of aie. kx is reset to null, so a later aie builds a
+            // Tears down in the reverse order of CreateApplicationMenu. CurrentApplicationMenu is reset to null, so a later CreateApplicationMenu builds a
             // new menu.
-            AdApplicationMenuImp* ptr2 = *(AdApplicationMenuImp**)kx;
+            AdApplicationMenuImp* ptr2 = *(AdApplicationMenuImp**)CurrentApplicationMenu;
             if (ptr2 != null)
             {
-                aio(ptr2);
+                DestroyApplicationMenuImp(ptr2);
                 delete(ptr2);
             }
             *(int*)ptr = 0;
             delete(ptr);
         }
-        kx = null;
+        CurrentApplicationMenu = null;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool aig(AdApplicationMenu* c)
+    internal unsafe static bool IsApplicationMenuOpen(AdApplicationMenu* c)
     {
-        return ais(*(AdApplicationMenuImp**)c);
+        return IsApplicationMenuOpen(*(AdApplicationMenuImp**)c);
     }
 
-    internal unsafe static void aih(AdApplicationMenu* c, [MarshalAs(UnmanagedType.U1)] bool bShow)
+    internal unsafe static void ShowApplicationMenu(AdApplicationMenu* c, [MarshalAs(UnmanagedType.U1)] bool bShow)
     {
-        ait(*(AdApplicationMenuImp**)c, bShow);
+        ShowApplicationMenu(*(AdApplicationMenuImp**)c, bShow);
     }
 
-    internal unsafe static void ail(AdApplicationMenu* c, tagPOINT* pos, tagSIZE* size)
+    internal unsafe static void PlaceApplicationMenu(AdApplicationMenu* c, tagPOINT* pos, tagSIZE* size)
     {
-        aiw(*(AdApplicationMenuImp**)c, pos, size);
+        SetMenuPosition(*(AdApplicationMenuImp**)c, pos, size);
     }
 
     /// <summary>
     /// Subscribes to the menu opening and closing events and the key tip popup. Each call adds
     /// another set of handlers, so it runs once per created menu.
     /// </summary>
-    internal unsafe static AdApplicationMenuImp* ain(AdApplicationMenuImp* c)
+    internal unsafe static AdApplicationMenuImp* ConstructApplicationMenuImp(AdApplicationMenuImp* c)
     {
         *(int*)c = 0;
-        ComponentManager.ApplicationMenu.Opening += new EventHandler<EventArgs>(aip);
-        ComponentManager.ApplicationMenu.Closing += new EventHandler<EventArgs>(aiq);
-        ComponentManager.Settings.ApplicationButtonKeyTipPopup.Opened += new EventHandler(air);
+        ComponentManager.ApplicationMenu.Opening += new EventHandler<EventArgs>(OnApplicationMenuOpening);
+        ComponentManager.ApplicationMenu.Closing += new EventHandler<EventArgs>(OnApplicationMenuClosing);
+        ComponentManager.Settings.ApplicationButtonKeyTipPopup.Opened += new EventHandler(OnKeyTipPopupOpened);
         return c;
     }
 
-    internal unsafe static void aio(AdApplicationMenuImp* c)
+    internal unsafe static void DestroyApplicationMenuImp(AdApplicationMenuImp* c)
     {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool ais(AdApplicationMenuImp* c)
+    internal unsafe static bool IsApplicationMenuOpen(AdApplicationMenuImp* c)
     {
         return ComponentManager.ApplicationMenu.IsOpen;
     }
 
-    internal unsafe static void ait(AdApplicationMenuImp* c, [MarshalAs(UnmanagedType.U1)] bool bShow)
+    internal unsafe static void ShowApplicationMenu(AdApplicationMenuImp* c, [MarshalAs(UnmanagedType.U1)] bool bShow)
     {
         ComponentManager.ApplicationMenu.IsOpen = bShow;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool ajc(std.an* c)
+    internal unsafe static bool IsStringEmpty(std.wstring* c)
     {
         // The character count is at offset 16, so zero means the string is empty.
         return *(int*)((nint)c + 16) == 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool ajd()
+    internal static bool GetApplicationMenuOpenFlag()
     {
-        return ou;
+        return ApplicationMenuOpen;
     }
 
-    internal unsafe static std.an* aje(std.an* c, std.an* _Right) { return abq(c, _Right); }
+    internal unsafe static std.wstring* MoveAssignString(std.wstring* c, std.wstring* _Right) { return AssignString(c, _Right); }
     /// <summary>
     /// Counts UTF-16 units up to the terminating zero. 2 / sizeof(char) is 1, so the pointer
     /// advances one char at a time. For "ab" the count is 2, and for an empty string it is 0.
     /// </summary>
-    internal unsafe static std.an* aje(std.an* c, char* _Ptr)
+    internal unsafe static std.wstring* AssignString(std.wstring* c, char* _Ptr)
     {
         char* ptr = _Ptr;
         if (*(short*)_Ptr != 0)
@@ -493,9 +493,9 @@ partial class Module1
             } while (*(short*)ptr != 0);
         }
         uint _Count = (uint)(ptr - _Ptr);
-        return abq(c, _Ptr, _Count);
+        return AssignString(c, _Ptr, _Count);
     }
-    internal unsafe static std.an* ajf(std.an* c, char* _Ptr)
+    internal unsafe static std.wstring* AppendString(std.wstring* c, char* _Ptr)
     {
         char* ptr = _Ptr;
         if (*(short*)_Ptr != 0)
@@ -506,10 +506,10 @@ partial class Module1
             } while (*(short*)ptr != 0);
         }
         uint _Count = (uint)(ptr - _Ptr);
-        return ajf(c, _Ptr, _Count);
+        return AppendString(c, _Ptr, _Count);
     }
 
-    internal unsafe static uint ajh(std.an* c)
+    internal unsafe static uint GetStringLength(std.wstring* c)
     {
         return (uint)(*(int*)((nint)c + 16));
     }
@@ -519,7 +519,7 @@ partial class Module1
     /// offset 0, the length at 16 and the capacity at 20. A capacity of 7 or less means inline
     /// storage. Self-assignment is skipped, because clearing c first would destroy the source.
     /// </summary>
-    internal unsafe static std.an* abq(std.an* c, std.an* _Right)
+    internal unsafe static std.wstring* AssignString(std.wstring* c, std.wstring* _Right)
     {
         if (c != _Right)
         {
@@ -553,19 +553,19 @@ partial class Module1
     }
 
 
-    internal unsafe static std.an* bji(std.an* c, std.an* _Right)
+    internal unsafe static std.wstring* CopyAssignString(std.wstring* c, std.wstring* _Right)
     {
-        return abq(c, _Right, 0u, uint.MaxValue);
+        return AssignString(c, _Right, 0u, uint.MaxValue);
     }
 
-    internal unsafe static std.an* ajj(std.an* c, std.an* _Right)
+    internal unsafe static std.wstring* AddToString(std.wstring* c, std.wstring* _Right)
     {
-        return ajf(c, _Right, 0u, uint.MaxValue);
+        return AppendString(c, _Right, 0u, uint.MaxValue);
     }
 
-    internal unsafe static std.an* ajf(std.an* c, std.an* _Right)
+    internal unsafe static std.wstring* AppendString(std.wstring* c, std.wstring* _Right)
     {
-        return ajf(c, _Right, 0u, uint.MaxValue);
+        return AppendString(c, _Right, 0u, uint.MaxValue);
     }
 
     internal unsafe static int DrawText(HDC__* hdc, char* lpchText, int cchText, tagRECT* lprc, uint format)
@@ -577,16 +577,16 @@ partial class Module1
     /// The target must be set to a valid empty state before the ranged assign reads its capacity.
     /// Position 0 with uint.MaxValue copies the whole of _Right.
     /// </summary>
-    internal unsafe static std.an* abw(std.an* c, std.an* _Right)
+    internal unsafe static std.wstring* ConstructString(std.wstring* c, std.wstring* _Right)
     {
         *(int*)((nint)c + 20) = 7;
         *(int*)((nint)c + 16) = 0;
         *(short*)c = 0;
-        abq(c, _Right, 0u, uint.MaxValue);
+        AssignString(c, _Right, 0u, uint.MaxValue);
 
         return c;
     }
-    internal unsafe static std.an* abw(std.an* c)
+    internal unsafe static std.wstring* ConstructString(std.wstring* c)
     {
         *(int*)((nint)c + 20) = 7;
         *(int*)((nint)c + 16) = 0;
@@ -609,7 +609,7 @@ partial class Module1
     /// <summary>
     /// A Point is laid out as x at offset 0 and y at offset 4.
     /// </summary>
-    internal unsafe static Gdiplus.Point* ajn(Gdiplus.Point* p, int x, int y)
+    internal unsafe static Gdiplus.Point* ConstructPoint(Gdiplus.Point* p, int x, int y)
     {
         *(int*)p = x;
         *(int*)((nint)p + 4) = y;
@@ -621,7 +621,7 @@ partial class Module1
     /// handle is zeroed first so a failed create leaves it null. The color is passed as its 32-bit
     /// ARGB value.
     /// </summary>
-    internal unsafe static Gdiplus.Pen* ajs(Gdiplus.Pen* p, Gdiplus.Color* color, float width)
+    internal unsafe static Gdiplus.Pen* ConstructPen(Gdiplus.Pen* p, Gdiplus.Color* color, float width)
     {
         *(int*)p = 0;
         uint uintColor = (uint)(*(int*)color);
@@ -629,24 +629,24 @@ partial class Module1
         return p;
     }
 
-    internal unsafe static void ajt(Gdiplus.Pen* p)
+    internal unsafe static void DeletePen(Gdiplus.Pen* p)
     {
         GdipDeletePen(*(Gdiplus.GpPen**)p);
     }
 
-    internal unsafe static Gdiplus.GraphicsPath* aju(Gdiplus.GraphicsPath* p, Gdiplus.FillMode fillMode)
+    internal unsafe static Gdiplus.GraphicsPath* ConstructPath(Gdiplus.GraphicsPath* p, Gdiplus.FillMode fillMode)
     {
         *(int*)p = 0;
         *(int*)((nint)p + 4) = (int)GdipCreatePath(fillMode, (Gdiplus.GpPath**)p);
         return p;
     }
 
-    internal unsafe static void ajv(Gdiplus.GraphicsPath* p)
+    internal unsafe static void DeletePath(Gdiplus.GraphicsPath* p)
     {
         GdipDeletePath(*(Gdiplus.GpPath**)p);
     }
 
-    internal unsafe static Gdiplus.Status ajw(Gdiplus.GraphicsPath* p)
+    internal unsafe static Gdiplus.Status ResetPath(Gdiplus.GraphicsPath* p)
     {
         // Only failures are written to the status field, so an earlier error stays recorded after
         // later calls succeed.
@@ -659,7 +659,7 @@ partial class Module1
         return Gdiplus.Status.Ok;
     }
 
-    internal unsafe static Gdiplus.Status ajx(Gdiplus.GraphicsPath* p, Gdiplus.Point* pt1, Gdiplus.Point* pt2)
+    internal unsafe static Gdiplus.Status AddPathLine(Gdiplus.GraphicsPath* p, Gdiplus.Point* pt1, Gdiplus.Point* pt2)
     {
         int v2 = *(int*)((nint)pt2 + 4);
         int v3 = *(int*)pt2;
@@ -674,7 +674,7 @@ partial class Module1
         return Gdiplus.Status.Ok;
     }
 
-    internal unsafe static Gdiplus.Status ajy(Gdiplus.GraphicsPath* p, Gdiplus.Rect* rect)
+    internal unsafe static Gdiplus.Status AddPathRectangle(Gdiplus.GraphicsPath* p, Gdiplus.Rect* rect)
     {
         Gdiplus.Status v2 = GdipAddPathRectangleI(*(Gdiplus.GpPath**)p, *(int*)rect, *(int*)((nint)rect + 4), *(int*)((nint)rect + 8), *(int*)((nint)rect + 12));
         if (v2 != Gdiplus.Status.Ok)
@@ -685,7 +685,7 @@ partial class Module1
         return Gdiplus.Status.Ok;
     }
 
-    internal unsafe static Gdiplus.Status ajz(Gdiplus.Graphics* p, Gdiplus.Pen* pen, int x1, int y1, int x2, int y2)
+    internal unsafe static Gdiplus.Status DrawLine(Gdiplus.Graphics* p, Gdiplus.Pen* pen, int x1, int y1, int x2, int y2)
     {
         Gdiplus.Status v2 = GdipDrawLineI(*(Gdiplus.GpGraphics**)p, *(Gdiplus.GpPen**)pen, x1, y1, x2, y2);
         if (v2 != Gdiplus.Status.Ok)
@@ -696,7 +696,7 @@ partial class Module1
         return Gdiplus.Status.Ok;
     }
 
-    internal unsafe static Gdiplus.Status aka(Gdiplus.Graphics* p, Gdiplus.Pen* pen, Gdiplus.GraphicsPath* path)
+    internal unsafe static Gdiplus.Status DrawPath(Gdiplus.Graphics* p, Gdiplus.Pen* pen, Gdiplus.GraphicsPath* path)
     {
         Gdiplus.GpPen* v6 = (pen != null) ? *(Gdiplus.GpPen**)pen : null;   // Pointer to pen object if not null
         Gdiplus.GpPath* v5 = (path != null) ? *(Gdiplus.GpPath**)path : null; // Pointer to path object if not null
@@ -709,7 +709,7 @@ partial class Module1
         return Gdiplus.Status.Ok;
     }
 
-    internal unsafe static Gdiplus.Status akb(Gdiplus.Graphics* p, Gdiplus.Brush* brush, Gdiplus.GraphicsPath* path)
+    internal unsafe static Gdiplus.Status FillPath(Gdiplus.Graphics* p, Gdiplus.Brush* brush, Gdiplus.GraphicsPath* path)
     {
         // The native brush is read from offset 4 of the brush wrapper. The pen, path and graphics
         // wrappers keep theirs at offset 0.
@@ -722,33 +722,33 @@ partial class Module1
         return Gdiplus.Status.Ok;
     }
 
-    internal unsafe static void akc(AdImpApplicationFrame* c, HWND__* hwnd)
+    internal unsafe static void SetFrameWindow(AdImpApplicationFrame* c, HWND__* hwnd)
     {
         *(int*)((uint)c + 8) = (int)hwnd;
     }
 
-    internal unsafe static void akf(AdInfoCenterHost* c, int maxWidth)
+    internal unsafe static void SetInfoCenterMaxWidth(AdInfoCenterHost* c, int maxWidth)
     {
         *(int*)((uint)c + 56) = maxWidth;
     }
 
-    internal unsafe static void akg(WebServicesWrapper* c, IWebServicesLoader* loader)
+    internal unsafe static void SetWebServicesLoader(WebServicesWrapper* c, IWebServicesLoader* loader)
     {
         *(IWebServicesLoader**)((nint)c + 84) = loader;
     }
 
-    internal unsafe static IWebServicesLoader* akh(WebServicesWrapper* c)
+    internal unsafe static IWebServicesLoader* GetWebServicesLoader(WebServicesWrapper* c)
     {
         return *(IWebServicesLoader**)((nint)c + 84);
     }
 
-    internal unsafe static std.ck* akq(std.cj* c, std.ck* e)
+    internal unsafe static std.IntListIterator* GetListEnd(std.IntList* c, std.IntListIterator* e)
     {
         *(int*)e = *(int*)c;
         return e;
     }
 
-    internal unsafe static std.i* akr(std.i* c)
+    internal unsafe static std.VisualElementVector* ConstructVector(std.VisualElementVector* c)
     {
         *(int*)c = 0;
         *(int*)((nint)c + 4) = 0;
@@ -760,7 +760,7 @@ partial class Module1
     /// Appends to a vector of 4-byte pointers laid out as begin at 0, end at 4 and capacity end at
     /// 8. The first branch is taken when _Val lies outside [begin, end).
     /// </summary>
-    internal unsafe static void aks(std.i* c, AdVisualElementBase** _Val)
+    internal unsafe static void VectorPushBack(std.VisualElementVector* c, AdVisualElementBase** _Val)
     {
         uint v1 = (uint)(*(int*)((nint)c + 4));
         if ((uint)_Val >= v1 || (uint)(*(int*)c) > (uint)_Val)
@@ -768,7 +768,7 @@ partial class Module1
             // The vector is grown by one only when end has reached the capacity end.
             if (v1 == (uint)*(int*)((nint)c + 8))
             {
-                amc(c, 1u);
+                VectorReserve(c, 1u);
             }
             AdVisualElementBase** v7 = *(AdVisualElementBase***)((nint)c + 4);
             AdVisualElementBase** v8 = v7;
@@ -789,12 +789,12 @@ partial class Module1
         else
         {
             // _Val points into this vector, and growing it may move the storage. The byte offset
-            // is therefore turned into an index before amc runs. For example, 12 bytes past begin
+            // is therefore turned into an index before VectorReserve runs. For example, 12 bytes past begin
             // gives index 3, and the value is then read again from the possibly moved buffer.
             int v2 = (int)((nint)_Val - *(int*)c >> 2);
             if (v1 == (uint)*(int*)((nint)c + 8))
             {
-                amc(c, 1u);
+                VectorReserve(c, 1u);
             }
             AdVisualElementBase** tt = *(AdVisualElementBase***)((nint)c + 4);
             AdVisualElementBase** v5 = tt;
@@ -814,13 +814,13 @@ partial class Module1
         }
     }
 
-    internal unsafe static void akt(std.i* c)
+    internal unsafe static void TidyVector(std.VisualElementVector* c)
     {
         // Destroys the stored elements and frees the buffer only if one exists. All three pointers
         // are then zeroed so the vector reads as empty.
         if (*(int*)c != 0)
         {
-            bij((std._Container_base0*)c);
+            OrphanAll((std._Container_base0*)c);
             delete(*(void**)c);
         }
         *(int*)c = 0;
@@ -828,31 +828,31 @@ partial class Module1
         *(int*)((nint)c + 8) = 0;
     }
 
-    internal unsafe static std.cl* aku(std.i* c, std.cl* e)
+    internal unsafe static std.VisualElementVectorIterator* GetVectorBegin(std.VisualElementVector* c, std.VisualElementVectorIterator* e)
     {
         *(int*)e = *(int*)c;
         return e;
     }
 
-    internal unsafe static std.cl* akv(std.i* c, std.cl* e)
+    internal unsafe static std.VisualElementVectorIterator* GetVectorEnd(std.VisualElementVector* c, std.VisualElementVectorIterator* e)
     {
         *(int*)e = *(int*)((nint)c + 4);
         return e;
     }
 
-    internal unsafe static uint akw(std.i* c)
+    internal unsafe static uint GetVectorSize(std.VisualElementVector* c)
     {
         // The element count is the byte distance divided by 4. A span of 40 bytes holds 10
         // elements.
         return (uint)(*(int*)((nint)c + 4) - *(int*)c >> 2);
     }
 
-    internal unsafe static AdVisualElementBase** akx(std.i* c, uint _Pos)
+    internal unsafe static AdVisualElementBase** GetVectorElement(std.VisualElementVector* c, uint _Pos)
     {
         return *(AdVisualElementBase***)c + _Pos;
     }
 
-    internal unsafe static uint alb(std.j* c)
+    internal unsafe static uint GetListSize(std.ReactorList* c)
     {
         return (uint)(*(int*)((nint)c + 4));
     }
@@ -862,7 +862,7 @@ partial class Module1
     /// sentinel head. Each node has next at 0, prev at 4 and its value at 8, and the list keeps its
     /// count at offset 4.
     /// </summary>
-    internal unsafe static void ald(std.j* c, AdApplicationFrameReactor** _Val_arg)
+    internal unsafe static void RemoveFromList(std.ReactorList* c, AdApplicationFrameReactor** _Val_arg)
     {
         // The value is copied before the loop, because _Val_arg may point into a node that gets
         // deleted.
@@ -895,43 +895,43 @@ partial class Module1
         }
     }
 
-    internal unsafe static std.cl* ale(std.cl* v)
+    internal unsafe static std.VisualElementVectorIterator* ConstructIterator(std.VisualElementVectorIterator* v)
     {
         *(int*)v = 0;
         return v;
     }
 
-    internal unsafe static AdVisualElementBase** alf(std.cl* c)
+    internal unsafe static AdVisualElementBase** DereferenceIterator(std.VisualElementVectorIterator* c)
     {
         return *(AdVisualElementBase***)c;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool alh(std.cg* c, std.cg* _Right)
+    internal unsafe static bool IteratorNotEqual(std.cg* c, std.cg* _Right)
     {
         // Iterators compare by node pointer alone.
         return *(int*)c != *(int*)_Right;
     }
 
-    internal unsafe static std.cn* alm(std.cm* c, std.cn* e)
+    internal unsafe static std.cn* GetListEnd(std.cm* c, std.cn* e)
     {
         *(int*)e = *(int*)c;
         return e;
     }
 
-    internal unsafe static uint aln(std.cm* c)
+    internal unsafe static uint GetListSize(std.cm* c)
     {
         return (uint)(*(int*)((nint)c + 4));
     }
 
-    internal unsafe static int* alo(std.ck* c)
+    internal unsafe static int* DereferenceIterator(std.IntListIterator* c)
     {
         // Gives the value slot at offset 8 of the node the iterator points to.
         return (int*)(*(byte**)c + 8);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool alr(std.cf* c, std.cf* _Right)
+    internal unsafe static bool IteratorNotEqual(std.cf* c, std.cf* _Right)
     {
         return *(int*)c != *(int*)_Right;
     }

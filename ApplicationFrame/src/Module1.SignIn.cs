@@ -7,14 +7,14 @@ using Autodesk.WebServicesUI;
 
 internal unsafe partial class Module1
 {
-    /// <summary>How long the reminder waits once scheduled (bec).</summary>
+    /// <summary>How long the reminder waits once scheduled (ScheduleReminder).</summary>
     static readonly TimeSpan LoginReminderDelay = TimeSpan.FromMinutes(30);
 
     static readonly string[] balloonMessageIds = { "SignedInBalloon", "SignedOutBalloon" };
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static fl* bex(fl* c, DispatcherTimer t)
+    internal static fl* ReminderTimerRootAssign(fl* c, DispatcherTimer t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -23,7 +23,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static DispatcherTimer bey(fl* c)
+    internal static DispatcherTimer ReminderTimerRootGet(fl* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -31,23 +31,23 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static DispatcherTimer bez(fl* c)
+    internal static DispatcherTimer ReminderTimerRootDeref(fl* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (DispatcherTimer)gCHandle.Target;
     }
 
-    internal static IWebServicesRuntime* bip() => SignInService.Current;
+    internal static IWebServicesRuntime* GetWebServicesRuntime() => SignInService.Current;
 
     static SignInService SignInServiceOrNull()
     {
-        IWebServicesRuntime* runtime = bip();
+        IWebServicesRuntime* runtime = GetWebServicesRuntime();
         return runtime == null ? null : SignInService.From(runtime);
     }
 
     /// <summary>
-    /// Creates the process-wide sign-in wrapper (yg) with its login button, follows the sign-in
+    /// Creates the process-wide sign-in wrapper (CurrentWebServicesWrapper) with its login button, follows the sign-in
     /// runtime and its balloons, starts watching and schedules the reminder.
     /// </summary>
     internal static WebServicesWrapper* CreateWebServicesWrapper()
@@ -59,9 +59,9 @@ internal unsafe partial class Module1
             if (wrapper != null)
             {
                 ClearBlock(wrapper, 116U);
-                bej(beh((fi*)((nint)wrapper + 4)), new WebServicesLoginButton());
-                bem((fj*)((nint)wrapper + 88));
-                bev((fl*)((nint)wrapper + 112));
+                LoginButtonRootAssign(LoginButtonRootInit((fi*)((nint)wrapper + 4)), new WebServicesLoginButton());
+                WatcherRootInit((fj*)((nint)wrapper + 88));
+                ReminderTimerRootInit((fl*)((nint)wrapper + 112));
             }
             constructed = true;
         }
@@ -75,11 +75,11 @@ internal unsafe partial class Module1
         }
         if (wrapper != null)
         {
-            yg = wrapper;
-            SignInService.RuntimeChanged += bdl;
-            SignInService.BalloonClosed += bdo;
-            bdp(wrapper);
-            bea(wrapper);
+            CurrentWebServicesWrapper = wrapper;
+            SignInService.RuntimeChanged += OnRuntimeChanged;
+            SignInService.BalloonClosed += OnBalloonClosed;
+            StartWatcher(wrapper);
+            StartReminderTimer(wrapper);
         }
         return wrapper;
     }
@@ -87,37 +87,37 @@ internal unsafe partial class Module1
     /// <summary>Undoes CreateWebServicesWrapper in reverse and frees the wrapper.</summary>
     internal static void DestroyWebServicesWrapper(WebServicesWrapper* c)
     {
-        beb(c);
-        bin(c);
-        bdm(c);
-        SignInService.BalloonClosed -= bdo;
-        SignInService.RuntimeChanged -= bdl;
-        bew((fl*)((nint)c + 112));
-        ben((fj*)((nint)c + 88));
-        bei((fi*)((nint)c + 4));
-        yg = null;
+        StopReminderTimer(c);
+        StopWatcher(c);
+        ReleaseWatcher(c);
+        SignInService.BalloonClosed -= OnBalloonClosed;
+        SignInService.RuntimeChanged -= OnRuntimeChanged;
+        ReminderTimerRootFree((fl*)((nint)c + 112));
+        WatcherRootFree((fj*)((nint)c + 88));
+        LoginButtonRootFree((fi*)((nint)c + 4));
+        CurrentWebServicesWrapper = null;
         delete(c);
     }
 
-    /// <summary>Ends the pending look of the login button (the animation bdf starts).</summary>
-    internal static void bcy(WebServicesWrapper* c)
+    /// <summary>Ends the pending look of the login button (the animation ShowSignInPending starts).</summary>
+    internal static void ClearSignInPending(WebServicesWrapper* c)
     {
         fi* pButton = (fi*)((nint)(nuint)c + 4);
-        if (bek(pButton) is not null)
+        if (LoginButtonRootGet(pButton) is not null)
         {
-            bel(pButton).PlayAnimation(WebServicesAnimationType.None);
+            LoginButtonRootDeref(pButton).PlayAnimation(WebServicesAnimationType.None);
         }
     }
 
-    internal static void bcz(WebServicesWrapper* c)
+    internal static void RefreshLoginButton(WebServicesWrapper* c)
     {
         fi* pButton = (fi*)((nint)(nuint)c + 4);
-        if (bek(pButton) is not null)
+        if (LoginButtonRootGet(pButton) is not null)
         {
             SignInService service = SignInServiceOrNull();
             bool signedIn = service != null && service.IsSignedIn;
-            bel(pButton).IsSignedIn = signedIn;
-            bel(pButton).UserName = signedIn ? service.UserName : null;
+            LoginButtonRootDeref(pButton).IsSignedIn = signedIn;
+            LoginButtonRootDeref(pButton).UserName = signedIn ? service.UserName : null;
         }
     }
 
@@ -125,7 +125,7 @@ internal unsafe partial class Module1
     /// Shows the balloon of the given type through the sign-in service; nothing without one. A
     /// shown reminder makes the next one wait a full delay again.
     /// </summary>
-    internal static void bdc(WebServicesWrapper* c, WebServicesWrapper.BalloonType type, int nOption)
+    internal static void ShowBalloon(WebServicesWrapper* c, WebServicesWrapper.BalloonType type, int nOption)
     {
         SignInService service = SignInServiceOrNull();
         if (service != null)
@@ -139,43 +139,43 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Drops the wrapper's hold on the service: its watcher.</summary>
-    internal static void bdm(WebServicesWrapper* c)
+    internal static void ReleaseWatcher(WebServicesWrapper* c)
     {
         fj* pWatcher = (fj*)((nint)(nuint)c + 88);
-        if (bep(pWatcher) is not null)
+        if (WatcherRootGet(pWatcher) is not null)
         {
-            beo(pWatcher, null);
+            WatcherRootAssign(pWatcher, null);
         }
     }
 
     /// <summary>Drops the service's sign-in and sign-out events.</summary>
-    internal static void bin(WebServicesWrapper* c)
+    internal static void StopWatcher(WebServicesWrapper* c)
     {
-        beq((fj*)((nint)(nuint)c + 88))?.StopWatching();
+        WatcherRootDeref((fj*)((nint)(nuint)c + 88))?.StopWatching();
     }
 
-    internal static void bdr(WebServicesWrapper* c)
+    internal static void DismissReminder(WebServicesWrapper* c)
     {
         *(sbyte*)((nint)(nuint)c + 108) = 1;
-        beb(c);
+        StopReminderTimer(c);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool bdt(WebServicesWrapper* c)
+    internal static bool CanShowReminder(WebServicesWrapper* c)
     {
         SignInService service = SignInServiceOrNull();
         return *(sbyte*)((nint)(nuint)c + 108) == 0 && (service == null || !service.IsSignedIn);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool bdu(WebServicesWrapper* c)
+    internal static bool IsReminderDue(WebServicesWrapper* c)
     {
         long due = *(long*)((nint)(nuint)c + 96);
         return due != 0 && DateTime.UtcNow.Ticks >= due;
     }
 
     /// <summary>Schedules the reminder if it is not yet, and sets the timer to wait until it is due.</summary>
-    internal static void bec(WebServicesWrapper* c)
+    internal static void ScheduleReminder(WebServicesWrapper* c)
     {
         long now = DateTime.UtcNow.Ticks;
         long* due = (long*)((nint)(nuint)c + 96);
@@ -184,14 +184,14 @@ internal unsafe partial class Module1
             *due = now + LoginReminderDelay.Ticks;
         }
         fl* pTimer = (fl*)((nint)(nuint)c + 112);
-        if (bey(pTimer) is not null)
+        if (ReminderTimerRootGet(pTimer) is not null)
         {
-            bez(pTimer).Interval = new TimeSpan(Math.Max(0L, *due - now));
+            ReminderTimerRootDeref(pTimer).Interval = new TimeSpan(Math.Max(0L, *due - now));
         }
     }
 }
 
-/// <summary>Follows the sign-in service for a wrapper: bdd on sign-in, bde on sign-out.</summary>
+/// <summary>Follows the sign-in service for a wrapper: NotifySignedIn on sign-in, NotifySignedOut on sign-out.</summary>
 internal sealed unsafe class Watcher
 {
     readonly WebServicesWrapper* wrapper;
@@ -204,7 +204,7 @@ internal sealed unsafe class Watcher
 
     internal void StartWatching()
     {
-        IWebServicesRuntime* runtime = Module1.bip();
+        IWebServicesRuntime* runtime = Module1.GetWebServicesRuntime();
         if (runtime != null && service == null)
         {
             service = SignInService.From(runtime);
@@ -223,7 +223,7 @@ internal sealed unsafe class Watcher
         }
     }
 
-    void OnSignedIn(object sender, EventArgs e) => Module1.bdd(wrapper);
+    void OnSignedIn(object sender, EventArgs e) => Module1.NotifySignedIn(wrapper);
 
-    void OnSignedOut(object sender, EventArgs e) => Module1.bde(wrapper);
+    void OnSignedOut(object sender, EventArgs e) => Module1.NotifySignedOut(wrapper);
 }

@@ -44,17 +44,17 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Builds the native dictionary wrapper once, caches it in qo and hands it the managed settings
+    /// Builds the native dictionary wrapper once, caches it in CurrentSettingsDictionary and hands it the managed settings
     /// dictionary. Later calls return the cached pointer.
     /// </summary>
     internal static unsafe AdHideableDialogSettingsDictionary* GetHideableDialogSettingsDictionary() {
-        if (qo == null) {
+        if (CurrentSettingsDictionary == null) {
             AdHideableDialogSettingsDictionary* dictionary = null;
             AdHideableDialogSettingsDictionary* memory = (AdHideableDialogSettingsDictionary*)@new(4u);
             bool constructed = false;
             try {
                 if (memory != null) {
-                    dictionary = aze(memory);
+                    dictionary = ConstructSettingsDictionary(memory);
                 }
                 constructed = true;
             } finally {
@@ -64,14 +64,14 @@ internal partial class Module1 {
                     delete((void*)memory);
                 }
             }
-            qo = dictionary;
+            CurrentSettingsDictionary = dictionary;
             // The first int of the new object is passed to SettingsDictionaryRootAssign together
             // with the managed dictionary.
             int handle = *(int*)dictionary;
             Autodesk.Internal.Windows.HideableDialogSettingsDictionary settings = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary;
             SettingsDictionaryRootAssign((dn*)handle, settings);
         }
-        return qo;
+        return CurrentSettingsDictionary;
     }
 
     internal static unsafe int SetDefaultWindowTitle(char* pszTitle) {
@@ -100,10 +100,10 @@ internal partial class Module1 {
         for (uint index = 0u; index < nButtons; index++) {
             char* text = *(char**)((nint)pButtons + (nint)(index * 8u) + 4);
             if (text != null) {
-                bid((void*)text);
+                free((void*)text);
             }
         }
-        bid((void*)pButtons);
+        free((void*)pButtons);
         return 1;
     }
 
@@ -307,7 +307,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe int Show(AdImpTaskDialog* dialog, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult) {
-        return aqo(dialog, hParent, bVerificationFlagChecked, nRadioButtonResult);
+        return ShowManagedTaskDialog(dialog, hParent, bVerificationFlagChecked, nRadioButtonResult);
     }
 
     /// <summary>
@@ -336,7 +336,7 @@ internal partial class Module1 {
         } else {
             size = uint.MaxValue;
         }
-        char* copy = (char*)bil(size);
+        char* copy = (char*)malloc(size);
         wcsncpy_s(copy, length + 1u, pszVal, length);
         copy[length] = '\0';
         *pszClone = copy;
@@ -352,13 +352,13 @@ internal partial class Module1 {
         int size;
         // At 8 bytes per entry, any count above 536870911 would overflow. For example, 2 existing
         // buttons give 3 entries and 24 bytes. A size of -1 becomes uint.MaxValue when passed to
-        // bil.
+        // malloc.
         if ((uint)(numBtnsInTargetArray + 1) <= 536870911u) {
             size = numBtnsInTargetArray + 1 << 3;
         } else {
             size = -1;
         }
-        _TASKDIALOG_BUTTON* newButtons = (_TASKDIALOG_BUTTON*)bil((uint)size);
+        _TASKDIALOG_BUTTON* newButtons = (_TASKDIALOG_BUTTON*)malloc((uint)size);
         int index = 0;
         for (; index < numBtnsInTargetArray; index++) {
             *(int*)((nint)newButtons + index * 8) = *(int*)((nint)oldButtons + index * 8);
@@ -395,7 +395,7 @@ internal partial class Module1 {
         } else {
             size = -1;
         }
-        _TASKDIALOG_BUTTON* buttons = (_TASKDIALOG_BUTTON*)bil((uint)size);
+        _TASKDIALOG_BUTTON* buttons = (_TASKDIALOG_BUTTON*)malloc((uint)size);
         for (int index = 0; index < nButtons; index++) {
             *(int*)((nint)buttons + index * 8) = *(int*)((nint)pSrcButtons + index * 8);
             char** text = (char**)((nint)buttons + index * 8 + 4);

@@ -5,25 +5,25 @@ using Autodesk.Windows;
 
 internal unsafe partial class Module1
 {
-    internal static AdApplicationFrameHost* ku;
-    internal static AdApplicationMenu* kx;
-    internal static AdHideableDialogSettingsDictionary* qo;
+    internal static AdApplicationFrameHost* CurrentFrameHost;
+    internal static AdApplicationMenu* CurrentApplicationMenu;
+    internal static AdHideableDialogSettingsDictionary* CurrentSettingsDictionary;
     /// <summary>Default hover delay of the tooltips.</summary>
-    internal static uint re;
+    internal static uint DefaultHoverDelay;
     /// <summary>Module-wide tooltips flag.</summary>
-    internal static int rf;
+    internal static int ToolTipsFlag;
     /// <summary>The process-wide web services wrapper.</summary>
-    internal static WebServicesWrapper* yg;
+    internal static WebServicesWrapper* CurrentWebServicesWrapper;
     /// <summary>The application menu is open.</summary>
-    internal static bool ou;
+    internal static bool ApplicationMenuOpen;
     /// <summary>Message id of the sign-in reminder balloon.</summary>
     internal static char* kLoginReminderBalloon = (char*)Marshal.StringToHGlobalUni("LoginReminderBalloon");
 
     /// <summary>
-    /// The six std::wstring slots of the task dialog: the three further texts (apc, apd, ape) at
+    /// The six std::wstring slots of the task dialog: the three further texts (SetExtraText1, SetExtraText2, SetExtraText3) at
     /// +108, +136 and +164, the XAML file and dictionary key at +196 and +224, and a spare at +252.
     /// </summary>
-    static std.an* TaskDialogText(AdImpTaskDialog* c, int slot) => (std.an*)((nint)c + (slot < 3 ? 108 + slot * 28 : 196 + (slot - 3) * 28));
+    static std.wstring* TaskDialogText(AdImpTaskDialog* c, int slot) => (std.wstring*)((nint)c + (slot < 3 ? 108 + slot * 28 : 196 + (slot - 3) * 28));
 
     static int SetTaskDialogText(AdImpTaskDialog* c, int slot, char* pszVal)
     {
@@ -33,7 +33,7 @@ internal unsafe partial class Module1
         }
         else
         {
-            aje(TaskDialogText(c, slot), pszVal);
+            AssignString(TaskDialogText(c, slot), pszVal);
         }
         return 1;
     }
@@ -49,7 +49,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static AdImpTaskDialog* aou(AdImpTaskDialog* c, AdTaskDialog* owner)
+    internal static AdImpTaskDialog* ConstructTaskDialog(AdImpTaskDialog* c, AdTaskDialog* owner)
     {
         ClearBlock(c, 324U);
         *(int*)c = (int)owner;
@@ -59,12 +59,12 @@ internal unsafe partial class Module1
         *(int*)((nint)c + 92) = (int)c;
         for (int slot = 0; slot < 6; slot++)
         {
-            abw(TaskDialogText(c, slot));
+            ConstructString(TaskDialogText(c, slot));
         }
         return c;
     }
 
-    internal static void aov(AdImpTaskDialog* c)
+    internal static void DestroyTaskDialog(AdImpTaskDialog* c)
     {
         // Title, main instruction, content, verification, expanded information, expanded and
         // collapsed control texts and footer are clones; the icons are kept as given.
@@ -85,25 +85,25 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static int apc(AdImpTaskDialog* c, char* pszVal) => SetTaskDialogText(c, 0, pszVal);
+    internal static int SetExtraText1(AdImpTaskDialog* c, char* pszVal) => SetTaskDialogText(c, 0, pszVal);
 
-    internal static int apd(AdImpTaskDialog* c, char* pszVal) => SetTaskDialogText(c, 1, pszVal);
+    internal static int SetExtraText2(AdImpTaskDialog* c, char* pszVal) => SetTaskDialogText(c, 1, pszVal);
 
-    internal static int ape(AdImpTaskDialog* c, char* pszVal) => SetTaskDialogText(c, 2, pszVal);
+    internal static int SetExtraText3(AdImpTaskDialog* c, char* pszVal) => SetTaskDialogText(c, 2, pszVal);
 
-    internal static char* aqt(AdImpTaskDialog* c) => beg(TaskDialogText(c, 0), 0U);
+    internal static char* GetExtraText1(AdImpTaskDialog* c) => StringCharAt(TaskDialogText(c, 0), 0U);
 
     /// <summary>
     /// Keeps the XAML file and the dictionary key for Show. The key/value pairs are not kept.
     /// </summary>
-    internal static int aoy(AdImpTaskDialog* c, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues)
+    internal static int SetXamlFile(AdImpTaskDialog* c, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues)
     {
         SetTaskDialogText(c, 3, pszXamlFile);
         SetTaskDialogText(c, 4, pszDictKey);
         return 1;
     }
 
-    internal static int aqn(AdImpTaskDialog* c, HWND__* hParent) => Show(c, hParent, null, null);
+    internal static int Show(AdImpTaskDialog* c, HWND__* hParent) => Show(c, hParent, null, null);
 
     /// <summary>
     /// A pseudo icon id (GetIcon) becomes the matching TaskDialogIcon; with the HICON flag the value
@@ -132,7 +132,7 @@ internal unsafe partial class Module1
         return TaskDialogIcon.None;
     }
 
-    internal static int aqo(AdImpTaskDialog* c, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult)
+    internal static int ShowManagedTaskDialog(AdImpTaskDialog* c, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult)
     {
         int flags = GetFlags(c);
         TaskDialog dialog = new TaskDialog();
@@ -144,10 +144,10 @@ internal unsafe partial class Module1
         dialog.VerificationText = TaskDialogString(GetVerificationText(c));
         dialog.ExpandedControlText = TaskDialogString(*(char**)((nint)c + 72));
         dialog.CollapsedControlText = TaskDialogString(*(char**)((nint)c + 76));
-        if (!ajc(TaskDialogText(c, 3)))
+        if (!IsStringEmpty(TaskDialogText(c, 3)))
         {
-            dialog.XamlFile = new string(beg(TaskDialogText(c, 3), 0U));
-            dialog.XamlDictionaryKey = new string(beg(TaskDialogText(c, 4), 0U));
+            dialog.XamlFile = new string(StringCharAt(TaskDialogText(c, 3), 0U));
+            dialog.XamlDictionaryKey = new string(StringCharAt(TaskDialogText(c, 4), 0U));
         }
         // TDF_USE_HICON_MAIN (2) and TDF_USE_HICON_FOOTER (4) say the icon fields hold handles.
         dialog.MainIcon = TaskDialogIconOf(c, GetMainIcon(c), (flags & 2) != 0, out dialog.CustomMainIcon);
@@ -188,7 +188,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The user's callback data (+104, aym) is the AdActiveTaskDialog that follows the dialog while
+    /// The user's callback data (+104, SetCallbackData) is the AdActiveTaskDialog that follows the dialog while
     /// it is up. Null when none was given.
     /// </summary>
     static AdImpActiveTaskDialog* ActiveTaskDialogOf(AdImpTaskDialog* c)
@@ -198,7 +198,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool aqk(AdImpTaskDialog* c, ActiveTaskDialog dlg, TaskDialogCallbackArgs args)
+    internal static bool OnDialogNotification(AdImpTaskDialog* c, ActiveTaskDialog dlg, TaskDialogCallbackArgs args)
     {
         AdImpActiveTaskDialog* active = ActiveTaskDialogOf(c);
         if (active != null)
@@ -209,7 +209,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool aqk(AdImpTaskDialog* c, HWND__* hwnd, uint msg, uint wParam, int lParam)
+    internal static bool OnDialogNotification(AdImpTaskDialog* c, HWND__* hwnd, uint msg, uint wParam, int lParam)
     {
         AdImpActiveTaskDialog* active = ActiveTaskDialogOf(c);
         if (active != null)
@@ -220,7 +220,7 @@ internal unsafe partial class Module1
         return false;
     }
 
-    internal static AdImpActiveTaskDialog* aqv(AdImpActiveTaskDialog* c, AdActiveTaskDialog* owner)
+    internal static AdImpActiveTaskDialog* ConstructActiveTaskDialog(AdImpActiveTaskDialog* c, AdActiveTaskDialog* owner)
     {
         *(int*)c = (int)owner;
         *(int*)((nint)c + 4) = 0;

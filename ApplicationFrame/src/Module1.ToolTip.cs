@@ -107,7 +107,7 @@ internal partial class Module1
         AdImpTaskDialog*    pUserObj;
         int result;
         // obj carries the native dialog pointer as a boxed 32-bit int. A zero pointer returns
-        // false without calling aqk.
+        // false without calling OnDialogNotification.
         pUserObj = (AdImpTaskDialog*) (int) obj;
         if (pUserObj == null)
         {
@@ -115,7 +115,7 @@ internal partial class Module1
         }
         else
         {
-            result = aqk(pUserObj, dlg, args) ? 1 : 0;
+            result = OnDialogNotification(pUserObj, dlg, args) ? 1 : 0;
         }
         return result != 0;
     }
@@ -123,14 +123,14 @@ internal partial class Module1
     internal static unsafe int TaskDialogCallbackVista(HWND__* hwnd, uint msg, uint wParam, int lParam, int lpRefData)
     {
         int result;
-        // With no dialog pointer the fixed error code is returned and aqk is not called.
+        // With no dialog pointer the fixed error code is returned and OnDialogNotification is not called.
         if (lpRefData == 0)
         {
             result = -2147467261;
         }
         else
         {
-            result = (aqk((AdImpTaskDialog*) lpRefData, hwnd, msg, wParam, lParam) ? 1 : 0);
+            result = (OnDialogNotification((AdImpTaskDialog*) lpRefData, hwnd, msg, wParam, lParam) ? 1 : 0);
         }
         return result;
     }
@@ -284,10 +284,10 @@ internal partial class Module1
     /// the word at +16 is the length. Only a capacity of 8 or more means a heap buffer whose
     /// address is at +0; below that the characters sit inline and nothing is freed.
     /// </summary>
-    internal static unsafe void DestroyTipPair(dt* self)
+    internal static unsafe void DestroyTipPair(TipPair* self)
     {
-        an*     str;
-        str = (an*) ((nint) self + 8 + 16);
+        wstring*     str;
+        str = (wstring*) ((nint) self + 8 + 16);
         if (8 <= *(int*) ((nint) str + 20))
         {
             delete((void*) *(int*) str);
@@ -299,9 +299,9 @@ internal partial class Module1
 
     internal static unsafe void DestroyTipMapValue(TIP_MAP_VALUE* self)
     {
-        an*     str;
+        wstring*     str;
         // Same reset as DestroyTipPair, but here the string starts 16 bytes into the value.
-        str = (an*) ((nint) self + 16);
+        str = (wstring*) ((nint) self + 16);
         if (8 <= *(int*) ((nint) str + 20))
         {
             delete((void*) *(int*) str);
@@ -319,9 +319,9 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void DestroyTipMap(dv* self)
+    internal static unsafe void DestroyTipMap(TipMap* self)
     {
-        atz((dw*) self);
+        TidyTipMap((TipTree*) self);
     }
 
     internal static unsafe void CloseToolTip(AdImpToolTip* self, [MarshalAs(UnmanagedType.U1)] bool bImmediately)
@@ -357,7 +357,7 @@ internal partial class Module1
     {
         if (ToolTipRootGet((dx*) ((nint) self + 24)) == null)
         {
-            aso(self);
+            CreateManagedToolTip(self);
         }
         return 1;
     }
@@ -378,7 +378,7 @@ internal partial class Module1
         if (ToolTipRootGet((dx*) pImpTip) != null)
         {
             ToolTipRootDeref((dx*) pImpTip).Close(true);
-            atb(self, strContent);
+            SetToolTipContent(self, strContent);
             ToolTipRootDeref((dx*) pImpTip).Show();
         }
     }
@@ -407,7 +407,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// aso is expected to create the tooltip. The second check stays because creation can leave the
+    /// CreateManagedToolTip is expected to create the tooltip. The second check stays because creation can leave the
     /// root empty, and then nothing is shown.
     /// </summary>
     internal static unsafe void ShowToolTip(AdImpToolTip* self, int x, int y)
@@ -416,7 +416,7 @@ internal partial class Module1
         pImpTip = (AdImpToolTip*) ((nint) self + 24);
         if (ToolTipRootGet((dx*) pImpTip) == null)
         {
-            aso(self);
+            CreateManagedToolTip(self);
         }
         if (ToolTipRootGet((dx*) pImpTip) != null)
         {
@@ -430,10 +430,10 @@ internal partial class Module1
         pImpTip = (AdImpToolTip*) ((nint) self + 24);
         if (ToolTipRootGet((dx*) pImpTip) == null)
         {
-            aso(self);
+            CreateManagedToolTip(self);
         }
         // The content is set even when creation failed, before the null check.
-        atb(self, strContent);
+        SetToolTipContent(self, strContent);
         if (ToolTipRootGet((dx*) pImpTip) != null)
         {
             ToolTipRootDeref((dx*) pImpTip).Show();
@@ -444,9 +444,9 @@ internal partial class Module1
     {
         if (ToolTipRootGet((dx*) ((nint) self + 24)) == null)
         {
-            aso(self);
+            CreateManagedToolTip(self);
         }
-        atb(self, strContent);
+        SetToolTipContent(self, strContent);
         if (ToolTipRootGet((dx*) ((nint) self + 24)) != null)
         {
             ToolTipRootDeref((dx*) ((nint) self + 24)).Show(x, y);
@@ -494,12 +494,12 @@ internal partial class Module1
 
     internal static int GetToolTipsFlag()
     {
-        return rf;
+        return ToolTipsFlag;
     }
 
     internal static void SetToolTipsFlag(int bToolTipsFlag)
     {
-        rf = bToolTipsFlag;
+        ToolTipsFlag = bToolTipsFlag;
     }
 
     /// <summary>
@@ -591,7 +591,7 @@ internal partial class Module1
         }
         else
         {
-            nInitialToolTipHoverDelay = re;
+            nInitialToolTipHoverDelay = DefaultHoverDelay;
         }
         return (uint) nInitialToolTipHoverDelay;
     }
@@ -644,7 +644,7 @@ internal partial class Module1
         pImpTip = (AdImpToolTip*) ((nint) self + 24);
         if (ToolTipRootGet((dx*) pImpTip) == null)
         {
-            aso(self);
+            CreateManagedToolTip(self);
         }
         if (ToolTipRootGet((dx*) pImpTip) != null)
         {
@@ -656,18 +656,18 @@ internal partial class Module1
 
     internal static uint GetDefaultHoverDelay()
     {
-        return re;
+        return DefaultHoverDelay;
     }
 
     internal static void SetDefaultHoverDelay(uint nDelay)
     {
-        re = nDelay;
+        DefaultHoverDelay = nDelay;
     }
 
     /// <summary>
     /// The head node address at +4 is used as the end iterator.
     /// </summary>
-    internal static unsafe dp* TipMapEnd(dw* self, dp* result)
+    internal static unsafe TipIterator* TipMapEnd(TipTree* self, TipIterator* result)
     {
         *(int*) result = *(int*) ((nint) self + 4);
         return result;
@@ -760,7 +760,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool TipIteratorEquals(dq* self, dq* _Right)
+    internal static unsafe bool TipIteratorEquals(TipConstIterator* self, TipConstIterator* _Right)
     {
         return *(int*) self == *(int*) _Right;
     }
@@ -784,8 +784,8 @@ internal partial class Module1
 
     internal static unsafe void DestroyTipMapPair(dz* self)
     {
-        an*     str;
-        str = (an*) ((nint) self + 8 + 16);
+        wstring*     str;
+        str = (wstring*) ((nint) self + 8 + 16);
         if (8 <= *(int*) ((nint) str + 20))
         {
             delete((void*) *(int*) str);
@@ -800,9 +800,9 @@ internal partial class Module1
     /// non-zero, and the sentinel itself is never freed. The right child is freed by recursion and
     /// the loop then moves to the left child, so the recursion depth follows right links only.
     /// </summary>
-    internal static unsafe void EraseTipSubtree(dw* self, ed._Node* _Rootnode)
+    internal static unsafe void EraseTipSubtree(TipTree* self, ed._Node* _Rootnode)
     {
-        an*     str;
+        wstring*     str;
         ed._Node*     nextNode;
         nextNode = _Rootnode;
         if (*(sbyte*) ((nint) _Rootnode + 66) == 0)
@@ -813,7 +813,7 @@ internal partial class Module1
                 nextNode = (ed._Node*) *(int*) nextNode;
                 // The pair's string has to be released before its node is deleted, because the
                 // heap buffer's address lives inside the node.
-                str = (an*) ((nint) (dz*) ((nint) _Rootnode + 12) + 8 + 16);
+                str = (wstring*) ((nint) (dz*) ((nint) _Rootnode + 12) + 8 + 16);
                 if (8 <= *(int*) ((nint) str + 20))
                 {
                     delete((void*) *(int*) str);
@@ -830,12 +830,12 @@ internal partial class Module1
     /// <summary>
     /// The root is the parent link of the head node.
     /// </summary>
-    internal static unsafe ed._Node** TipMapRoot(dw* self)
+    internal static unsafe ed._Node** TipMapRoot(TipTree* self)
     {
         return (ed._Node**) (*(int*) ((nint) self + 4) + 4);
     }
 
-    internal static unsafe void FreeNodeBuffer(ee* self)
+    internal static unsafe void FreeNodeBuffer(TipTreeStorage* self)
     {
         delete((void*) *(int*) ((nint) self + 4));
     }
@@ -875,24 +875,24 @@ internal partial class Module1
         return (dz*) ((nint) _Pnode + 12);
     }
 
-    internal static unsafe void DeallocateNode(ef* self, ed._Node* _Ptr, uint count)
+    internal static unsafe void DeallocateNode(TipNodeAllocator* self, ed._Node* _Ptr, uint count)
     {
         delete(_Ptr);
     }
 
-    internal static unsafe dq* IteratorIncrement(dq* self)
+    internal static unsafe TipConstIterator* IteratorIncrement(TipConstIterator* self)
     {
-        avk((ds*) self);
+        TipIteratorIncrement((TipIteratorBase*) self);
         return self;
     }
 
-    internal static unsafe ed._Node* IteratorNode(ds* self)
+    internal static unsafe ed._Node* IteratorNode(TipIteratorBase* self)
     {
         return (ed._Node*) *(int*) self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringsDiffer(an* _Left, an* _Right)
+    internal static unsafe bool StringsDiffer(wstring* _Left, wstring* _Right)
     {
         char* pWStr2;
         uint rightLength;
@@ -905,7 +905,7 @@ internal partial class Module1
         {
             pWStr2 = (char*) _Right;
         }
-        return avz(_Left, 0u, (uint) *(int*) ((nint) _Left + 16), pWStr2, rightLength) != 0;
+        return CompareString(_Left, 0u, (uint) *(int*) ((nint) _Left + 16), pWStr2, rightLength) != 0;
     }
 
     internal static unsafe dz* ForwardPair(dz* _Val)
@@ -913,7 +913,7 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe void DestroyPair(ec* _Alval, dz* _Pdest)
+    internal static unsafe void DestroyPair(TipPairAllocator* _Alval, dz* _Pdest)
     {
         DestroyTipMapPair(_Pdest);
     }
@@ -923,17 +923,17 @@ internal partial class Module1
         return (TIP_MAP_KEY*) _Val;
     }
 
-    internal static unsafe dq* IteratorDecrement(dq* self)
+    internal static unsafe TipConstIterator* IteratorDecrement(TipConstIterator* self)
     {
-        avs((ds*) self);
+        TipIteratorDecrement((TipIteratorBase*) self);
         return self;
     }
 
     /// <summary>
-    /// Builds the pair in place through awb. If that throws, the storage at _Pdest is released in
+    /// Builds the pair in place through ConstructTipPair. If that throws, the storage at _Pdest is released in
     /// the finally block. A null _Pdest skips construction and counts as success.
     /// </summary>
-    internal static unsafe void ConstructPair(ec* _Alval, dz* _Pdest, dz* _Src)
+    internal static unsafe void ConstructPair(TipPairAllocator* _Alval, dz* _Pdest, dz* _Src)
     {
         dz*     oldPtr;
         bool     constructed = false;
@@ -942,7 +942,7 @@ internal partial class Module1
         {
             if (_Pdest != null)
             {
-                awb((eb*) _Pdest, (TIP_MAP_KEY*) _Src, (TIP_MAP_VALUE*) ((nint) _Src + 8));
+                ConstructTipPair((TipPairBase*) _Pdest, (TIP_MAP_KEY*) _Src, (TIP_MAP_VALUE*) ((nint) _Src + 8));
             }
             constructed = true;
         }
@@ -1125,22 +1125,22 @@ internal partial class Module1
         return setBits;
     }
 
-    internal static unsafe eo* ListEnd(en* self, eo* result)
+    internal static unsafe ElementListIterator* ListEnd(ElementList* self, ElementListIterator* result)
     {
         *(int*) result = *(int*) ((nint) self + 4);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ListEmpty(en* self)
+    internal static unsafe bool ListEmpty(ElementList* self)
     {
         // The list is empty when its size word at +8 is 0.
         return *(int*) ((nint) self + 8) == 0;
     }
 
-    internal static unsafe ep* IteratorValue(eo* self)
+    internal static unsafe ElementListValue* IteratorValue(ElementListIterator* self)
     {
         // The element value starts 12 bytes into the list node.
-        return (ep*) (*(int*) self + 12);
+        return (ElementListValue*) (*(int*) self + 12);
     }
 }

@@ -11,19 +11,19 @@ using Autodesk.Windows.ToolBars;
 
 internal unsafe partial class Module1
 {
-    internal static AdApplicationFrameHostImp* afl(AdApplicationFrameHostImp* c, HWND__* hParent)
+    internal static AdApplicationFrameHostImp* ConstructFrameHostImp(AdApplicationFrameHostImp* c, HWND__* hParent)
     {
-        ahf((bm*)c);
-        ahk((bn*)((nint)c + 4));
-        ahp((bo*)((nint)c + 8));
-        ahu((bp*)((nint)c + 12));
-        ahz((bq*)((nint)c + 16));
-        aha((bl*)((nint)c + 20));
+        TrayControlRootInit((bm*)c);
+        HwndSourceRootInit((bn*)((nint)c + 4));
+        QuickAccessToolBarRootInit((bo*)((nint)c + 8));
+        TraySourceRootInit((bp*)((nint)c + 12));
+        InfoCenterHandlerRootInit((bq*)((nint)c + 16));
+        DispatcherOperationRootInit((bl*)((nint)c + 20));
         *(int*)((nint)c + 24) = 0;
         *(byte*)((nint)c + 28) = 0;
-        ahm((bn*)((nint)c + 4), new ToolBarHwndSource((IntPtr)hParent));
-        ahh((bm*)c, new ToolBarTrayControl());
-        ahr((bo*)((nint)c + 8), ComponentManager.QuickAccessToolBar);
+        HwndSourceRootAssign((bn*)((nint)c + 4), new ToolBarHwndSource((IntPtr)hParent));
+        TrayControlRootAssign((bm*)c, new ToolBarTrayControl());
+        QuickAccessToolBarRootAssign((bo*)((nint)c + 8), ComponentManager.QuickAccessToolBar);
         ComponentManager.PropertyChanged += OnComponentManagerPropertyChanged;
         QuickAccessToolBarSource toolBar = ComponentManager.QuickAccessToolBar;
         if (toolBar != null)
@@ -38,10 +38,10 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static void afo(AdApplicationFrameHostImp* c)
+    internal static void DestroyFrameHostImp(AdApplicationFrameHostImp* c)
     {
         ComponentManager.PropertyChanged -= OnComponentManagerPropertyChanged;
-        QuickAccessToolBarSource toolBar = ahs((bo*)((nint)c + 8));
+        QuickAccessToolBarSource toolBar = QuickAccessToolBarRootGet((bo*)((nint)c + 8));
         if (toolBar != null)
         {
             toolBar.Items.CollectionChanged -= OnRibbonItemsChanged;
@@ -50,21 +50,21 @@ internal unsafe partial class Module1
                 item.PropertyChanged -= OnRibbonItemPropertyChanged;
             }
         }
-        ahd((bl*)((nint)c + 20))?.Abort();
-        aic((bq*)((nint)c + 16))?.RemoveSizeChangedEvent();
-        aho((bn*)((nint)c + 4))?.Dispose();
-        ahb((bl*)((nint)c + 20));
-        aia((bq*)((nint)c + 16));
-        ahv((bp*)((nint)c + 12));
-        ahq((bo*)((nint)c + 8));
-        ahl((bn*)((nint)c + 4));
-        ahg((bm*)c);
+        DispatcherOperationRootGet((bl*)((nint)c + 20))?.Abort();
+        InfoCenterHandlerRootGet((bq*)((nint)c + 16))?.RemoveSizeChangedEvent();
+        HwndSourceRootDeref((bn*)((nint)c + 4))?.Dispose();
+        DispatcherOperationRootFree((bl*)((nint)c + 20));
+        InfoCenterHandlerRootFree((bq*)((nint)c + 16));
+        TraySourceRootFree((bp*)((nint)c + 12));
+        QuickAccessToolBarRootFree((bo*)((nint)c + 8));
+        HwndSourceRootFree((bn*)((nint)c + 4));
+        TrayControlRootFree((bm*)c);
     }
 
     /// <summary>
     /// Queues one relayout of the host's tray control; while one is pending, later calls add none.
     /// </summary>
-    internal static void afp()
+    internal static void QueueTrayRelayout()
     {
         AdApplicationFrameHost* host = GetFrameHost();
         AdApplicationFrameHostImp* imp = host == null ? null : GetHostImp(host);
@@ -73,13 +73,13 @@ internal unsafe partial class Module1
             return;
         }
         bl* pending = (bl*)((nint)imp + 20);
-        DispatcherOperation operation = ahd(pending);
-        ToolBarTrayControl tray = ahi((bm*)imp);
+        DispatcherOperation operation = DispatcherOperationRootGet(pending);
+        ToolBarTrayControl tray = TrayControlRootGet((bm*)imp);
         if (tray == null || (operation != null && operation.Status == DispatcherOperationStatus.Pending))
         {
             return;
         }
-        ahc(pending, tray.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
+        DispatcherOperationRootAssign(pending, tray.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
         {
             tray.InvalidateMeasure();
             tray.UpdateLayout();
@@ -87,9 +87,9 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool aga(AdApplicationFrameHostImp* c, double* dWidth, double* dHeight)
+    internal static bool ImpGetToolBarSize(AdApplicationFrameHostImp* c, double* dWidth, double* dHeight)
     {
-        ToolBarTrayControl tray = ahi((bm*)c);
+        ToolBarTrayControl tray = TrayControlRootGet((bm*)c);
         if (tray == null)
         {
             return false;
@@ -100,7 +100,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool agk(AdApplicationFrameHostImp* c, double* dWidth, double* dHeight)
+    internal static bool ImpGetInfoCenterSize(AdApplicationFrameHostImp* c, double* dWidth, double* dHeight)
     {
         ToolBarControl toolBar = ComponentManager.InfoCenterToolBar;
         if (toolBar == null)
@@ -113,9 +113,9 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The counterpart of agp: the expanded state is whether the last InfoCenter item is enabled.
+    /// The counterpart of ImpIsExpanded: the expanded state is whether the last InfoCenter item is enabled.
     /// </summary>
-    internal static void ago(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bExpand)
+    internal static void ImpExpand(AdApplicationFrameHostImp* c, [MarshalAs(UnmanagedType.U1)] bool bExpand)
     {
         ToolBarSource source = ComponentManager.InfoCenterToolBar?.Source;
         if (source != null && source.Items.Count != 0)
@@ -124,15 +124,15 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void aip(object sender, EventArgs e) => ou = true;
+    internal static void OnApplicationMenuOpening(object sender, EventArgs e) => ApplicationMenuOpen = true;
 
-    internal static void aiq(object sender, EventArgs e) => ou = false;
+    internal static void OnApplicationMenuClosing(object sender, EventArgs e) => ApplicationMenuOpen = false;
 
     /// <summary>While the menu is open, its key tips stay shown.</summary>
-    internal static void air(object sender, EventArgs e) => ComponentManager.Settings.ApplicationButtonKeyTipPopup.StaysOpen = ou;
+    internal static void OnKeyTipPopupOpened(object sender, EventArgs e) => ComponentManager.Settings.ApplicationButtonKeyTipPopup.StaysOpen = ApplicationMenuOpen;
 
     /// <summary>Places the menu below the rectangle at pos with the given size (screen coordinates).</summary>
-    internal static void aiw(AdApplicationMenuImp* c, tagPOINT* pos, tagSIZE* size)
+    internal static void SetMenuPosition(AdApplicationMenuImp* c, tagPOINT* pos, tagSIZE* size)
     {
         ApplicationMenu menu = ComponentManager.ApplicationMenu;
         menu.Placement = PlacementMode.Bottom;
@@ -141,7 +141,7 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Allocates the tooltip's 68-byte implementation with its tooltip root (+24) and timer root
-    /// (+56) and keeps it at +4; aso fills the roots when the tooltip is first needed.
+    /// (+56) and keeps it at +4; CreateManagedToolTip fills the roots when the tooltip is first needed.
     /// </summary>
     internal static AdToolTip* ConstructToolTip(AdToolTip* self)
     {
@@ -187,7 +187,7 @@ internal unsafe partial class Module1
     /// Creates the tooltip (root at +24) and its timer manager (root at +56), then applies the
     /// EnableHelp value kept at +64 while there was no tooltip.
     /// </summary>
-    internal static void aso(AdImpToolTip* self)
+    internal static void CreateManagedToolTip(AdImpToolTip* self)
     {
         dx* tipRoot = (dx*)((nint)self + 24);
         dy* timerRoot = (dy*)((nint)self + 56);
@@ -202,7 +202,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void atb(AdImpToolTip* self, char* strContent)
+    internal static void SetToolTipContent(AdImpToolTip* self, char* strContent)
     {
         dx* tipRoot = (dx*)((nint)self + 24);
         if (*(int*)tipRoot != 0 && ToolTipRootGet(tipRoot) != null)
@@ -211,18 +211,18 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void atz(dw* c)
+    internal static void TidyTipMap(TipTree* c)
     {
         EraseTipSubtree(c, *TipMapRoot(c));
-        FreeNodeBuffer((ee*)c);
+        FreeNodeBuffer((TipTreeStorage*)c);
     }
 
     /// <summary>Help file, lookup file and prefix start empty.</summary>
-    internal static AdWthToolTipContentProvider* bbr(AdWthToolTipContentProvider* c)
+    internal static AdWthToolTipContentProvider* ConstructContentProvider(AdWthToolTipContentProvider* c)
     {
-        abw((std.an*)((nint)c + 4));
-        abw((std.an*)((nint)c + 32));
-        abw((std.an*)((nint)c + 60));
+        ConstructString((std.wstring*)((nint)c + 4));
+        ConstructString((std.wstring*)((nint)c + 32));
+        ConstructString((std.wstring*)((nint)c + 60));
         return c;
     }
 }

@@ -20,30 +20,30 @@ internal unsafe partial class Module1
     /// Iterators are compared by the address stored in their first word.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool axp(std.em* c, std.em* _Right) => *(int*)c != *(int*)_Right;
+    internal static bool IteratorNotEqual(std.em* c, std.em* _Right) => *(int*)c != *(int*)_Right;
 
-    internal static AdHideableDialogSettingsDictionary* axr() => GetHideableDialogSettingsDictionary();
+    internal static AdHideableDialogSettingsDictionary* TaskDialogGetSettingsDictionary() => GetHideableDialogSettingsDictionary();
 
-    internal static int axs(char* pszTitle) => SetDefaultWindowTitle(pszTitle);
+    internal static int TaskDialogSetDefaultWindowTitle(char* pszTitle) => SetDefaultWindowTitle(pszTitle);
 
     /// <summary>
     /// This returns 0 when the icon cannot be loaded, without calling SetDefaultWindowIcon.
     /// </summary>
-    internal static int axt(char* lpIconName)
+    internal static int TaskDialogSetDefaultWindowIcon(char* lpIconName)
     {
         HICON__* hIcon = LoadIconW(null, lpIconName);
         return hIcon == null ? 0 : SetDefaultWindowIcon(hIcon);
     }
 
-    internal static int axt(char* lpIconName, HINSTANCE__* hInstance)
+    internal static int TaskDialogSetDefaultWindowIcon(char* lpIconName, HINSTANCE__* hInstance)
     {
         HICON__* hIcon = LoadIconW(hInstance, lpIconName);
         return hIcon == null ? 0 : SetDefaultWindowIcon(hIcon);
     }
 
-    internal static int axt(HICON__* hIcon) => SetDefaultWindowIcon(hIcon);
+    internal static int TaskDialogSetDefaultWindowIcon(HICON__* hIcon) => SetDefaultWindowIcon(hIcon);
 
-    internal static AdTaskDialog* axu(AdTaskDialog* c)
+    internal static AdTaskDialog* ConstructTaskDialog(AdTaskDialog* c)
     {
         // The raw block is allocated before construction so it can be released if the constructor
         // throws. If @new returns null, the wrapper's slot is set to null instead.
@@ -54,7 +54,7 @@ internal unsafe partial class Module1
         {
             if (adImpTaskDialog != null)
             {
-                intPtr = aou(adImpTaskDialog, c);
+                intPtr = ConstructTaskDialog(adImpTaskDialog, c);
                 flag = true;
             }
             else
@@ -65,7 +65,7 @@ internal unsafe partial class Module1
         }
         finally
         {
-            // flag is set only after construction returns, so it is still false here only when aou
+            // flag is set only after construction returns, so it is still false here only when ConstructTaskDialog
             // threw. The block is then freed and the exception keeps propagating.
             if (!flag)
             {
@@ -76,7 +76,7 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static void axv(AdTaskDialog* c)
+    internal static void DestroyTaskDialog(AdTaskDialog* c)
     {
         AdImpTaskDialog* adImpTaskDialog;
         // A zero slot means nothing is owned, so repeated or out-of-order destruction is a no-op.
@@ -85,92 +85,92 @@ internal unsafe partial class Module1
             adImpTaskDialog = *(AdImpTaskDialog**)c;
             // The implementation is torn down before its memory is released. The slot is then
             // zeroed so no dangling pointer remains.
-            aov(adImpTaskDialog);
+            DestroyTaskDialog(adImpTaskDialog);
             delete(adImpTaskDialog);
             *(int*)c = 0;
         }
     }
 
-    internal static void axw(AdTaskDialog* c, int index) => SetIndex(*(AdImpTaskDialog**)c, index);
+    internal static void SetIndex(AdTaskDialog* c, int index) => SetIndex(*(AdImpTaskDialog**)c, index);
 
-    internal static int axx(AdTaskDialog* c, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues) => aoy(*(AdImpTaskDialog**)c, pszXamlFile, pszDictKey, pKeyValues, nKeyValues);
+    internal static int SetXamlFile(AdTaskDialog* c, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues) => SetXamlFile(*(AdImpTaskDialog**)c, pszXamlFile, pszDictKey, pKeyValues, nKeyValues);
 
-    internal static int axy(AdTaskDialog* c, int val) => SetFlags(*(AdImpTaskDialog**)c, val);
+    internal static int SetFlags(AdTaskDialog* c, int val) => SetFlags(*(AdImpTaskDialog**)c, val);
 
-    internal static int axz(AdTaskDialog* c, char* pszVal) => apc(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetExtraText1(AdTaskDialog* c, char* pszVal) => SetExtraText1(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int aya(AdTaskDialog* c, char* pszVal) => apd(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetExtraText2(AdTaskDialog* c, char* pszVal) => SetExtraText2(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayb(AdTaskDialog* c, char* pszVal) => ape(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetExtraText3(AdTaskDialog* c, char* pszVal) => SetExtraText3(*(AdImpTaskDialog**)c, pszVal);
 
     /// <summary>
     /// This returns 0 if the icon fails to load, so the dialog keeps its previous icon.
     /// </summary>
-    internal static int ayc(AdTaskDialog* c, char* lpIconName)
+    internal static int SetWindowIcon(AdTaskDialog* c, char* lpIconName)
     {
         HICON__* hIcon = LoadIconW(null, lpIconName);
         return hIcon == null ? 0 : SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
     }
 
-    internal static int ayc(AdTaskDialog* c, char* lpIconName, HINSTANCE__* hInstance)
+    internal static int SetWindowIcon(AdTaskDialog* c, char* lpIconName, HINSTANCE__* hInstance)
     {
         HICON__* hIcon = LoadIconW(hInstance, lpIconName);
         return hIcon == null ? 0 : SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
     }
 
-    internal static void ayd(AdActiveTaskDialog* c, int buttonId, [MarshalAs(UnmanagedType.U1)] bool enable) => EnableActiveButton(*(AdImpActiveTaskDialog**)c, buttonId, enable);
+    internal static void EnableActiveButton(AdActiveTaskDialog* c, int buttonId, [MarshalAs(UnmanagedType.U1)] bool enable) => EnableActiveButton(*(AdImpActiveTaskDialog**)c, buttonId, enable);
 
-    internal static int aye(AdTaskDialog* c, char* pszVal) => SetExpandedInformation(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetExpandedInformation(AdTaskDialog* c, char* pszVal) => SetExpandedInformation(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayf(AdTaskDialog* c, char* pszVal) => SetFooter(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetFooter(AdTaskDialog* c, char* pszVal) => SetFooter(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayg(AdTaskDialog* c, char* pszVal) => SetExpandedControlText(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetExpandedControlText(AdTaskDialog* c, char* pszVal) => SetExpandedControlText(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayh(AdTaskDialog* c, char* pszVal) => SetCollapsedControlText(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetCollapsedControlText(AdTaskDialog* c, char* pszVal) => SetCollapsedControlText(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayi(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => SetRadioButtons(*(AdImpTaskDialog**)c, pButtons, nButtons);
+    internal static int SetRadioButtons(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => SetRadioButtons(*(AdImpTaskDialog**)c, pButtons, nButtons);
 
-    internal static int ayj(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => SetMainIcon(*(AdImpTaskDialog**)c, val, hInstance);
+    internal static int SetMainIcon(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => SetMainIcon(*(AdImpTaskDialog**)c, val, hInstance);
 
-    internal static int ayk(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => SetFooterIcon(*(AdImpTaskDialog**)c, val, hInstance);
+    internal static int SetFooterIcon(AdTaskDialog* c, char* val, HINSTANCE__* hInstance) => SetFooterIcon(*(AdImpTaskDialog**)c, val, hInstance);
 
-    internal static int ayl(AdTaskDialog* c, int nId) => SetDefaultRadioButton(*(AdImpTaskDialog**)c, nId);
+    internal static int SetDefaultRadioButton(AdTaskDialog* c, int nId) => SetDefaultRadioButton(*(AdImpTaskDialog**)c, nId);
 
-    internal static int aym(AdTaskDialog* c, int pCallbackData) => SetCallbackData(*(AdImpTaskDialog**)c, pCallbackData);
+    internal static int SetCallbackData(AdTaskDialog* c, int pCallbackData) => SetCallbackData(*(AdImpTaskDialog**)c, pCallbackData);
 
-    internal static int ayn(AdTaskDialog* c, int bVerification) => SetEnabled(*(AdImpTaskDialog**)c, bVerification);
+    internal static int SetEnabled(AdTaskDialog* c, int bVerification) => SetEnabled(*(AdImpTaskDialog**)c, bVerification);
 
-    internal static int ayo(AdTaskDialog* c, char* pszVal) => SetWindowTitle(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetWindowTitle(AdTaskDialog* c, char* pszVal) => SetWindowTitle(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayp(AdTaskDialog* c, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult) => Show(*(AdImpTaskDialog**)c, hParent, bVerificationFlagChecked, nRadioButtonResult);
+    internal static int Show(AdTaskDialog* c, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult) => Show(*(AdImpTaskDialog**)c, hParent, bVerificationFlagChecked, nRadioButtonResult);
 
-    internal static char* ayq(AdTaskDialog* c) => aqt(*(AdImpTaskDialog**)c);
+    internal static char* GetExtraText1(AdTaskDialog* c) => GetExtraText1(*(AdImpTaskDialog**)c);
 
-    internal static int ayc(AdTaskDialog* c, HICON__* hIcon) => SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
+    internal static int SetWindowIcon(AdTaskDialog* c, HICON__* hIcon) => SetWindowIcon(*(AdImpTaskDialog**)c, hIcon);
 
-    internal static int ayr(AdTaskDialog* c, char* pszVal) => SetMainInstruction(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetMainInstruction(AdTaskDialog* c, char* pszVal) => SetMainInstruction(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ays(AdTaskDialog* c, char* pszVal) => SetContent(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetContent(AdTaskDialog* c, char* pszVal) => SetContent(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayt(AdTaskDialog* c, char* pszVal) => SetVerificationText(*(AdImpTaskDialog**)c, pszVal);
+    internal static int SetVerificationText(AdTaskDialog* c, char* pszVal) => SetVerificationText(*(AdImpTaskDialog**)c, pszVal);
 
-    internal static int ayu(AdTaskDialog* c, int val) => SetCommonButtons(*(AdImpTaskDialog**)c, val);
+    internal static int SetCommonButtons(AdTaskDialog* c, int val) => SetCommonButtons(*(AdImpTaskDialog**)c, val);
 
-    internal static int ayv(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => SetButtons(*(AdImpTaskDialog**)c, pButtons, nButtons);
+    internal static int SetButtons(AdTaskDialog* c, _TASKDIALOG_BUTTON* pButtons, int nButtons) => SetButtons(*(AdImpTaskDialog**)c, pButtons, nButtons);
 
-    internal static int ayj(AdTaskDialog* c, char* val) => SetMainIcon(*(AdImpTaskDialog**)c, val);
+    internal static int SetMainIcon(AdTaskDialog* c, char* val) => SetMainIcon(*(AdImpTaskDialog**)c, val);
 
-    internal static int ayk(AdTaskDialog* c, char* val) => SetFooterIcon(*(AdImpTaskDialog**)c, val);
+    internal static int SetFooterIcon(AdTaskDialog* c, char* val) => SetFooterIcon(*(AdImpTaskDialog**)c, val);
 
-    internal static int ayw(AdTaskDialog* c, int nId) => SetDefaultButton(*(AdImpTaskDialog**)c, nId);
+    internal static int SetDefaultButton(AdTaskDialog* c, int nId) => SetDefaultButton(*(AdImpTaskDialog**)c, nId);
 
-    internal static int ayx(AdTaskDialog* c, uint nVal) => SetWidth(*(AdImpTaskDialog**)c, nVal);
+    internal static int SetWidth(AdTaskDialog* c, uint nVal) => SetWidth(*(AdImpTaskDialog**)c, nVal);
 
-    internal static int ayp(AdTaskDialog* c, HWND__* hParent) => aqn(*(AdImpTaskDialog**)c, hParent);
+    internal static int Show(AdTaskDialog* c, HWND__* hParent) => Show(*(AdImpTaskDialog**)c, hParent);
 
-    internal static AdActiveTaskDialog* ayz(AdActiveTaskDialog* c)
+    internal static AdActiveTaskDialog* ConstructActiveTaskDialog(AdActiveTaskDialog* c)
     {
-        // This follows the same construct-or-free pattern as axu, here for the 12-byte active
+        // This follows the same construct-or-free pattern as ConstructTaskDialog, here for the 12-byte active
         // dialog implementation.
         AdImpActiveTaskDialog* adImpActiveTaskDialog = (AdImpActiveTaskDialog*)@new(12U);
         bool flag = false;
@@ -179,7 +179,7 @@ internal unsafe partial class Module1
         {
             if (adImpActiveTaskDialog != null)
             {
-                intPtr = aqv(adImpActiveTaskDialog, c);
+                intPtr = ConstructActiveTaskDialog(adImpActiveTaskDialog, c);
                 flag = true;
             }
             else
@@ -190,7 +190,7 @@ internal unsafe partial class Module1
         }
         finally
         {
-            // This is reached with flag false only if aqv threw, so the allocation is not leaked.
+            // This is reached with flag false only if ConstructActiveTaskDialog threw, so the allocation is not leaked.
             if (!flag)
             {
                 delete(adImpActiveTaskDialog);
@@ -200,7 +200,7 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static void aza(AdActiveTaskDialog* c)
+    internal static void DestroyActiveTaskDialog(AdActiveTaskDialog* c)
     {
         AdImpActiveTaskDialog* adImpActiveTaskDialog;
         if (*(int*)c != 0)
@@ -215,16 +215,16 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azb(AdActiveTaskDialog* c, char* content) => SetActiveContent(*(AdImpActiveTaskDialog**)c, content);
+    internal static bool SetActiveContent(AdActiveTaskDialog* c, char* content) => SetActiveContent(*(AdImpActiveTaskDialog**)c, content);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azc(AdActiveTaskDialog* c, char* mainInstruction) => SetActiveMainInstruction(*(AdImpActiveTaskDialog**)c, mainInstruction);
+    internal static bool SetActiveMainInstruction(AdActiveTaskDialog* c, char* mainInstruction) => SetActiveMainInstruction(*(AdImpActiveTaskDialog**)c, mainInstruction);
 
-    internal static void azd(AdActiveTaskDialog* c, [MarshalAs(UnmanagedType.U1)] bool checkedState, [MarshalAs(UnmanagedType.U1)] bool setKeyboardFocusToCheckBox) => ClickActiveVerification(*(AdImpActiveTaskDialog**)c, checkedState, setKeyboardFocusToCheckBox);
+    internal static void ClickActiveVerification(AdActiveTaskDialog* c, [MarshalAs(UnmanagedType.U1)] bool checkedState, [MarshalAs(UnmanagedType.U1)] bool setKeyboardFocusToCheckBox) => ClickActiveVerification(*(AdImpActiveTaskDialog**)c, checkedState, setKeyboardFocusToCheckBox);
 
-    internal static AdHideableDialogSettingsDictionary* aze(AdHideableDialogSettingsDictionary* c)
+    internal static AdHideableDialogSettingsDictionary* ConstructSettingsDictionary(AdHideableDialogSettingsDictionary* c)
     {
-        // The dictionary implementation is 4 bytes, a single GCHandle slot initialised by azn.
+        // The dictionary implementation is 4 bytes, a single GCHandle slot initialised by SettingsDictionaryRootInit.
         AdImpHideableDialogSettingsDictionary* adImpDictionary = (AdImpHideableDialogSettingsDictionary*)@new(4U);
         bool flag = false;
         AdImpHideableDialogSettingsDictionary* intPtr;
@@ -232,7 +232,7 @@ internal unsafe partial class Module1
         {
             if (adImpDictionary != null)
             {
-                azn((dn*)adImpDictionary);
+                SettingsDictionaryRootInit((dn*)adImpDictionary);
                 intPtr = adImpDictionary;
                 flag = true;
             }
@@ -244,7 +244,7 @@ internal unsafe partial class Module1
         }
         finally
         {
-            // flag stays false only if azn threw, for example if the handle could not be
+            // flag stays false only if SettingsDictionaryRootInit threw, for example if the handle could not be
             // allocated.
             if (!flag)
             {
@@ -255,32 +255,32 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static int azf(AdHideableDialogSettingsDictionary* c, char* pszId) => GetHideableDialogResult(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
+    internal static int GetHideableDialogResult(AdHideableDialogSettingsDictionary* c, char* pszId) => GetHideableDialogResult(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azg(AdHideableDialogSettingsDictionary* c, char* pszId, int nResult) => SetHideableDialogResult(*(AdImpHideableDialogSettingsDictionary**)c, pszId, nResult);
+    internal static bool SetHideableDialogResult(AdHideableDialogSettingsDictionary* c, char* pszId, int nResult) => SetHideableDialogResult(*(AdImpHideableDialogSettingsDictionary**)c, pszId, nResult);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azh(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogTitle(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool SetHideableDialogTitle(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogTitle(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azi(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogCategory(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool SetHideableDialogCategory(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogCategory(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azj(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogApplication(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool SetHideableDialogApplication(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogApplication(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azk(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogPreview(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
+    internal static bool SetHideableDialogPreview(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszValue) => SetHideableDialogPreview(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszValue);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azl(AdHideableDialogSettingsDictionary* c, char* pszId) => HideableDialogSettingsContains(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
+    internal static bool HideableDialogSettingsContains(AdHideableDialogSettingsDictionary* c, char* pszId) => HideableDialogSettingsContains(*(AdImpHideableDialogSettingsDictionary**)c, pszId);
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool azm(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszTitle, char* pszCategory, char* pszAppName, char* pszPreview) => HideableDialogSettingsAdd(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszTitle, pszCategory, pszAppName, pszPreview);
+    internal static bool HideableDialogSettingsAdd(AdHideableDialogSettingsDictionary* c, char* pszId, char* pszTitle, char* pszCategory, char* pszAppName, char* pszPreview) => HideableDialogSettingsAdd(*(AdImpHideableDialogSettingsDictionary**)c, pszId, pszTitle, pszCategory, pszAppName, pszPreview);
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static dn* azn(dn* c)
+    internal static dn* SettingsDictionaryRootInit(dn* c)
     {
         // The handle is allocated with a null target so the slot is valid at once. The managed
         // object is attached later through the Target setter. The handle must be freed exactly
@@ -290,7 +290,7 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static void baq(AdToolTip* c, AdToolTipContentProvider* pContentProvider)
+    internal static void SetContentProvider(AdToolTip* c, AdToolTipContentProvider* pContentProvider)
     {
         // The native tooltip at offset 4 may be absent. In that case the content provider is
         // ignored rather than forwarded.
@@ -300,30 +300,30 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static int bar() => GetToolTipsFlag();
+    internal static int ToolTipGetToolTipsFlag() => GetToolTipsFlag();
 
-    internal static void bas(int bToolTipsFlag) => SetToolTipsFlag(bToolTipsFlag);
+    internal static void ToolTipSetToolTipsFlag(int bToolTipsFlag) => SetToolTipsFlag(bToolTipsFlag);
 
-    internal static uint bat() => GetDefaultHoverDelay();
+    internal static uint ToolTipGetDefaultHoverDelay() => GetDefaultHoverDelay();
 
-    internal static void bau(uint nDelay) => SetDefaultHoverDelay(nDelay);
+    internal static void ToolTipSetDefaultHoverDelay(uint nDelay) => SetDefaultHoverDelay(nDelay);
 
-    internal static Gdiplus.Color* acc(Gdiplus.Color* c)
+    internal static Gdiplus.Color* ConstructColor(Gdiplus.Color* c)
     {
         *(int*)c = -16777216;
         return c;
     }
 
-    internal static Gdiplus.ImageAttributes* bav(Gdiplus.ImageAttributes* c)
+    internal static Gdiplus.ImageAttributes* ConstructImageAttributes(Gdiplus.ImageAttributes* c)
     {
         *(int*)c = 0;
         *(int*)((nint)(nuint)c + 4) = (int)GdipCreateImageAttributes((Gdiplus.GpImageAttributes**)c);
         return c;
     }
 
-    internal static void baw(Gdiplus.ImageAttributes* c) => GdipDisposeImageAttributes(*(Gdiplus.GpImageAttributes**)c);
+    internal static void DestroyImageAttributes(Gdiplus.ImageAttributes* c) => GdipDisposeImageAttributes(*(Gdiplus.GpImageAttributes**)c);
 
-    internal static Gdiplus.Status bax(Gdiplus.ImageAttributes* c, Gdiplus.Color* colorLow, Gdiplus.Color* colorHigh, Gdiplus.ColorAdjustType type)
+    internal static Gdiplus.Status SetColorKey(Gdiplus.ImageAttributes* c, Gdiplus.Color* colorLow, Gdiplus.Color* colorHigh, Gdiplus.ColorAdjustType type)
     {
         Gdiplus.Status status = default;
         Gdiplus.Status status2 = (Gdiplus.Status)(*(int*)colorHigh);
@@ -345,7 +345,7 @@ internal unsafe partial class Module1
         return status;
     }
 
-    internal static Gdiplus.Status bay(Gdiplus.ImageAttributes* c, uint mapSize, Gdiplus.ColorMap* map, Gdiplus.ColorAdjustType type)
+    internal static Gdiplus.Status SetRemapTable(Gdiplus.ImageAttributes* c, uint mapSize, Gdiplus.ColorMap* map, Gdiplus.ColorAdjustType type)
     {
         Gdiplus.Status status = default;
         // 1 enables the remap. mapSize must not exceed the number of entries in map.
@@ -362,7 +362,7 @@ internal unsafe partial class Module1
         return status;
     }
 
-    internal static Gdiplus.Status baz(Gdiplus.ImageAttributes* c, Gdiplus.WrapMode wrap, Gdiplus.Color* color, int clamp)
+    internal static Gdiplus.Status SetWrapMode(Gdiplus.ImageAttributes* c, Gdiplus.WrapMode wrap, Gdiplus.Color* color, int clamp)
     {
         Gdiplus.Status status = default;
         Gdiplus.Status status2 = (Gdiplus.Status)(*(int*)color);
@@ -380,7 +380,7 @@ internal unsafe partial class Module1
         return status;
     }
 
-    internal static Gdiplus.Status bbe(Gdiplus.Graphics* c, uint gstate)
+    internal static Gdiplus.Status RestoreGraphics(Gdiplus.Graphics* c, uint gstate)
     {
         Gdiplus.Status status = default;
         // gstate must come from an earlier save on the same Graphics. A failure is recorded as the
@@ -398,23 +398,23 @@ internal unsafe partial class Module1
         return status;
     }
 
-    internal static std.an* bjj(std.an* c, std.an* _Right)
+    internal static std.wstring* MoveConstructString(std.wstring* c, std.wstring* _Right)
     {
         *(int*)((nint)(nuint)c + 20) = 7;
         *(int*)((nint)(nuint)c + 16) = 0;
         *(short*)c = 0;
-        abq(c, _Right);
+        AssignString(c, _Right);
         return c;
     }
 
-    internal static AdWthToolTip* bbh(AdWthToolTip* c, AdWthToolTip* e)
+    internal static AdWthToolTip* AssignToolTip(AdWthToolTip* c, AdWthToolTip* e)
     {
         *(int*)((nint)(nuint)c + 4) = *(int*)((nint)(nuint)e + 4);
         *(int*)((nint)(nuint)c + 8) = *(int*)((nint)(nuint)e + 8);
         return c;
     }
 
-    internal static AdToolTipContentProvider* bbq(AdWthToolTip* c)
+    internal static AdToolTipContentProvider* CreateContentProvider(AdWthToolTip* c)
     {
         // The provider is 88 bytes. Its help-file, lookup-file and prefix strings sit at offsets
         // 4, 32 and 60.
@@ -425,7 +425,7 @@ internal unsafe partial class Module1
         {
             if (contentProvider != null)
             {
-                intPtr = bbr(contentProvider);
+                intPtr = ConstructContentProvider(contentProvider);
                 flag = true;
             }
             else
@@ -449,13 +449,13 @@ internal unsafe partial class Module1
     /// <summary>
     /// Offset 0 with length uint.MaxValue copies the whole source string.
     /// </summary>
-    internal static void bby(AdWthToolTipContentProvider* c, std.an* strContextHelpFile) => abq((std.an*)((nint)(nuint)c + 4), strContextHelpFile, 0U, uint.MaxValue);
+    internal static void SetContextHelpFile(AdWthToolTipContentProvider* c, std.wstring* strContextHelpFile) => AssignString((std.wstring*)((nint)(nuint)c + 4), strContextHelpFile, 0U, uint.MaxValue);
 
-    internal static void bbz(AdWthToolTipContentProvider* c, std.an* strContextHelpIdLookupFile) => abq((std.an*)((nint)(nuint)c + 32), strContextHelpIdLookupFile, 0U, uint.MaxValue);
+    internal static void SetContextHelpIdLookupFile(AdWthToolTipContentProvider* c, std.wstring* strContextHelpIdLookupFile) => AssignString((std.wstring*)((nint)(nuint)c + 32), strContextHelpIdLookupFile, 0U, uint.MaxValue);
 
-    internal static void bca(AdWthToolTipContentProvider* c, std.an* strContextHelpPrefix) => abq((std.an*)((nint)(nuint)c + 60), strContextHelpPrefix, 0U, uint.MaxValue);
+    internal static void SetContextHelpPrefix(AdWthToolTipContentProvider* c, std.wstring* strContextHelpPrefix) => AssignString((std.wstring*)((nint)(nuint)c + 60), strContextHelpPrefix, 0U, uint.MaxValue);
 
-    internal static std.eu* bcf(std.an* c, std.eu* e)
+    internal static std.WStringIterator* StringBegin(std.wstring* c, std.WStringIterator* e)
     {
         // A capacity of 8 or more means the characters live in a heap buffer whose pointer is
         // stored in the first word. Below that they are stored inline, up to 7 characters plus the
@@ -465,7 +465,7 @@ internal unsafe partial class Module1
         return e;
     }
 
-    internal static std.eu* bcg(std.an* c, std.eu* e)
+    internal static std.WStringIterator* StringEnd(std.wstring* c, std.WStringIterator* e)
     {
         // The end iterator is the data start plus the size at offset 16. For example, 5 characters
         // inline gives the object address plus 5 chars.
@@ -475,11 +475,11 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool bch(std.eu* c, std.eu* _Right) => *(int*)c != *(int*)_Right;
+    internal static bool StringIteratorNotEqual(std.WStringIterator* c, std.WStringIterator* _Right) => *(int*)c != *(int*)_Right;
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void bci(ev* c)
+    internal static void ContentSourceRootFree(ev* c)
     {
         // The slot must hold a live handle from Alloc. Freeing it twice, or after the slot was
         // zeroed, is invalid.
@@ -491,7 +491,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static ev* bcj(ev* c, ContentSource t)
+    internal static ev* ContentSourceRootAssign(ev* c, ContentSource t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -502,7 +502,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static ContentSource bck(ev* c)
+    internal static ContentSource ContentSourceRootGet(ev* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -510,7 +510,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static ContentSource bcl(ev* c)
+    internal static ContentSource ContentSourceRootDeref(ev* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -519,7 +519,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void bcm(ew* c)
+    internal static void TextBlockRootFree(ew* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -529,7 +529,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static ew* bcn(ew* c, TextBlock t)
+    internal static ew* TextBlockRootAssign(ew* c, TextBlock t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -538,7 +538,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static TextBlock bco(ew* c)
+    internal static TextBlock TextBlockRootGet(ew* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -546,7 +546,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static TextBlock bcp(ew* c)
+    internal static TextBlock TextBlockRootDeref(ew* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -555,7 +555,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void bcq(ex* c)
+    internal static void StackPanelRootFree(ex* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -565,7 +565,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static ex* bcr(ex* c, StackPanel t)
+    internal static ex* StackPanelRootAssign(ex* c, StackPanel t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -574,7 +574,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static StackPanel bcs(ex* c)
+    internal static StackPanel StackPanelRootGet(ex* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -582,14 +582,14 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static StackPanel bct(ex* c)
+    internal static StackPanel StackPanelRootDeref(ex* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (StackPanel)gCHandle.Target;
     }
 
-    internal static ea* bcu(ea* c, object t)
+    internal static ea* ObjectRootInit(ea* c, object t)
     {
         // This handle is allocated directly with a target and stored in the slot. The owner must
         // free it.
@@ -598,43 +598,43 @@ internal unsafe partial class Module1
         return c;
     }
 
-    internal static void bdd(WebServicesWrapper* c)
+    internal static void NotifySignedIn(WebServicesWrapper* c)
     {
         // After a successful sign-in, the pending state is cleared and balloon type 0 is shown.
         // The reminder timer is then re-armed.
-        bcy(c);
-        bdc(c, (WebServicesWrapper.BalloonType)0, 0);
-        bea(c);
+        ClearSignInPending(c);
+        ShowBalloon(c, (WebServicesWrapper.BalloonType)0, 0);
+        StartReminderTimer(c);
     }
 
-    internal static void bde(WebServicesWrapper* c)
+    internal static void NotifySignedOut(WebServicesWrapper* c)
     {
-        bcy(c);
-        bcz(c);
+        ClearSignInPending(c);
+        RefreshLoginButton(c);
         // On sign-out, the balloon type 1 notice is shown, then the reminder timer is restarted.
-        bdc(c, (WebServicesWrapper.BalloonType)1, 0);
-        bea(c);
+        ShowBalloon(c, (WebServicesWrapper.BalloonType)1, 0);
+        StartReminderTimer(c);
     }
 
-    internal static void bdf(WebServicesWrapper* c)
+    internal static void ShowSignInPending(WebServicesWrapper* c)
     {
         fi* pWrapper = (fi*)((nint)(nuint)c + 4);
         // The button handle may still have a null target, so the animation plays only once a
         // button is attached.
-        if (bek(pWrapper) is not null)
+        if (LoginButtonRootGet(pWrapper) is not null)
         {
-            bel(pWrapper).PlayAnimation((WebServicesAnimationType)1);
+            LoginButtonRootDeref(pWrapper).PlayAnimation((WebServicesAnimationType)1);
         }
         fl* pTimer = (fl*)((nint)(nuint)c + 112);
-        // The timer is stopped and its reference dropped, so a later bea creates a fresh one.
-        if (bey(pTimer) is not null)
+        // The timer is stopped and its reference dropped, so a later StartReminderTimer creates a fresh one.
+        if (ReminderTimerRootGet(pTimer) is not null)
         {
-            bez(pTimer).Stop();
-            bex(pTimer, null);
+            ReminderTimerRootDeref(pTimer).Stop();
+            ReminderTimerRootAssign(pTimer, null);
         }
     }
 
-    internal static void bdg(WebServicesWrapper* c) => bec(c);
+    internal static void RescheduleReminder(WebServicesWrapper* c) => ScheduleReminder(c);
 
     internal static void bdh(WebServicesWrapper* c)
     { }
@@ -642,117 +642,117 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool bdi(WebServicesWrapper* c) => true;
 
-    internal static void bdl(object sender, EventArgs args)
+    internal static void OnRuntimeChanged(object sender, EventArgs args)
     {
-        // yg is the process-wide wrapper instance. It is checked because this handler can run
+        // CurrentWebServicesWrapper is the process-wide wrapper instance. It is checked because this handler can run
         // before it is set or after it is cleared.
-        if (yg != null)
+        if (CurrentWebServicesWrapper != null)
         {
-            IWebServicesRuntime* pWRuntime = bip();
-            // When the runtime is gone, yg is first released through bin and bdm. bcz is then
+            IWebServicesRuntime* pWRuntime = GetWebServicesRuntime();
+            // When the runtime is gone, CurrentWebServicesWrapper is first released through StopWatcher and ReleaseWatcher. RefreshLoginButton is then
             // still called on the same pointer.
-            if (yg != null && pWRuntime == null)
+            if (CurrentWebServicesWrapper != null && pWRuntime == null)
             {
-                bin(yg);
-                bdm(yg);
+                StopWatcher(CurrentWebServicesWrapper);
+                ReleaseWatcher(CurrentWebServicesWrapper);
             }
-            bcz(yg);
+            RefreshLoginButton(CurrentWebServicesWrapper);
         }
     }
 
-    internal static void bdo(object sender, BalloonClosedEventArgs e)
+    internal static void OnBalloonClosed(object sender, BalloonClosedEventArgs e)
     {
         // Only a reminder balloon that the user closed sets the flag at offset 108. Balloons
         // closed by timeout or by code do not count.
         if (e.MessageId == new string(kLoginReminderBalloon) && e.IsClosedByUser)
         {
-            *(sbyte*)((nint)(nuint)yg + 108) = 1;
-            bdr(yg);
+            *(sbyte*)((nint)(nuint)CurrentWebServicesWrapper + 108) = 1;
+            DismissReminder(CurrentWebServicesWrapper);
         }
     }
 
-    internal static void bdp(WebServicesWrapper* c)
+    internal static void StartWatcher(WebServicesWrapper* c)
     {
         // The watcher is started only while the field at offset 20 is zero, the same condition
         // that gates the reminder timer.
         if (*(int*)((nint)(nuint)c + 20) == 0)
         {
             fj* pWatcher = (fj*)((nint)(nuint)c + 88);
-            beo(pWatcher, new Watcher(c));
-            beq(pWatcher).StartWatching();
+            WatcherRootAssign(pWatcher, new Watcher(c));
+            WatcherRootDeref(pWatcher).StartWatching();
         }
     }
 
-    internal static void bea(WebServicesWrapper* c)
+    internal static void StartReminderTimer(WebServicesWrapper* c)
     {
-        // The timer runs only when the offset-20 field is zero and bdt agrees.
-        if (*(int*)((nint)(nuint)c + 20) == 0 && bdt(c))
+        // The timer runs only when the offset-20 field is zero and CanShowReminder agrees.
+        if (*(int*)((nint)(nuint)c + 20) == 0 && CanShowReminder(c))
         {
             fl* pTimer = (fl*)((nint)(nuint)c + 112);
             // The timer is created lazily and Tick is subscribed only here, so it is never wired
-            // twice to bee.
-            if (bey(pTimer) is null)
+            // twice to OnReminderTick.
+            if (ReminderTimerRootGet(pTimer) is null)
             {
-                bex(pTimer, new DispatcherTimer());
-                bez(pTimer).Tick += new EventHandler(bee);
+                ReminderTimerRootAssign(pTimer, new DispatcherTimer());
+                ReminderTimerRootDeref(pTimer).Tick += new EventHandler(OnReminderTick);
             }
-            // bec runs before Start so the timer's settings are in place for the first tick.
-            bec(c);
-            bez(pTimer).Start();
+            // ScheduleReminder runs before Start so the timer's settings are in place for the first tick.
+            ScheduleReminder(c);
+            ReminderTimerRootDeref(pTimer).Start();
         }
     }
 
-    internal static void beb(WebServicesWrapper* c)
+    internal static void StopReminderTimer(WebServicesWrapper* c)
     {
         fl* pTimer = (fl*)((nint)(nuint)c + 112);
-        if (bey(pTimer) is not null)
+        if (ReminderTimerRootGet(pTimer) is not null)
         {
-            bez(pTimer).Stop();
-            bex(pTimer, null);
+            ReminderTimerRootDeref(pTimer).Stop();
+            ReminderTimerRootAssign(pTimer, null);
         }
     }
 
-    internal static void bed(WebServicesWrapper* c)
+    internal static void CheckReminder(WebServicesWrapper* c)
     {
-        // Each tick shows balloon type 2 and stops the timer once bdu reports it is due. Otherwise
-        // bec re-arms the timer for another wait.
-        if (bdu(c))
+        // Each tick shows balloon type 2 and stops the timer once IsReminderDue reports it is due. Otherwise
+        // ScheduleReminder re-arms the timer for another wait.
+        if (IsReminderDue(c))
         {
-            bdc(c, (WebServicesWrapper.BalloonType)2, 0);
+            ShowBalloon(c, (WebServicesWrapper.BalloonType)2, 0);
             fl* pTimer = (fl*)((nint)(nuint)c + 112);
-            if (bey(pTimer) is not null)
+            if (ReminderTimerRootGet(pTimer) is not null)
             {
-                bez(pTimer).Stop();
-                bex(pTimer, null);
+                ReminderTimerRootDeref(pTimer).Stop();
+                ReminderTimerRootAssign(pTimer, null);
             }
         }
         else
         {
-            bec(c);
+            ScheduleReminder(c);
         }
     }
 
     /// <summary>
-    /// The Tick handler ignores its sender and always acts on the shared yg instance.
+    /// The Tick handler ignores its sender and always acts on the shared CurrentWebServicesWrapper instance.
     /// </summary>
-    internal static void bee(object sender, EventArgs e) => bed(yg);
+    internal static void OnReminderTick(object sender, EventArgs e) => CheckReminder(CurrentWebServicesWrapper);
 
-    internal static void bef(WebServicesWrapper* c)
+    internal static void ShowReminderNow(WebServicesWrapper* c)
     {
         // This shows the reminder immediately and stops the timer, so no further scheduled
         // reminder follows.
-        bdc(c, (WebServicesWrapper.BalloonType)2, 0);
+        ShowBalloon(c, (WebServicesWrapper.BalloonType)2, 0);
         fl* pTimer = (fl*)((nint)(nuint)c + 112);
-        if (bey(pTimer) is not null)
+        if (ReminderTimerRootGet(pTimer) is not null)
         {
-            bez(pTimer).Stop();
-            bex(pTimer, null);
+            ReminderTimerRootDeref(pTimer).Stop();
+            ReminderTimerRootAssign(pTimer, null);
         }
     }
 
-    internal static char* beg(std.an* c, uint _Off)
+    internal static char* StringCharAt(std.wstring* c, uint _Off)
     {
-        // This uses the same inline-or-heap rule as bcf. _Off is added without a range check, so
+        // This uses the same inline-or-heap rule as StringBegin. _Off is added without a range check, so
         // callers must keep it no greater than the size.
         char* intPtr = (8U <= *(uint*)((nint)(nuint)c + 20)) ? *(char**)c : (char*)c;
         return intPtr + _Off;
@@ -760,7 +760,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static fi* beh(fi* c)
+    internal static fi* LoginButtonRootInit(fi* c)
     {
         GCHandle gCHandle = GCHandle.Alloc(null);
         *(int*)c = (int)((void*)((IntPtr)gCHandle));
@@ -769,7 +769,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void bei(fi* c)
+    internal static void LoginButtonRootFree(fi* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -779,7 +779,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static fi* bej(fi* c, WebServicesLoginButton t)
+    internal static fi* LoginButtonRootAssign(fi* c, WebServicesLoginButton t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -788,7 +788,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WebServicesLoginButton bek(fi* c)
+    internal static WebServicesLoginButton LoginButtonRootGet(fi* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -796,7 +796,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WebServicesLoginButton bel(fi* c)
+    internal static WebServicesLoginButton LoginButtonRootDeref(fi* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -805,7 +805,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static fj* bem(fj* c)
+    internal static fj* WatcherRootInit(fj* c)
     {
         GCHandle gCHandle = GCHandle.Alloc(null);
         *(int*)c = (int)((void*)((IntPtr)gCHandle));
@@ -814,7 +814,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void ben(fj* c)
+    internal static void WatcherRootFree(fj* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -824,7 +824,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static fj* beo(fj* c, Watcher t)
+    internal static fj* WatcherRootAssign(fj* c, Watcher t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -833,7 +833,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static Watcher bep(fj* c)
+    internal static Watcher WatcherRootGet(fj* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -841,7 +841,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static Watcher beq(fj* c)
+    internal static Watcher WatcherRootDeref(fj* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -850,7 +850,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void ber(fk* c)
+    internal static void ValueTypeRootFree(fk* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -860,7 +860,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static fk* bes(fk* c, ValueType t)
+    internal static fk* ValueTypeRootAssign(fk* c, ValueType t)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -869,7 +869,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static ValueType bet(fk* c)
+    internal static ValueType ValueTypeRootGet(fk* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -877,7 +877,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static ValueType beu(fk* c)
+    internal static ValueType ValueTypeRootDeref(fk* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -886,7 +886,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static fl* bev(fl* c)
+    internal static fl* ReminderTimerRootInit(fl* c)
     {
         GCHandle gCHandle = GCHandle.Alloc(null);
         *(int*)c = (int)((void*)((IntPtr)gCHandle));
@@ -895,7 +895,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void bew(fl* c)
+    internal static void ReminderTimerRootFree(fl* c)
     {
         IntPtr intPtr = new((void*)*(int*)c);
         GCHandle gCHandle = (GCHandle)intPtr;

@@ -85,25 +85,25 @@ unsafe partial class Module1
         return self;
     }
 
-    internal static std.k* ConvertIterator(std.j* source, std.k* result)
+    internal static std.ReactorListIterator* ConvertIterator(std.ReactorList* source, std.ReactorListIterator* result)
     {
         *(int*)result = *(int*)source;
         return result;
     }
 
-    internal static std.k* ConstructIterator(std.k* self)
+    internal static std.ReactorListIterator* ConstructIterator(std.ReactorListIterator* self)
     {
         *(int*)self = 0;
         return self;
     }
 
-    internal static AdApplicationFrameReactor** DereferenceIterator(std.k* self)
+    internal static AdApplicationFrameReactor** DereferenceIterator(std.ReactorListIterator* self)
     {
         return (AdApplicationFrameReactor**)(*(int*)self + 8);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IteratorNotEqual(std.l* self, std.l* _Right)
+    internal static bool IteratorNotEqual(std.ReactorListConstIterator* self, std.ReactorListConstIterator* _Right)
     {
         // This returns true when the two stored node pointers differ.
         return (byte)(((byte)((*(int*)self == *(int*)_Right) ? 1 : 0)) == 0 ? 1 : 0) != 0;
@@ -115,7 +115,7 @@ unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IsPointerInsideString(std.an* self, char* _Ptr)
+    internal static bool IsPointerInsideString(std.wstring* self, char* _Ptr)
     {
         if (_Ptr != null)
         {
@@ -153,12 +153,12 @@ unsafe partial class Module1
         return false;
     }
 
-    internal static uint GetStringSize(std.an* self)
+    internal static uint GetStringSize(std.wstring* self)
     {
         return (uint)*(int*)((nint)self + 16);
     }
 
-    internal static std.an* ConstructString(std.an* self, char* _Ptr)
+    internal static std.wstring* ConstructString(std.wstring* self, char* _Ptr)
     {
         *(int*)((nint)self + 20) = 7;
         *(int*)((nint)self + 16) = 0;
@@ -174,11 +174,11 @@ unsafe partial class Module1
         // The byte distance is halved to get the character count. For example, "abc" spans 6
         // bytes, giving a length of 3 with the terminator excluded.
         uint length = (uint)(((int)end - (int)_Ptr) >> 1);
-        abq(self, _Ptr, length);
+        AssignString(self, _Ptr, length);
         return self;
     }
 
-    internal static void TidyString(std.an* self)
+    internal static void TidyString(std.wstring* self)
     {
         // Heap storage is freed only when the capacity says it was allocated. The inline buffer
         // must never be passed to delete.
@@ -191,7 +191,7 @@ unsafe partial class Module1
         *(short*)self = 0;
     }
 
-    internal static void SetStringSize(std.an* self, uint _Newsize)
+    internal static void SetStringSize(std.wstring* self, uint _Newsize)
     {
         *(int*)((nint)self + 16) = (int)_Newsize;
         char* data;
@@ -258,41 +258,41 @@ unsafe partial class Module1
         return result;
     }
 
-    internal static std.bb* GetMapEnd(std.ba* map, std.bb* result)
+    internal static std.ButtonWindowMapIterator* GetMapEnd(std.ButtonWindowMap* map, std.ButtonWindowMapIterator* result)
     {
         *(int*)result = *(int*)((nint)map + 4);
         return result;
     }
 
-    internal static std.bb* ConstructMapIterator(std.bb* self)
+    internal static std.ButtonWindowMapIterator* ConstructMapIterator(std.ButtonWindowMapIterator* self)
     {
         *(int*)self = 0;
         return self;
     }
 
-    internal static std.bc* DereferenceMapIterator(std.bb* self)
+    internal static std.ButtonWindowMapPair* DereferenceMapIterator(std.ButtonWindowMapIterator* self)
     {
-        return (std.bc*)(*(int*)self + 12);
+        return (std.ButtonWindowMapPair*)(*(int*)self + 12);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool MapIteratorEqual(std.aw* self, std.aw* _Right)
+    internal static bool MapIteratorEqual(std.ButtonWindowMapConstIterator* self, std.ButtonWindowMapConstIterator* _Right)
     {
         return ((*(int*)self == *(int*)_Right) ? 1 : 0) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool MapIteratorNotEqual(std.aw* self, std.aw* _Right)
+    internal static bool MapIteratorNotEqual(std.ButtonWindowMapConstIterator* self, std.ButtonWindowMapConstIterator* _Right)
     {
         return (byte)(((byte)((*(int*)self == *(int*)_Right) ? 1 : 0)) == 0 ? 1 : 0) != 0;
     }
 
-    internal static std.be._Node** GetRootReference(std.ba* map)
+    internal static std.be._Node** GetRootReference(std.ButtonWindowMap* map)
     {
         return (std.be._Node**)(*(int*)((nint)map + 4) + 4);
     }
 
-    internal static void DeleteMapHead(std.bf* map)
+    internal static void DeleteMapHead(std.ButtonWindowTreeStorage* map)
     {
         delete((void*)*(int*)((nint)map + 4));
     }
@@ -321,12 +321,12 @@ unsafe partial class Module1
         return (std.be._Node**)((nint)_Pnode + 8);
     }
 
-    internal static void DeallocateNode(std.bg* allocator, std.be._Node* _Ptr, uint count)
+    internal static void DeallocateNode(std.ButtonWindowNodeAllocator* allocator, std.be._Node* _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
 
-    internal static void EraseSubtree(std.ba* map, std.be._Node* _Rootnode)
+    internal static void EraseSubtree(std.ButtonWindowMap* map, std.be._Node* _Rootnode)
     {
         std.be._Node* node = _Rootnode;
         // A nonzero byte at +21 marks the sentinel nil node, where the walk stops. Right subtrees
@@ -345,16 +345,16 @@ unsafe partial class Module1
         }
     }
 
-    internal static std.bi* ConstructPair(std.bi* pair, HWND__** _Val1, AdApplicationButtonWnd** _Val2)
+    internal static std.ButtonWindowPair* ConstructPair(std.ButtonWindowPair* pair, HWND__** _Val1, AdApplicationButtonWnd** _Val2)
     {
         *(int*)pair = *(int*)_Val1;
         *(int*)((nint)pair + 4) = *(int*)_Val2;
         return pair;
     }
 
-    internal static std.bj* InsertIntoMap(std.ba* map, std.bj* result, std.bi* _Val)
+    internal static std.ButtonWindowInsertResult* InsertIntoMap(std.ButtonWindowMap* map, std.ButtonWindowInsertResult* result, std.ButtonWindowPair* _Val)
     {
-        adp(map, result, ads((std.bf*)map, _Val), false);
+        InsertMapNode(map, result, NewMapNode((std.ButtonWindowTreeStorage*)map, _Val), false);
         return result;
     }
 
@@ -365,9 +365,9 @@ unsafe partial class Module1
         *_Right = temp;
     }
 
-    internal static void ConstructNodeValue(std.bd* _Alval, std.bc* _Pdest, std.bi* _Src)
+    internal static void ConstructNodeValue(std.ButtonWindowPairAllocator* _Alval, std.ButtonWindowMapPair* _Pdest, std.ButtonWindowPair* _Src)
     {
-        std.bc* destination = _Pdest;
+        std.ButtonWindowMapPair* destination = _Pdest;
         bool constructed = false;
         try
         {
@@ -417,16 +417,16 @@ unsafe partial class Module1
 
     internal static void CreateFrameHost(HWND__* hParent)
     {
-        // The host is created only once. While ku is set, later calls do nothing, even with a
+        // The host is created only once. While CurrentFrameHost is set, later calls do nothing, even with a
         // different parent window.
-        if (ku == null)
+        if (CurrentFrameHost == null)
         {
             AdApplicationFrameHost* host = (AdApplicationFrameHost*)@new(4u);
             bool hostConstructed = false;
             AdApplicationFrameHost* created = null;
             try
             {
-                // If the host allocation returned null, created stays null and ku is left null, so
+                // If the host allocation returned null, created stays null and CurrentFrameHost is left null, so
                 // the next call tries again.
                 if (host != null)
                 {
@@ -437,7 +437,7 @@ unsafe partial class Module1
                     {
                         if (impMemory != null)
                         {
-                            imp = afl(impMemory, hParent);
+                            imp = ConstructFrameHostImp(impMemory, hParent);
                         }
                         impConstructed = true;
                     }
@@ -462,27 +462,27 @@ unsafe partial class Module1
                     delete((void*)host);
                 }
             }
-            ku = created;
+            CurrentFrameHost = created;
         }
     }
 
     internal static AdApplicationFrameHost* GetFrameHost()
     {
-        return ku;
+        return CurrentFrameHost;
     }
 
     internal static void DestroyFrameHost(AdApplicationFrameHost* host)
     {
         AdApplicationFrameHostImp* imp = (AdApplicationFrameHostImp*)*(int*)host;
-        // Only the implementation is destroyed and freed here. The slot is zeroed and ku cleared,
+        // Only the implementation is destroyed and freed here. The slot is zeroed and CurrentFrameHost cleared,
         // so a later CreateFrameHost builds a fresh host.
         if (imp != null)
         {
-            afo(imp);
+            DestroyFrameHostImp(imp);
             delete((void*)imp);
         }
         *(int*)host = 0;
-        ku = null;
+        CurrentFrameHost = null;
     }
 
     internal static void HostShow(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bShow)
@@ -504,7 +504,7 @@ unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HostGetToolBarSize(AdApplicationFrameHost* host, double* dWidth, double* dHeight)
     {
-        return aga((AdApplicationFrameHostImp*)*(int*)host, dWidth, dHeight);
+        return ImpGetToolBarSize((AdApplicationFrameHostImp*)*(int*)host, dWidth, dHeight);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -569,7 +569,7 @@ unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HostGetInfoCenterSize(AdApplicationFrameHost* host, double* dWidth, double* dHeight)
     {
-        return agk((AdApplicationFrameHostImp*)*(int*)host, dWidth, dHeight);
+        return ImpGetInfoCenterSize((AdApplicationFrameHostImp*)*(int*)host, dWidth, dHeight);
     }
 
     internal static void HostTrackInfoCenterSize(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bTrack)
@@ -591,66 +591,66 @@ unsafe partial class Module1
 
     internal static void HostExpand(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bExpand)
     {
-        ago((AdApplicationFrameHostImp*)*(int*)host, bExpand);
+        ImpExpand((AdApplicationFrameHostImp*)*(int*)host, bExpand);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HostIsExpanded(AdApplicationFrameHost* host, bool* bExpanded)
     {
-        return agp((AdApplicationFrameHostImp*)*(int*)host, bExpanded);
+        return ImpIsExpanded((AdApplicationFrameHostImp*)*(int*)host, bExpanded);
     }
 
     internal static void HostSetVisible(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bVisible)
     {
-        agq((AdApplicationFrameHostImp*)*(int*)host, bVisible);
+        ImpSetApplicationButtonVisible((AdApplicationFrameHostImp*)*(int*)host, bVisible);
     }
 
     internal static void HostSetEnabled(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
-        agr((AdApplicationFrameHostImp*)*(int*)host, bEnabled);
+        ImpSetApplicationButtonEnabled((AdApplicationFrameHostImp*)*(int*)host, bEnabled);
     }
 
     internal static void HostSetSecondEnabled(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
-        ags((AdApplicationFrameHostImp*)*(int*)host, bEnabled);
+        ImpSetApplicationFrameEnabled((AdApplicationFrameHostImp*)*(int*)host, bEnabled);
     }
 
     internal static void HostSetThirdEnabled(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
     {
-        agt((AdApplicationFrameHostImp*)*(int*)host, bEnabled);
+        ImpSetVistaCompositionEnabled((AdApplicationFrameHostImp*)*(int*)host, bEnabled);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HostGetState(AdApplicationFrameHost* host)
     {
-        return agu((AdApplicationFrameHostImp*)*(int*)host);
+        return ImpIsQuickAccessToolBarVisible((AdApplicationFrameHostImp*)*(int*)host);
     }
 
     internal static void HostSetSecondVisible(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bVisible)
     {
-        agv((AdApplicationFrameHostImp*)*(int*)host, bVisible);
+        ImpSetQuickAccessToolBarVisible((AdApplicationFrameHostImp*)*(int*)host, bVisible);
     }
 
     internal static void HostSetActive(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bActive)
     {
-        agw((AdApplicationFrameHostImp*)*(int*)host, bActive);
+        ImpSetApplicationActive((AdApplicationFrameHostImp*)*(int*)host, bActive);
     }
 
     internal static void HostSetSecondActive(AdApplicationFrameHost* host, [MarshalAs(UnmanagedType.U1)] bool bActive)
     {
-        agx((AdApplicationFrameHostImp*)*(int*)host, bActive);
+        ImpSetNonClientActive((AdApplicationFrameHostImp*)*(int*)host, bActive);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HostGetFirstState(AdApplicationFrameHost* host)
     {
-        return agy((AdApplicationFrameHostImp*)*(int*)host);
+        return ImpProcessHelp((AdApplicationFrameHostImp*)*(int*)host);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HostGetSecondState(AdApplicationFrameHost* host)
     {
-        return agz((AdApplicationFrameHostImp*)*(int*)host);
+        return ImpIsKeyTipTextEntryInProgress((AdApplicationFrameHostImp*)*(int*)host);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -674,7 +674,7 @@ unsafe partial class Module1
     {
         // This assumes the source wrapper at +4 holds an HwndSource. A null handle gives a null
         // window pointer.
-        IntPtr handle = ((HwndSource)aho((bn*)((nint)self + 4))).Handle;
+        IntPtr handle = ((HwndSource)HwndSourceRootDeref((bn*)((nint)self + 4))).Handle;
         return (HWND__*)handle.ToPointer();
     }
 
@@ -719,7 +719,7 @@ unsafe partial class Module1
             // ignored.
             if (args.PropertyName == "IsVisible")
             {
-                afp();
+                QueueTrayRelayout();
             }
         }
     }
@@ -745,7 +745,7 @@ unsafe partial class Module1
                     bool show = Autodesk.Windows.ComponentManager.QuickAccessToolBarLocation == Autodesk.Windows.ToolBars.QuickAccessToolBarLocation.Left
                         && ((Autodesk.Windows.ToolBars.ToolBarSource)toolBar).IsVisible;
                     HostShow(host, show);
-                    afp();
+                    QueueTrayRelayout();
                 }
             }
         }
@@ -757,17 +757,17 @@ unsafe partial class Module1
         {
             bn* source = (bn*)((nint)self + 4);
             // The root visual is attached lazily on the first show, and only if none is set yet.
-            if (ahn(source) != null && ((HwndSource)aho(source)).RootVisual == null)
+            if (HwndSourceRootGet(source) != null && ((HwndSource)HwndSourceRootDeref(source)).RootVisual == null)
             {
-                ((HwndSource)aho(source)).RootVisual = (Visual)ahi((bm*)self);
+                ((HwndSource)HwndSourceRootDeref(source)).RootVisual = (Visual)TrayControlRootGet((bm*)self);
             }
         }
-        if (ahi((bm*)self) != null)
+        if (TrayControlRootGet((bm*)self) != null)
         {
             // Hidden rather than Collapsed keeps the element's layout size while it is not drawn.
-            ahj((bm*)self).Visibility = bShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+            TrayControlRootDeref((bm*)self).Visibility = bShow ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
         }
-        IntPtr handle = ((HwndSource)aho((bn*)((nint)self + 4))).Handle;
+        IntPtr handle = ((HwndSource)HwndSourceRootDeref((bn*)((nint)self + 4))).Handle;
         HWND__* window = (HWND__*)handle.ToPointer();
         if (window != null)
         {
@@ -780,9 +780,9 @@ unsafe partial class Module1
     internal static bool ImpIncludeShowMenuBarCommand(AdApplicationFrameHostImp* self, [MarshalAs(UnmanagedType.U1)] bool bInclude)
     {
         bo* toolBar = (bo*)((nint)self + 8);
-        if (ahs(toolBar) != null)
+        if (QuickAccessToolBarRootGet(toolBar) != null)
         {
-            aht(toolBar).IsShowMenuBarCommandVisible = bInclude;
+            QuickAccessToolBarRootDeref(toolBar).IsShowMenuBarCommandVisible = bInclude;
             return true;
         }
         return false;
@@ -791,13 +791,13 @@ unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ImpSetMaxWidth(AdApplicationFrameHostImp* self, int nWidth)
     {
-        if (ahi((bm*)self) != null)
+        if (TrayControlRootGet((bm*)self) != null)
         {
             bo* toolBar = (bo*)((nint)self + 8);
             // A negative width is rejected and reported as false.
-            if (ahs(toolBar) != null && nWidth >= 0)
+            if (QuickAccessToolBarRootGet(toolBar) != null && nWidth >= 0)
             {
-                double minimumWidth = aht(toolBar).MinimumWidth;
+                double minimumWidth = QuickAccessToolBarRootDeref(toolBar).MinimumWidth;
                 bool tooNarrow = false;
                 // A NaN minimum means no minimum is set, so the toolbar is never treated as too
                 // narrow.
@@ -812,11 +812,11 @@ unsafe partial class Module1
                 // left unchanged. The caller sees false.
                 if (tooNarrow)
                 {
-                    if (ahi((bm*)self) != null)
+                    if (TrayControlRootGet((bm*)self) != null)
                     {
-                        ahj((bm*)self).Visibility = System.Windows.Visibility.Hidden;
+                        TrayControlRootDeref((bm*)self).Visibility = System.Windows.Visibility.Hidden;
                     }
-                    IntPtr handle = ((HwndSource)aho((bn*)((nint)self + 4))).Handle;
+                    IntPtr handle = ((HwndSource)HwndSourceRootDeref((bn*)((nint)self + 4))).Handle;
                     HWND__* window = (HWND__*)handle.ToPointer();
                     if (window != null)
                     {
@@ -832,7 +832,7 @@ unsafe partial class Module1
                 {
                     ImpShow(self, true);
                 }
-                ((FrameworkElement)ahj((bm*)self)).MaxWidth = (double)nWidth;
+                ((FrameworkElement)TrayControlRootDeref((bm*)self)).MaxWidth = (double)nWidth;
                 return true;
             }
         }
@@ -843,17 +843,17 @@ unsafe partial class Module1
     internal static bool ImpSetPosition(AdApplicationFrameHostImp* self, tagPOINT* position, tagSIZE* size)
     {
         HWND__* window;
-        IntPtr handle = ((HwndSource)aho((bn*)((nint)self + 4))).Handle;
+        IntPtr handle = ((HwndSource)HwndSourceRootDeref((bn*)((nint)self + 4))).Handle;
         window = (HWND__*)handle.ToPointer();
         if (window != null)
         {
             // Flags 0 means position, size and z-order are all applied.
             SetWindowPos(window, null, *(int*)position, *(int*)((nint)position + 4), *(int*)size, *(int*)((nint)size + 4), 0);
-            if (ahi((bm*)self) != null)
+            if (TrayControlRootGet((bm*)self) != null)
             {
                 // The diagonal brush is given the new origin so the gradient lines up with the
                 // frame at its new place.
-                ahj((bm*)self).UpdateDiagonalBrush(*(int*)position, *(int*)((nint)position + 4));
+                TrayControlRootDeref((bm*)self).UpdateDiagonalBrush(*(int*)position, *(int*)((nint)position + 4));
             }
             return true;
         }
@@ -866,10 +866,10 @@ unsafe partial class Module1
         bool visible = false;
         bo* toolBar = (bo*)((nint)self + 8);
 
-        if (ahs(toolBar) != null)
+        if (QuickAccessToolBarRootGet(toolBar) != null)
         {
             // The toolbar counts as visible here only when it is also placed on the left.
-            visible = aht(toolBar).IsVisible && Autodesk.Windows.ComponentManager.QuickAccessToolBarLocation == Autodesk.Windows.ToolBars.QuickAccessToolBarLocation.Left;
+            visible = QuickAccessToolBarRootDeref(toolBar).IsVisible && Autodesk.Windows.ComponentManager.QuickAccessToolBarLocation == Autodesk.Windows.ToolBars.QuickAccessToolBarLocation.Left;
         }
         return visible;
     }
@@ -902,9 +902,9 @@ unsafe partial class Module1
     internal static void ImpSetMenuBarVisible(AdApplicationFrameHostImp* self, [MarshalAs(UnmanagedType.U1)] bool bIsVisible)
     {
         bo* toolBar = (bo*)((nint)self + 8);
-        if (ahs(toolBar) != null)
+        if (QuickAccessToolBarRootGet(toolBar) != null)
         {
-            aht(toolBar).IsMenuBarVisible = bIsVisible;
+            QuickAccessToolBarRootDeref(toolBar).IsMenuBarVisible = bIsVisible;
         }
     }
 
@@ -938,17 +938,17 @@ unsafe partial class Module1
     internal static void ImpTrackInfoCenterSize(AdApplicationFrameHostImp* self, [MarshalAs(UnmanagedType.U1)] bool bTrack)
     {
         bq* infoCenter = (bq*)((nint)self + 16);
-        if (aic(infoCenter) == null)
+        if (InfoCenterHandlerRootGet(infoCenter) == null)
         {
             // The handler is created once, with the frame service set at that moment. A service
             // set later does not reach the existing handler.
-            aib(infoCenter, new InfoCenterEventHandler((IAdApplicationFrameService*)*(int*)((nint)self + 24)));
+            InfoCenterHandlerRootAssign(infoCenter, new InfoCenterEventHandler((IAdApplicationFrameService*)*(int*)((nint)self + 24)));
         }
         // Tracking adds or removes the size-changed subscription on each call. Callers should pair
         // add and remove calls.
         if (bTrack)
-            aid(infoCenter).AddSizeChangedEvent();
-        else aid(infoCenter).RemoveSizeChangedEvent();
+            InfoCenterHandlerRootDeref(infoCenter).AddSizeChangedEvent();
+        else InfoCenterHandlerRootDeref(infoCenter).RemoveSizeChangedEvent();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

@@ -55,26 +55,26 @@ internal struct bo { } internal struct bp { } internal struct bq { }
 internal struct dl { } internal struct dm { } internal struct dn { } internal struct dx { }
 internal struct dy { } internal struct ea { } internal struct ev { } internal struct ew { }
 internal struct ex { } internal struct fi { } internal struct fj { } internal struct fk { } internal struct fl { }
-internal struct dp { } internal struct dq { } internal struct ds { } internal struct dv { }
-internal struct dw { } internal struct ec { } internal struct ee { } internal struct ef { }
-[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct dt { }
+internal struct TipIterator { } internal struct TipConstIterator { } internal struct TipIteratorBase { } internal struct TipMap { }
+internal struct TipTree { } internal struct TipPairAllocator { } internal struct TipTreeStorage { } internal struct TipNodeAllocator { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct TipPair { }
 [StructLayout(LayoutKind.Sequential, Size = 52)] internal struct dz { }
-[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct eb { }
+[StructLayout(LayoutKind.Sequential, Size = 52)] internal struct TipPairBase { }
 internal struct ed
 {
     /// <summary>Left 0, parent 4, right 8, pair 12, colour 65, nil 66.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 68)] internal struct _Node { }
 }
-internal struct en { } internal struct eo { } internal struct ep { }
+internal struct ElementList { } internal struct ElementListIterator { } internal struct ElementListValue { }
 
 namespace std
 {
     /// <summary>MSVC std::wstring: 8-char buffer or heap pointer at 0, size 16, capacity 20.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct an { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct i { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct j { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ba { }
-    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct bf { }
+    [StructLayout(LayoutKind.Sequential, Size = 28)] internal struct wstring { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct VisualElementVector { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ReactorList { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ButtonWindowMap { }
+    [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ButtonWindowTreeStorage { }
     internal struct be
     {
         /// <summary>Left 0, parent 4, right 8, pair 12, colour 20, nil 21.</summary>
@@ -85,9 +85,9 @@ namespace std
         [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct _Node { }
     }
     internal struct _Container_base0 { }
-    internal struct k { } internal struct l { } internal struct aw { } internal struct bb { }
-    internal struct bc { } internal struct bd { } internal struct bg { } internal struct bi { }
-    internal struct bj { } internal struct cf { } internal struct cg { } internal struct cj { }
-    internal struct ck { } internal struct cl { } internal struct cm { } internal struct cn { }
-    internal struct em { } internal struct eu { }
+    internal struct ReactorListIterator { } internal struct ReactorListConstIterator { } internal struct ButtonWindowMapConstIterator { } internal struct ButtonWindowMapIterator { }
+    internal struct ButtonWindowMapPair { } internal struct ButtonWindowPairAllocator { } internal struct ButtonWindowNodeAllocator { } internal struct ButtonWindowPair { }
+    internal struct ButtonWindowInsertResult { } internal struct cf { } internal struct cg { } internal struct IntList { }
+    internal struct IntListIterator { } internal struct VisualElementVectorIterator { } internal struct cm { } internal struct cn { }
+    internal struct em { } internal struct WStringIterator { }
 }

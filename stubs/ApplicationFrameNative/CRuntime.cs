@@ -1,4 +1,4 @@
-// Stand-in for the C runtime and the C++ standard library pieces 001_part calls (malloc/free,
+// Stand-in for the C runtime and the C++ standard library pieces ApplicationFrame calls (malloc/free,
 // wcsncpy_s, std::wstring, std::vector, std::map; operator new/delete and memmove are in
 // stubs/shared/Heap.cs): not the real MSVC runtime. Memory comes from Marshal.AllocHGlobal; the
 // containers keep the 32-bit MSVC layouts the code reads (std::wstring: 8-char buffer or heap
@@ -9,12 +9,12 @@ using System.Runtime.InteropServices;
 unsafe partial class Module1
 {
     /// <summary>malloc: null when the block cannot be had.</summary>
-    internal static void* bil(uint size)
+    internal static void* malloc(uint size)
     {
         try { return @new(size); } catch (OutOfMemoryException) { return null; }
     }
 
-    internal static void bid(void* pointer) => delete(pointer);
+    internal static void free(void* pointer) => delete(pointer);
 
     /// <summary>Copies at most count characters and the terminator; 22 (EINVAL) or 34 (ERANGE) on failure.</summary>
     internal static int wcsncpy_s(char* dest, uint destSize, char* src, uint count)
@@ -33,10 +33,10 @@ unsafe partial class Module1
         return 0;
     }
 
-    static char* StringData(std.an* s) => 8 <= *(int*)((nint)s + 20) ? (char*)*(int*)s : (char*)s;
+    static char* StringData(std.wstring* s) => 8 <= *(int*)((nint)s + 20) ? (char*)*(int*)s : (char*)s;
 
     /// <summary>Makes room for n characters and the terminator, keeping the text.</summary>
-    static void StringReserve(std.an* s, uint n)
+    static void StringReserve(std.wstring* s, uint n)
     {
         uint capacity = (uint)*(int*)((nint)s + 20);
         if (n <= capacity) return;
@@ -49,7 +49,7 @@ unsafe partial class Module1
         *(int*)((nint)s + 20) = (int)grown;
     }
 
-    static uint ClampCount(std.an* s, uint pos, uint count)
+    static uint ClampCount(std.wstring* s, uint pos, uint count)
     {
         uint size = GetStringSize(s);
         if (pos > size) throw new ArgumentOutOfRangeException(nameof(pos), "invalid string position");
@@ -57,9 +57,9 @@ unsafe partial class Module1
     }
 
     /// <summary>assign(ptr, count)</summary>
-    internal static std.an* abq(std.an* c, char* _Ptr, uint _Count)
+    internal static std.wstring* AssignString(std.wstring* c, char* _Ptr, uint _Count)
     {
-        if (IsPointerInsideString(c, _Ptr)) return abq(c, c, (uint)(_Ptr - StringData(c)), _Count);
+        if (IsPointerInsideString(c, _Ptr)) return AssignString(c, c, (uint)(_Ptr - StringData(c)), _Count);
         StringReserve(c, _Count);
         memmove(StringData(c), _Ptr, _Count * 2);
         SetStringSize(c, _Count);
@@ -67,7 +67,7 @@ unsafe partial class Module1
     }
 
     /// <summary>assign(right, pos, count)</summary>
-    internal static std.an* abq(std.an* c, std.an* _Right, uint _Roff, uint _Count)
+    internal static std.wstring* AssignString(std.wstring* c, std.wstring* _Right, uint _Roff, uint _Count)
     {
         _Count = ClampCount(_Right, _Roff, _Count);
         StringReserve(c, _Count);
@@ -77,9 +77,9 @@ unsafe partial class Module1
     }
 
     /// <summary>append(ptr, count)</summary>
-    internal static std.an* ajf(std.an* c, char* _Ptr, uint _Count)
+    internal static std.wstring* AppendString(std.wstring* c, char* _Ptr, uint _Count)
     {
-        if (IsPointerInsideString(c, _Ptr)) return ajf(c, c, (uint)(_Ptr - StringData(c)), _Count);
+        if (IsPointerInsideString(c, _Ptr)) return AppendString(c, c, (uint)(_Ptr - StringData(c)), _Count);
         uint size = GetStringSize(c);
         StringReserve(c, size + _Count);
         memmove(StringData(c) + size, _Ptr, _Count * 2);
@@ -88,7 +88,7 @@ unsafe partial class Module1
     }
 
     /// <summary>append(right, pos, count)</summary>
-    internal static std.an* ajf(std.an* c, std.an* _Right, uint _Roff, uint _Count)
+    internal static std.wstring* AppendString(std.wstring* c, std.wstring* _Right, uint _Roff, uint _Count)
     {
         _Count = ClampCount(_Right, _Roff, _Count);
         uint size = GetStringSize(c);
@@ -99,7 +99,7 @@ unsafe partial class Module1
     }
 
     /// <summary>compare(pos, n, ptr, count): negative, 0 or positive.</summary>
-    internal static int avz(std.an* c, uint _Off, uint _N0, char* _Ptr, uint _Count)
+    internal static int CompareString(std.wstring* c, uint _Off, uint _N0, char* _Ptr, uint _Count)
     {
         _N0 = ClampCount(c, _Off, _N0);
         char* data = StringData(c) + _Off;
@@ -111,7 +111,7 @@ unsafe partial class Module1
     }
 
     /// <summary>vector of 4-byte pointers (begin 0, end 4, capacity end 8): room for n more.</summary>
-    internal static void amc(std.i* c, uint _Count)
+    internal static void VectorReserve(std.VisualElementVector* c, uint _Count)
     {
         uint size = (uint)(*(int*)((nint)c + 4) - *(int*)c) >> 2;
         uint capacity = (uint)(*(int*)((nint)c + 8) - *(int*)c) >> 2;
@@ -129,7 +129,7 @@ unsafe partial class Module1
     }
 
     /// <summary>map node for a pair (8 bytes at +12); links point at the head, colour red.</summary>
-    internal static std.be._Node* ads(std.bf* tree, std.bi* _Val)
+    internal static std.be._Node* NewMapNode(std.ButtonWindowTreeStorage* tree, std.ButtonWindowPair* _Val)
     {
         std.be._Node* node = (std.be._Node*)@new(24u);
         int head = *(int*)((nint)tree + 4);
@@ -146,7 +146,7 @@ unsafe partial class Module1
     /// which case the node is freed. Result: iterator at 0, inserted flag at 4. The tree is kept
     /// ordered (head: root at +4, leftmost at 0, rightmost at +8; size at map +8) but not rebalanced.
     /// </summary>
-    internal static std.bj* adp(std.ba* map, std.bj* result, std.be._Node* node, [MarshalAs(UnmanagedType.U1)] bool _Leftish)
+    internal static std.ButtonWindowInsertResult* InsertMapNode(std.ButtonWindowMap* map, std.ButtonWindowInsertResult* result, std.be._Node* node, [MarshalAs(UnmanagedType.U1)] bool _Leftish)
     {
         std.be._Node* head = (std.be._Node*)*(int*)((nint)map + 4);
         uint key = *(uint*)((nint)node + 12);
@@ -192,7 +192,7 @@ unsafe partial class Module1
     }
 
     /// <summary>Tip map iterator ++ (left 0, parent 4, right 8, nil byte 66).</summary>
-    internal static void avk(ds* c)
+    internal static void TipIteratorIncrement(TipIteratorBase* c)
     {
         ed._Node* node = IteratorNode(c);
         if (*NodeIsNil(node) != 0) return;
@@ -211,7 +211,7 @@ unsafe partial class Module1
     }
 
     /// <summary>Tip map iterator --; from the end it moves to the last element.</summary>
-    internal static void avs(ds* c)
+    internal static void TipIteratorDecrement(TipIteratorBase* c)
     {
         ed._Node* node = IteratorNode(c);
         if (*NodeIsNil(node) != 0)
@@ -233,16 +233,16 @@ unsafe partial class Module1
     }
 
     /// <summary>Tip pair: 8-byte key, then the value (16 bytes and a std::wstring at +16).</summary>
-    internal static eb* awb(eb* c, TIP_MAP_KEY* _Val1, TIP_MAP_VALUE* _Val2)
+    internal static TipPairBase* ConstructTipPair(TipPairBase* c, TIP_MAP_KEY* _Val1, TIP_MAP_VALUE* _Val2)
     {
         *(long*)c = *(long*)_Val1;
         memmove((void*)((nint)c + 8), _Val2, 16u);
-        abw((std.an*)((nint)c + 24), (std.an*)((nint)_Val2 + 16));
+        ConstructString((std.wstring*)((nint)c + 24), (std.wstring*)((nint)_Val2 + 16));
         return c;
     }
 
     /// <summary>Iterator debugging is off in release builds: nothing to orphan.</summary>
-    internal static void bij(std._Container_base0* c)
+    internal static void OrphanAll(std._Container_base0* c)
     {
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the GDI+ C++ headers 001_part was built against (the Gdiplus namespace types and
+// Stand-in for the GDI+ C++ headers ApplicationFrame was built against (the Gdiplus namespace types and
 // the flat Gdip* API): not the real headers. The types are shells with the x86 layouts the code
 // reads; the calls go to the real flat API, libgdiplus under Mono ("gdiplus.dll"). As with GDI+
 // on Windows, the host starts GDI+ (GdiplusStartup, or any System.Drawing use) before drawing.

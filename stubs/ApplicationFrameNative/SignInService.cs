@@ -1,5 +1,5 @@
 // Stand-in for the host application's web-services sign-in runtime (the IWebServicesRuntime
-// interface that 001_part reaches through bip()): not the real service. A test or the host makes
+// interface that ApplicationFrame reaches through GetWebServicesRuntime()): not the real service. A test or the host makes
 // it present (Load) or absent (Unload), signs in and out (IsSignedIn), reads the balloons
 // shown through it (Balloons) and closes them (CloseBalloon).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Windows user32 calls 001_part makes (SendMessageW, ShowWindow, IsWindowVisible,
+// Stand-in for the Windows user32 calls ApplicationFrame makes (SendMessageW, ShowWindow, IsWindowVisible,
 // SetWindowPos, LoadIconW, DrawTextW, GetObjectW) and their handle types: not the real window
 // manager. One small in-memory table holds the windows that a test or the host registers
 // (RegisterWindow) and the icons it can load (RegisterIcon; the system icons are there already).

@@ -1,7 +1,7 @@
 // Stand-in for the WPF side of the vendor UI library (Autodesk.Windows.ComponentManager, the
 // ribbon and toolbar sources, the toolbar controls, the application menu and
 // Autodesk.Internal.Windows.ToolTip): not the real library. These derive from WPF types where
-// 001_part casts them to WPF types, so they need WPF (absent on Mono).
+// ApplicationFrame casts them to WPF types, so they need WPF (absent on Mono).
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -8,25 +8,25 @@ public unsafe class ContainerTests
     public void PointerVectorCopiesItsOwnElementsAcrossGrowsAndTidies()
     {
         int* v = stackalloc int[3] { 7, 7, 7 };
-        std.i* c = akr((std.i*)v);
+        std.VisualElementVector* c = ConstructVector((std.VisualElementVector*)v);
         var expected = new List<int> { 100, 101 };
-        foreach (int value in expected.ToArray()) aks(c, (AdVisualElementBase**)&value);
+        foreach (int value in expected.ToArray()) VectorPushBack(c, (AdVisualElementBase**)&value);
         int grows = 0;
         for (int i = 0; i < 12; i++)
         {
             grows += v[1] == v[2] ? 1 : 0;
-            aks(c, akx(c, (uint)(i * 7 % expected.Count)));
+            VectorPushBack(c, GetVectorElement(c, (uint)(i * 7 % expected.Count)));
             expected.Add(expected[i * 7 % expected.Count]);
         }
         Assert.True(grows > 2);
-        Assert.Equal((uint)expected.Count, akw(c));
-        for (int i = 0; i < expected.Count; i++) Assert.Equal(expected[i], *(int*)akx(c, (uint)i));
+        Assert.Equal((uint)expected.Count, GetVectorSize(c));
+        for (int i = 0; i < expected.Count; i++) Assert.Equal(expected[i], *(int*)GetVectorElement(c, (uint)i));
         int* ends = stackalloc int[2];
-        aku(c, (std.cl*)ends);
-        akv(c, (std.cl*)(ends + 1));
+        GetVectorBegin(c, (std.VisualElementVectorIterator*)ends);
+        GetVectorEnd(c, (std.VisualElementVectorIterator*)(ends + 1));
         Assert.Equal(new[] { v[0], v[1] }, new[] { ends[0], ends[1] });
-        akt(c);
-        akt(c);
+        TidyVector(c);
+        TidyVector(c);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { v[0], v[1], v[2] });
     }
 
@@ -38,11 +38,11 @@ public unsafe class ContainerTests
         Assert.True((uint)buffer >= 0x80000000u);
         buffer[0] = 100;
         int* v = stackalloc int[3] { (int)buffer, (int)(buffer + 1), (int)(buffer + 1) };
-        var c = (std.i*)v;
-        aks(c, ownElement ? akx(c, 0) : (AdVisualElementBase**)outside);
+        var c = (std.VisualElementVector*)v;
+        VectorPushBack(c, ownElement ? GetVectorElement(c, 0) : (AdVisualElementBase**)outside);
         Assert.True((uint)v[1] <= (uint)v[2]);
-        Assert.Equal(new[] { 100, ownElement ? 100 : 101 }, new[] { *(int*)akx(c, 0), *(int*)akx(c, 1) });
-        akt(c);
+        Assert.Equal(new[] { 100, ownElement ? 100 : 101 }, new[] { *(int*)GetVectorElement(c, 0), *(int*)GetVectorElement(c, 1) });
+        TidyVector(c);
     }
 
     [Fact]
@@ -61,13 +61,13 @@ public unsafe class ContainerTests
         last[0] = (int)head;
         head[1] = (int)last;
         int* l = stackalloc int[3] { (int)head, 5, 4 };
-        var list = (std.j*)l;
-        Assert.Equal(5u, alb(list));
+        var list = (std.ReactorList*)l;
+        Assert.Equal(5u, GetListSize(list));
         // The reactor is read from the first node, which is among those deleted; no node holds 4.
-        ald(list, (AdApplicationFrameReactor**)(firstA + 2));
-        ald(list, (AdApplicationFrameReactor**)(l + 2));
+        RemoveFromList(list, (AdApplicationFrameReactor**)(firstA + 2));
+        RemoveFromList(list, (AdApplicationFrameReactor**)(l + 2));
         int* b = (int*)head[0], c = (int*)b[0];
-        Assert.Equal(new[] { 2, 3, (int)head, (int)c, (int)b, (int)head, 2 }, new[] { b[2], c[2], c[0], head[1], c[1], b[1], (int)alb(list) });
+        Assert.Equal(new[] { 2, 3, (int)head, (int)c, (int)b, (int)head, 2 }, new[] { b[2], c[2], c[0], head[1], c[1], b[1], (int)GetListSize(list) });
         delete(b);
         delete(c);
         delete(head);
@@ -87,16 +87,16 @@ public unsafe class ContainerTests
         {
             HWND__* window = (HWND__*)key;
             var button = (AdApplicationButtonWnd*)(key + 1);
-            InsertIntoMap((std.ba*)map, (std.bj*)result, ConstructPair((std.bi*)pair, &window, &button));
+            InsertIntoMap((std.ButtonWindowMap*)map, (std.ButtonWindowInsertResult*)result, ConstructPair((std.ButtonWindowPair*)pair, &window, &button));
             inserted.Add(*(bool*)(result + 1));
         }
         Assert.Equal(new[] { true, true, true, true, false }, inserted);
         var h = (std.be._Node*)head;
         std.be._Node* root = *GetNodeParent(h), least = *GetNodeLeft(h);
-        Assert.Equal(new[] { 4, (int)head, (int)least, 30, 10, 20, 40, 11, 1, 0, 1 }, new[] { map[2], *(int*)GetMapEnd((std.ba*)map, (std.bb*)pair), result[0],
+        Assert.Equal(new[] { 4, (int)head, (int)least, 30, 10, 20, 40, 11, 1, 0, 1 }, new[] { map[2], *(int*)GetMapEnd((std.ButtonWindowMap*)map, (std.ButtonWindowMapIterator*)pair), result[0],
             Key(root), Key(least), Key(*GetNodeRight(least)), Key(*GetNodeRight(h)), *(int*)((byte*)least + 16),
             *GetNodeIsNil(h), *GetNodeIsNil(root), *GetNodeColor(h) });
-        EraseSubtree((std.ba*)map, root);
+        EraseSubtree((std.ButtonWindowMap*)map, root);
         delete(head);
     }
 
@@ -117,7 +117,7 @@ public unsafe class ContainerTests
         byte* source = stackalloc byte[52];
         *(int*)source = key;
         *(int*)(source + 12) = key + 1;
-        fixed (char* p = text) ConstructString((std.an*)(source + 24), p);
+        fixed (char* p = text) ConstructString((std.wstring*)(source + 24), p);
         byte* node = (byte*)@new(68);
         *(int*)node = *(int*)(node + 4) = *(int*)(node + 8) = (int)head;
         node[66] = 0;
@@ -145,11 +145,11 @@ public unsafe class ContainerTests
         Assert.Equal(11, *(int*)((byte*)n10 + 24));
         var keys = new List<int>();
         int it = (int)n10;
-        for (int i = 0; i < 5; i++, IteratorIncrement((dq*)&it)) keys.Add(it == (int)head ? 0 : *(int*)NodeKey((ed._Node*)it));
-        IteratorIncrement((dq*)&it);
-        for (int i = 0; i < 4; i++) keys.Add(*(int*)NodeKey((ed._Node*)*(int*)IteratorDecrement((dq*)&it)));
+        for (int i = 0; i < 5; i++, IteratorIncrement((TipConstIterator*)&it)) keys.Add(it == (int)head ? 0 : *(int*)NodeKey((ed._Node*)it));
+        IteratorIncrement((TipConstIterator*)&it);
+        for (int i = 0; i < 4; i++) keys.Add(*(int*)NodeKey((ed._Node*)*(int*)IteratorDecrement((TipConstIterator*)&it)));
         Assert.Equal(new[] { 10, 20, 25, 30, 0, 30, 25, 20, 10 }, keys);
         int* map = stackalloc int[2] { 0, (int)head };
-        DestroyTipMap((dv*)map);
+        DestroyTipMap((TipMap*)map);
     }
 }

@@ -50,27 +50,27 @@ public unsafe class GdiplusTests
         Gp.Color* red = stackalloc Gp.Color[2], black = red + 1;
         int bitmap = Canvas(32, g);
         GdipCreateSolidFill(Blue, out I(brush)[1]);
-        Assert.Equal(Black, *(uint*)acc(black));
-        ajs(pen, ConstructColor(red, Red), 3);
-        aju(path, 0);
+        Assert.Equal(Black, *(uint*)ConstructColor(black));
+        ConstructPen(pen, ConstructColor(red, Red), 3);
+        ConstructPath(path, 0);
         Assert.True(I(pen)[0] != 0 && I(pen)[1] == 0 && I(path)[0] != 0 && I(path)[1] == 0);
         // An earlier failure (10, FileNotFound) stays recorded through the successful calls below.
         I(g)[1] = I(path)[1] = 10;
         FillRectangle(g, brush, InitializeRect(rect, 0, 1, 4, 5));
         FillRectangle(g, brush, 10, 0, 2, 2);
-        ajz(g, pen, 0, 20, 31, 20);
-        ajx(path, ajn(from, 16, 0), ajn(to, 16, 12));
-        ajw(path);
-        ajx(path, ajn(from, 8, 8), to);
-        aka(g, pen, path);
-        ajw(path);
-        ajy(path, InitializeRect(rect, 24, 24, 6, 6));
-        akb(g, brush, path);
+        DrawLine(g, pen, 0, 20, 31, 20);
+        AddPathLine(path, ConstructPoint(from, 16, 0), ConstructPoint(to, 16, 12));
+        ResetPath(path);
+        AddPathLine(path, ConstructPoint(from, 8, 8), to);
+        DrawPath(g, pen, path);
+        ResetPath(path);
+        AddPathRectangle(path, InitializeRect(rect, 24, 24, 6, 6));
+        FillPath(g, brush, path);
         GdipSaveGraphics(I(g)[0], out uint state);
-        bbe(g, state);
+        RestoreGraphics(g, state);
         Assert.Equal(new[] { 10, 10 }, new[] { I(g)[1], I(path)[1] });
-        ajv(path);
-        ajt(pen);
+        DeletePath(path);
+        DeletePen(pen);
         DeleteGraphics(g);
         // Blue rectangles, a red line along row 20, of the path's two lines only the second, a blue path rectangle.
         Assert.Equal(new[] { White, Blue, Blue, White, Blue, White, Red, White, Red, White, Blue, White },
@@ -87,18 +87,18 @@ public unsafe class GdiplusTests
         uint* colors = stackalloc uint[5] { Red, Green, Red, Blue, Black };
         int bitmap = Canvas(2, g);
         GdipCreateBitmapFromScan0(2, 1, 8, 0x26200A, colors + 2, out int source);
-        bav(remap);
-        bav(key);
+        ConstructImageAttributes(remap);
+        ConstructImageAttributes(key);
         Assert.True(I(remap)[0] != 0 && I(remap)[1] == 0);
         I(remap)[1] = I(key)[1] = 10;
-        bay(remap, 1, (Gp.ColorMap*)colors, 0);
-        baz(remap, 0, (Gp.Color*)(colors + 4), 0);
-        bax(key, (Gp.Color*)(colors + 3), (Gp.Color*)(colors + 3), 0);
+        SetRemapTable(remap, 1, (Gp.ColorMap*)colors, 0);
+        SetWrapMode(remap, 0, (Gp.Color*)(colors + 4), 0);
+        SetColorKey(key, (Gp.Color*)(colors + 3), (Gp.Color*)(colors + 3), 0);
         GdipDrawImageRectRectI(I(g)[0], source, 0, 0, 2, 1, 0, 0, 2, 1, 2, I(remap)[0], IntPtr.Zero, IntPtr.Zero);
         GdipDrawImageRectRectI(I(g)[0], source, 0, 1, 2, 1, 0, 0, 2, 1, 2, I(key)[0], IntPtr.Zero, IntPtr.Zero);
         Assert.Equal(new[] { 10, 10 }, new[] { I(remap)[1], I(key)[1] });
-        baw(remap);
-        baw(key);
+        DestroyImageAttributes(remap);
+        DestroyImageAttributes(key);
         DeleteGraphics(g);
         Assert.Equal(new[] { Green, Blue, Red, White }, Pixels(bitmap, 0, 0, 1, 0, 0, 1, 1, 1));
     }
@@ -121,15 +121,15 @@ public unsafe class GdiplusTests
         int* zeros = stackalloc int[4];
         Fails(g, () => FillRectangle(g, brush, (Gp.Rect*)zeros));
         Fails(g, () => FillRectangle(g, brush, 0, 0, 1, 1));
-        Fails(g, () => ajz(g, (Gp.Pen*)zeros, 0, 0, 1, 1));
-        Fails(g, () => aka(g, null, path));
-        Fails(g, () => akb(g, brush, path));
-        Fails(g, () => bbe(g, 0));
-        Fails(path, () => ajw(path));
-        Fails(path, () => ajx(path, (Gp.Point*)zeros, (Gp.Point*)zeros));
-        Fails(path, () => ajy(path, (Gp.Rect*)zeros));
-        Fails(attributes, () => bax(attributes, (Gp.Color*)zeros, (Gp.Color*)zeros, 0));
-        Fails(attributes, () => bay(attributes, 1, (Gp.ColorMap*)zeros, 0));
-        Fails(attributes, () => baz(attributes, 0, (Gp.Color*)zeros, 0));
+        Fails(g, () => DrawLine(g, (Gp.Pen*)zeros, 0, 0, 1, 1));
+        Fails(g, () => DrawPath(g, null, path));
+        Fails(g, () => FillPath(g, brush, path));
+        Fails(g, () => RestoreGraphics(g, 0));
+        Fails(path, () => ResetPath(path));
+        Fails(path, () => AddPathLine(path, (Gp.Point*)zeros, (Gp.Point*)zeros));
+        Fails(path, () => AddPathRectangle(path, (Gp.Rect*)zeros));
+        Fails(attributes, () => SetColorKey(attributes, (Gp.Color*)zeros, (Gp.Color*)zeros, 0));
+        Fails(attributes, () => SetRemapTable(attributes, 1, (Gp.ColorMap*)zeros, 0));
+        Fails(attributes, () => SetWrapMode(attributes, 0, (Gp.Color*)zeros, 0));
     }
 }

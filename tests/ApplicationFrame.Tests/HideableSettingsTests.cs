@@ -10,16 +10,16 @@ public unsafe class HideableSettingsTests : IDisposable
     [Fact]
     public void SettingsAddedThroughTheWrapperAreFoundAndChangedInTheLibrarysDictionary()
     {
-        AdHideableDialogSettingsDictionary* settings = Module1.axr();
-        Assert.True(settings == Module1.axr() && settings == Module1.qo);
+        AdHideableDialogSettingsDictionary* settings = Module1.TaskDialogGetSettingsDictionary();
+        Assert.True(settings == Module1.TaskDialogGetSettingsDictionary() && settings == Module1.CurrentSettingsDictionary);
         Assert.Same(TaskDialog.HideableDialogSettingsDictionary, Module1.SettingsDictionaryRootGet(*(dn**)settings));
         fixed (char* id = "Overwrite", title = "Title", category = "Files", application = "Viewer", preview = "Preview", other = "Other")
         {
-            Assert.True(Module1.azm(settings, id, title, category, application, preview));
-            Assert.True(Module1.azl(settings, id));
-            Assert.True(Module1.azh(settings, id, other) && Module1.azi(settings, id, other) && Module1.azj(settings, id, other)
-                && Module1.azk(settings, id, other) && Module1.azg(settings, id, 6));
-            Assert.Equal(6, Module1.azf(settings, id));
+            Assert.True(Module1.HideableDialogSettingsAdd(settings, id, title, category, application, preview));
+            Assert.True(Module1.HideableDialogSettingsContains(settings, id));
+            Assert.True(Module1.SetHideableDialogTitle(settings, id, other) && Module1.SetHideableDialogCategory(settings, id, other) && Module1.SetHideableDialogApplication(settings, id, other)
+                && Module1.SetHideableDialogPreview(settings, id, other) && Module1.SetHideableDialogResult(settings, id, 6));
+            Assert.Equal(6, Module1.GetHideableDialogResult(settings, id));
         }
         HideableDialogSettings added = TaskDialog.HideableDialogSettingsDictionary["Overwrite"];
         Assert.Equal(new[] { "Overwrite", "Other", "Other", "Other", "Other" }, new[] { added.Id, added.Title, added.Category, added.Application, added.Preview });
@@ -28,18 +28,18 @@ public unsafe class HideableSettingsTests : IDisposable
     [Fact]
     public void AnEmptyIdAddsNothingEmptyFieldsStayUnsetAndUnknownIdsChangeNothing()
     {
-        AdHideableDialogSettingsDictionary* settings = Module1.axr();
+        AdHideableDialogSettingsDictionary* settings = Module1.TaskDialogGetSettingsDictionary();
         fixed (char* id = "Close", empty = "", unknown = "Unknown", value = "Value")
         {
-            Assert.False(Module1.azm(settings, empty, value, value, value, value));
-            Assert.False(Module1.azm(settings, null, value, value, value, value));
+            Assert.False(Module1.HideableDialogSettingsAdd(settings, empty, value, value, value, value));
+            Assert.False(Module1.HideableDialogSettingsAdd(settings, null, value, value, value, value));
             Assert.Empty(TaskDialog.HideableDialogSettingsDictionary);
-            Assert.True(Module1.azm(settings, id, empty, null, empty, null));
-            Assert.False(Module1.azl(settings, unknown));
-            Assert.False(Module1.azh(settings, unknown, value) || Module1.azi(settings, unknown, value) || Module1.azj(settings, unknown, value)
-                || Module1.azk(settings, unknown, value) || Module1.azg(settings, unknown, 6));
-            Assert.Equal(0, Module1.azf(settings, unknown));
-            Assert.Equal(0, Module1.azf(settings, id));
+            Assert.True(Module1.HideableDialogSettingsAdd(settings, id, empty, null, empty, null));
+            Assert.False(Module1.HideableDialogSettingsContains(settings, unknown));
+            Assert.False(Module1.SetHideableDialogTitle(settings, unknown, value) || Module1.SetHideableDialogCategory(settings, unknown, value) || Module1.SetHideableDialogApplication(settings, unknown, value)
+                || Module1.SetHideableDialogPreview(settings, unknown, value) || Module1.SetHideableDialogResult(settings, unknown, 6));
+            Assert.Equal(0, Module1.GetHideableDialogResult(settings, unknown));
+            Assert.Equal(0, Module1.GetHideableDialogResult(settings, id));
         }
         HideableDialogSettings added = Assert.Single(TaskDialog.HideableDialogSettingsDictionary.Values);
         Assert.Equal(new string[] { "Close", null, null, null, null }, new[] { added.Id, added.Title, added.Category, added.Application, added.Preview });

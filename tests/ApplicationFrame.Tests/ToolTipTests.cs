@@ -11,8 +11,8 @@ public unsafe class ToolTipTests : IDisposable
 
     public void Dispose()
     {
-        Module1.re = 0;
-        Module1.rf = 0;
+        Module1.DefaultHoverDelay = 0;
+        Module1.ToolTipsFlag = 0;
         Module1.DestroyToolTip(wrapper);
         Marshal.FreeHGlobal((IntPtr)wrapper);
     }
@@ -20,10 +20,10 @@ public unsafe class ToolTipTests : IDisposable
     [Fact]
     public void FlagAndDefaultDelayReachTheConstructedTooltip()
     {
-        Module1.bas(1);
-        Module1.bau(400);
-        Assert.Equal(1, Module1.bar());
-        Assert.Equal(400u, Module1.bat());
+        Module1.ToolTipSetToolTipsFlag(1);
+        Module1.ToolTipSetDefaultHoverDelay(400);
+        Assert.Equal(1, Module1.ToolTipGetToolTipsFlag());
+        Assert.Equal(400u, Module1.ToolTipGetDefaultHoverDelay());
         Assert.Equal(400u, Module1.GetInitialHoverDelay(tip));
     }
 
@@ -31,32 +31,32 @@ public unsafe class ToolTipTests : IDisposable
     public void BaqGivesTheProviderToTheImplementationWhileThereIsOne()
     {
         AdToolTipContentProvider* provider = (AdToolTipContentProvider*)0x1234;
-        Module1.baq(wrapper, provider);
+        Module1.SetContentProvider(wrapper, provider);
         Assert.Equal(0x1234, *(int*)((nint)tip + 52));
         Module1.DestroyToolTip(wrapper);
         Assert.True(tip == null);
-        Module1.baq(wrapper, provider);
+        Module1.SetContentProvider(wrapper, provider);
     }
 
     [Fact]
     public void ContentProviderKeepsItsThreeTexts()
     {
-        var provider = (AdWthToolTipContentProvider*)Module1.bbq(null);
+        var provider = (AdWthToolTipContentProvider*)Module1.CreateContentProvider(null);
         string[] texts = { "help.chm", "C:\\help\\lookup-table.txt", "VIEW_" };
         for (int slot = 0; slot < 3; slot++)
         {
-            std.an text;
-            Module1.abw(&text);
-            fixed (char* chars = texts[slot]) Module1.aje(&text, chars);
-            if (slot == 0) Module1.bby(provider, &text);
-            if (slot == 1) Module1.bbz(provider, &text);
-            if (slot == 2) Module1.bca(provider, &text);
+            std.wstring text;
+            Module1.ConstructString(&text);
+            fixed (char* chars = texts[slot]) Module1.AssignString(&text, chars);
+            if (slot == 0) Module1.SetContextHelpFile(provider, &text);
+            if (slot == 1) Module1.SetContextHelpIdLookupFile(provider, &text);
+            if (slot == 2) Module1.SetContextHelpPrefix(provider, &text);
             Module1.TidyString(&text);
         }
         for (int slot = 0; slot < 3; slot++)
         {
-            std.an* kept = (std.an*)((nint)provider + 4 + slot * 28);
-            Assert.Equal(texts[slot], new string(Module1.beg(kept, 0)));
+            std.wstring* kept = (std.wstring*)((nint)provider + 4 + slot * 28);
+            Assert.Equal(texts[slot], new string(Module1.StringCharAt(kept, 0)));
             Module1.TidyString(kept);
         }
         Module1.delete(provider);

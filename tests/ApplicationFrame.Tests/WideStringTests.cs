@@ -3,9 +3,9 @@ using static Module1;
 
 public unsafe class WideStringTests
 {
-    static bool OnHeap(std.an* s) => 8 <= *(int*)((byte*)s + 20);
+    static bool OnHeap(std.wstring* s) => 8 <= *(int*)((byte*)s + 20);
 
-    static string Text(std.an* s)
+    static string Text(std.wstring* s)
     {
         int size = *(int*)((byte*)s + 16);
         char* data = OnHeap(s) ? *(char**)s : (char*)s;
@@ -17,52 +17,52 @@ public unsafe class WideStringTests
     public void StringIsBuiltReadCopiedAppendedCutMovedAndTidied(string text)
     {
         byte* a = stackalloc byte[84];
-        std.an* s = (std.an*)a, t = (std.an*)(a + 28), u = (std.an*)(a + 56);
+        std.wstring* s = (std.wstring*)a, t = (std.wstring*)(a + 28), u = (std.wstring*)(a + 56);
         fixed (char* p = text) ConstructString(s, p);
         Assert.Equal(text, Text(s));
         Assert.Equal(text.Length > 7, OnHeap(s));
-        Assert.Equal(new[] { (uint)text.Length, (uint)text.Length }, new[] { GetStringSize(s), ajh(s) });
-        Assert.False(ajc(s));
+        Assert.Equal(new[] { (uint)text.Length, (uint)text.Length }, new[] { GetStringSize(s), GetStringLength(s) });
+        Assert.False(IsStringEmpty(s));
 
-        char* data = beg(s, 0);
+        char* data = StringCharAt(s, 0);
         int* ends = stackalloc int[2];
-        bcf(s, (std.eu*)ends);
-        bcg(s, (std.eu*)(ends + 1));
-        Assert.True(ends[0] == (int)data && ends[1] == (int)(data + text.Length) && beg(s, 2) == data + 2);
-        Assert.Equal(new[] { true, false, true, true, false, false, false }, new[] { bch((std.eu*)ends, (std.eu*)(ends + 1)),
-            bch((std.eu*)ends, (std.eu*)ends), IsPointerInsideString(s, data), IsPointerInsideString(s, data + text.Length - 1),
+        StringBegin(s, (std.WStringIterator*)ends);
+        StringEnd(s, (std.WStringIterator*)(ends + 1));
+        Assert.True(ends[0] == (int)data && ends[1] == (int)(data + text.Length) && StringCharAt(s, 2) == data + 2);
+        Assert.Equal(new[] { true, false, true, true, false, false, false }, new[] { StringIteratorNotEqual((std.WStringIterator*)ends, (std.WStringIterator*)(ends + 1)),
+            StringIteratorNotEqual((std.WStringIterator*)ends, (std.WStringIterator*)ends), IsPointerInsideString(s, data), IsPointerInsideString(s, data + text.Length - 1),
             IsPointerInsideString(s, data + text.Length), IsPointerInsideString(s, data - 1), IsPointerInsideString(s, null) });
 
-        abw(t, s);
+        ConstructString(t, s);
         Assert.Equal(text, Text(t));
         Assert.False(StringsDiffer(s, t));
-        fixed (char* p = "!") ajf(t, p);
+        fixed (char* p = "!") AppendString(t, p);
         Assert.True(StringsDiffer(s, t));
-        ajj(t, s);
-        ajf(t, s);
+        AddToString(t, s);
+        AppendString(t, s);
         Assert.Equal(text + "!" + text + text, Text(t));
-        bji(t, s);
-        ajf(t, beg(t, 0));
+        CopyAssignString(t, s);
+        AppendString(t, StringCharAt(t, 0));
         Assert.Equal(text + text, Text(t));
         SetStringSize(t, 2);
         Assert.Equal(text.Substring(0, 2), Text(t));
         Assert.True(StringsDiffer(s, t));
-        fixed (char* p = "another heap text") aje(t, p);
+        fixed (char* p = "another heap text") AssignString(t, p);
         Assert.Equal("another heap text", Text(t));
 
         // Moves: s to t (whose heap text is freed), t to itself, t to a new u, u back to s.
-        fixed (char* p = "") Assert.True(ajc(ConstructString(u, p)));
-        abq(t, s);
+        fixed (char* p = "") Assert.True(IsStringEmpty(ConstructString(u, p)));
+        AssignString(t, s);
         Assert.Equal(new[] { text, "" }, new[] { Text(t), Text(s) });
         Assert.False(OnHeap(s));
-        Assert.Equal(OnHeap(t), beg(t, 0) == data);
-        abq(t, t);
-        bjj(u, t);
+        Assert.Equal(OnHeap(t), StringCharAt(t, 0) == data);
+        AssignString(t, t);
+        MoveConstructString(u, t);
         Assert.Equal(new[] { text, "" }, new[] { Text(u), Text(t) });
-        aje(s, u);
+        MoveAssignString(s, u);
         Assert.Equal(new[] { text, "" }, new[] { Text(s), Text(u) });
         TidyString(s);
         Assert.Equal(new[] { 0, 7 }, new[] { *(int*)(a + 16), *(int*)(a + 20) });
-        Assert.True(ajc(abw(s)));
+        Assert.True(IsStringEmpty(ConstructString(s)));
     }
 }
