@@ -7,6 +7,11 @@ using Autodesk.Navisworks.OdViewDll;
 internal partial class Module1
 {
     /// <summary>
+    /// Set by MarkMainWindowHidden, cleared by RestoreMainWindow.
+    /// </summary>
+    internal static bool MainWindowHidden;
+
+    /// <summary>
     /// U1 marshals the bool as one byte, matching the native bool the caller expects rather than a
     /// four-byte BOOL.
     /// </summary>
@@ -40,13 +45,13 @@ internal partial class Module1
     {
         // Only records the state; the window itself is not hidden here, and RestoreMainWindow is
         // the only place that clears the flag.
-        auj = true;
+        MainWindowHidden = true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsMainWindowHidden()
     {
-        return auj;
+        return MainWindowHidden;
     }
 
     internal unsafe static HWND__* GetMainWindowHandle()
@@ -70,13 +75,13 @@ internal partial class Module1
         }
         // The hidden flag is cleared even when there is no main form, so IsMainWindowHidden
         // reports false after any restore call.
-        auj = false;
+        MainWindowHidden = false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsMainWindowHidden(IFrameworkImpl* fw)
     {
-        return auj;
+        return MainWindowHidden;
     }
 
     internal unsafe static void SetName(char* name)

@@ -131,7 +131,7 @@ internal partial class Module1
 
     internal static unsafe CArchive* AssignArchive(CArchive* b, CArchive* arSrc)
     {
-        Module1.cdt((ATL.cg*)((byte*)b + 20));
+        Module1.ResetAtlString((ATL.cg*)((byte*)b + 20));
         return b;
     }
 
@@ -175,7 +175,7 @@ internal partial class Module1
 
     internal static unsafe void RegisterExitCleanup()
     {
-        Module1._atexit_m((delegate*<void>)(&Module1.bcx));
+        Module1._atexit_m((delegate*<void>)(&Module1.DestroyAtlModule));
     }
 
     /// <summary>
@@ -241,7 +241,7 @@ internal partial class Module1
         int num;
         if (pAppFrame != null)
         {
-            num = Module1.ceo(pAppFrame, hWnd, uMsg, wParam, lParam);
+            num = Module1.RibbonFrameWindowProc(pAppFrame, hWnd, uMsg, wParam, lParam);
         }
         else
         {
@@ -263,7 +263,7 @@ internal partial class Module1
 
     internal static unsafe LcUAnonWeakReference* AssignWeakReference(LcUAnonWeakReference* b, LcUAnonWeakReference* x)
     {
-        Module1.cet((LcUBaseWeakReference*)b, (LcUBaseWeakReference*)x);
+        Module1.AssignBaseWeakReference((LcUBaseWeakReference*)b, (LcUBaseWeakReference*)x);
         return b;
     }
 
@@ -282,7 +282,7 @@ internal partial class Module1
     {
         *(int*)b = 0;
         *(int*)((byte*)b + 4) = 0;
-        Module1.bdv(b, _Right);
+        Module1.AdoptIteratorContainer(b, _Right);
         return b;
     }
 
@@ -312,9 +312,9 @@ internal partial class Module1
     /// <summary>
     /// No bounds check. _Pos must be below GetStringVectorSize.
     /// </summary>
-    internal static unsafe std.rd* GetStringVectorItem(std.ra* b, uint _Pos)
+    internal static unsafe std.wstring* GetStringVectorItem(std.ra* b, uint _Pos)
     {
-        return (std.rd*)((int)(_Pos * 28U) + *(int*)b);
+        return (std.wstring*)((int)(_Pos * 28U) + *(int*)b);
     }
 
     internal static unsafe void* @new(uint __unnamed000, void* _Where)
@@ -419,7 +419,7 @@ internal partial class Module1
 
     internal static unsafe void RegisterModuleExitCleanup()
     {
-        Module1._atexit_m((delegate*<void>)(&Module1.bfx));
+        Module1._atexit_m((delegate*<void>)(&Module1.DestroyReleaseManagedClassFactories));
     }
 
     internal static unsafe int AddDocumentReference(ATL.IDocument* b)
@@ -511,7 +511,7 @@ internal partial class Module1
 
     internal static unsafe int CreateDialogFromTemplate(CDialog* b, uint nIDTemplate, CWnd* pParentWnd)
     {
-        return Module1.bhc(b, unchecked((ushort)nIDTemplate), pParentWnd);
+        return Module1.CDialogCreate(b, unchecked((ushort)nIDTemplate), pParentWnd);
     }
 
     internal static unsafe int IsDocumentModified(CDocument* b)
@@ -526,7 +526,7 @@ internal partial class Module1
 
     internal static unsafe CWaitCursor* ConstructWaitCursor(CWaitCursor* b)
     {
-        Module1.cnn(*(CWinApp**)((byte*)Module1.AfxGetModuleState() + 4));
+        Module1.BeginWaitCursor(*(CWinApp**)((byte*)Module1.AfxGetModuleState() + 4));
         return b;
     }
 
@@ -537,17 +537,17 @@ internal partial class Module1
 
     internal static unsafe void DestroyDispatchDriver(COleDispatchDriver* b)
     {
-        Module1.cjb(b);
+        Module1.ReleaseDispatch(b);
     }
 
     internal static unsafe View* GetDocView(DocState* b)
     {
-        return (View*)Module1.cmo((LcOmDoc*)b);
+        return (View*)Module1.GetView((LcOmDoc*)b);
     }
 
     internal static unsafe bool OpenDocFiles(DocState* b, ATL.cg* filenames)
     {
-        return Module1.ckm(b, filenames, 0);
+        return Module1.OpenFiles(b, filenames, 0);
     }
 
     /// <summary>
@@ -555,13 +555,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ToggleMoveObject(MoveObject* b)
     {
-        int num = Module1.clm(b) == 0 ? 1 : 0;
-        Module1.cln(b, (byte)num);
+        int num = Module1.IsMoveObjectOn(b) == 0 ? 1 : 0;
+        Module1.SetMoveObjectEnabled(b, (byte)num);
     }
 
     internal static unsafe int GetDocKernelState(Doc* b)
     {
-        return Module1.cic((LcOpState*)Module1.cmp((LcOmDoc*)b));
+        return Module1.GetKernelState((LcOpState*)Module1.GetDocKernel((LcOmDoc*)b));
     }
 
     /// <summary>
@@ -586,7 +586,7 @@ internal partial class Module1
 
     internal static unsafe Frame* GetMainFrame()
     {
-        return *(Frame**)Module1.bat;
+        return *(Frame**)Module1.CurrentFrame;
     }
 
     internal static unsafe so* AssignStateless(so* b, so* e)
@@ -647,7 +647,7 @@ internal partial class Module1
 
     internal static unsafe void OnSelectionChanged(DocSelNotify* b, uint parts, LcOpState.Access access)
     {
-        Module1.bim(b);
+        Module1.NotifySelectionChanged(b);
     }
 
     internal static unsafe int AcceptLock(DocSelNotify* b, LcOpLock* @lock)
@@ -669,10 +669,10 @@ internal partial class Module1
 
     internal static unsafe HWND__* GetMainFrameWindowHandle()
     {
-        Frame* frame = *(Frame**)Module1.bat;
+        Frame* frame = *(Frame**)Module1.CurrentFrame;
         if (frame != null)
         {
-            CWnd* window = Module1.cnx(frame);
+            CWnd* window = Module1.GetFrameWindow(frame);
             if (window != null)
             {
                 return *(HWND__**)((byte*)window + 32);
@@ -684,13 +684,13 @@ internal partial class Module1
 
     internal static unsafe DispatchDriver* ConstructDispatchDriver(DispatchDriver* b)
     {
-        Module1.ciz((COleDispatchDriver*)b);
+        Module1.ConstructOleDispatchDriver((COleDispatchDriver*)b);
         return b;
     }
 
     internal static unsafe void DestroyDispatchDriver(DispatchDriver* b)
     {
-        Module1.cjb((COleDispatchDriver*)b);
+        Module1.ReleaseDispatch((COleDispatchDriver*)b);
     }
 
     /// <summary>
@@ -707,7 +707,7 @@ internal partial class Module1
         {
             if (ptr != null)
             {
-                result = Module1.bip(ptr);
+                result = Module1.ConstructDoc(ptr);
             }
             else
             {
@@ -729,38 +729,38 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* GetDocRuntimeClass()
     {
-        return Module1.ckg();
+        return Module1.GetBaseRuntimeClass();
     }
 
     internal static unsafe AFX_MSGMAP* GetDocMessageMap(Doc* b)
     {
-        return Module1.biz();
+        return Module1.GetBaseMessageMap();
     }
 
     internal static unsafe LcOmStateSelectionTreeCtrl* GetSelectionTreeControl()
     {
-        Frame* ptr = *(Frame**)Module1.bat;
+        Frame* ptr = *(Frame**)Module1.CurrentFrame;
         if (ptr == null)
         {
             return null;
         }
 
-        return Module1.cmm(Module1.cme((LcOmFrame*)ptr));
+        return Module1.GetStateSelectionTree(Module1.GetFrameState((LcOmFrame*)ptr));
     }
 
     internal static unsafe void SetCanonicalNameDisplay(Doc* b)
     {
-        Module1.bjz((LcOpState*)Module1.cib((LcOmDoc*)b), WhichName.CanonicalNameOnly);
+        Module1.SetNameDisplay((LcOpState*)Module1.GetDocState((LcOmDoc*)b), WhichName.CanonicalNameOnly);
     }
 
     internal static unsafe void SetDescriptiveNameDisplay(Doc* b)
     {
-        Module1.bjz((LcOpState*)Module1.cib((LcOmDoc*)b), WhichName.DescriptiveNameOnly);
+        Module1.SetNameDisplay((LcOpState*)Module1.GetDocState((LcOmDoc*)b), WhichName.DescriptiveNameOnly);
     }
 
     internal static unsafe void UpdateKernel(Doc* b)
     {
-        Module1.cly((LcOpKernelEx*)Module1.cmp((LcOmDoc*)b));
+        Module1.UpdateKernel((LcOpKernelEx*)Module1.GetDocKernel((LcOmDoc*)b));
     }
 
     /// <summary>
@@ -769,15 +769,15 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int HasModel(Doc* b)
     {
-        LcOaPartition* ptr = Module1.ckj((DocState*)b);
+        LcOaPartition* ptr = Module1.GetPartition((DocState*)b);
         if (ptr == null)
         {
             return 0;
         }
 
-        Module1.cmx(ptr, LcOaPartition.UpdateStyle.UpdateIf, 0);
+        Module1.UpdatePartition(ptr, LcOaPartition.UpdateStyle.UpdateIf, 0);
         int result;
-        if (Module1.chk(ptr) != null)
+        if (Module1.GetPartitionRoot(ptr) != null)
         {
             result = 1;
         }
@@ -791,13 +791,13 @@ internal partial class Module1
 
     internal static unsafe LcOglMaterial* GetCurrentMaterial(Doc* b)
     {
-        LcOaFragment* fragment = Module1.bkp(b);
+        LcOaFragment* fragment = Module1.GetCurrentFragment(b);
         if (fragment != null)
         {
-            LcOglAppearance* ptr = Module1.cnh((LcOpState*)Module1.cmp((LcOmDoc*)b), Module1.chg(fragment));
+            LcOglAppearance* ptr = Module1.ResolveAppearance((LcOpState*)Module1.GetDocKernel((LcOmDoc*)b), Module1.GetFragmentAppearance(fragment));
             if (ptr != null)
             {
-                return Module1.cgv(ptr);
+                return Module1.GetAppearanceMaterial(ptr);
             }
         }
 
@@ -808,10 +808,10 @@ internal partial class Module1
     {
         if (fragment != null)
         {
-            LcOglAppearance* ptr = Module1.cnh((LcOpState*)Module1.cmp((LcOmDoc*)b), Module1.chg(fragment));
+            LcOglAppearance* ptr = Module1.ResolveAppearance((LcOpState*)Module1.GetDocKernel((LcOmDoc*)b), Module1.GetFragmentAppearance(fragment));
             if (ptr != null)
             {
-                return Module1.cgv(ptr);
+                return Module1.GetAppearanceMaterial(ptr);
             }
         }
 
@@ -820,12 +820,12 @@ internal partial class Module1
 
     internal static unsafe void ApplyCurrentSelection(Doc* b)
     {
-        Module1.bkx(b, Module1.cki((DocState*)b));
+        Module1.ApplySelection(b, Module1.GetSelection((DocState*)b));
     }
 
     internal static unsafe void ApplyEmptySelection(Doc* b)
     {
-        Module1.bkx(b, null);
+        Module1.ApplySelection(b, null);
     }
 
     /// <summary>
@@ -835,36 +835,36 @@ internal partial class Module1
     /// </summary>
     internal static unsafe bool GetSelectedTransform(Doc* b, LcLTransform3f* trans)
     {
-        LcOaPartition* ptr = Module1.ckj((DocState*)b);
+        LcOaPartition* ptr = Module1.GetPartition((DocState*)b);
         if (ptr == null)
         {
             return false;
         }
 
-        Module1.cmx(ptr, LcOaPartition.UpdateStyle.UpdateIf, 0);
-        if (Module1.chk(ptr) == null)
+        Module1.UpdatePartition(ptr, LcOaPartition.UpdateStyle.UpdateIf, 0);
+        if (Module1.GetPartitionRoot(ptr) == null)
         {
             return false;
         }
 
-        if (Module1.cki((DocState*)b) == null)
+        if (Module1.GetSelection((DocState*)b) == null)
         {
             return false;
         }
 
-        LcOpSelection* selection = Module1.cki((DocState*)b);
-        if (Module1.cht(selection) < 1)
+        LcOpSelection* selection = Module1.GetSelection((DocState*)b);
+        if (Module1.GetSelectionCount(selection) < 1)
         {
             return false;
         }
 
-        LcOaPathLink* link = Module1.chu(selection, 0);
+        LcOaPathLink* link = Module1.GetSelectionItem(selection, 0);
         if (link == null)
         {
             return false;
         }
 
-        LcOaFragPath* path = Module1.cnb(link);
+        LcOaFragPath* path = Module1.GetLinkPath(link);
         if (path == null)
         {
             return false;
@@ -872,9 +872,9 @@ internal partial class Module1
 
         // If the path has no transform of its own, trans is reset instead of being left with the
         // caller's previous contents, and true is still returned.
-        if (Module1.cjx((LcOpState*)Module1.cmp((LcOmDoc*)b), path, trans) == 0)
+        if (Module1.GetPathTransform((LcOpState*)Module1.GetDocKernel((LcOmDoc*)b), path, trans) == 0)
         {
-            Module1.cgq(trans);
+            Module1.SetTransformIdentity(trans);
         }
 
         return true;
@@ -887,23 +887,23 @@ internal partial class Module1
     internal static unsafe void ToggleDocMoveObject(Doc* b)
     {
         MoveObject* ptr = (MoveObject*)((byte*)b + 272);
-        int num = Module1.clm(ptr) == 0 ? 1 : 0;
-        Module1.cln(ptr, (byte)num);
+        int num = Module1.IsMoveObjectOn(ptr) == 0 ? 1 : 0;
+        Module1.SetMoveObjectEnabled(ptr, (byte)num);
     }
 
     internal static unsafe void SetMoveObjectOff(Doc* b)
     {
-        Module1.clo((MoveObject*)((byte*)b + 272), 0);
+        Module1.SetMoveObjectMode((MoveObject*)((byte*)b + 272), 0);
     }
 
     internal static unsafe void SetMoveObjectOn(Doc* b)
     {
-        Module1.clo((MoveObject*)((byte*)b + 272), 1);
+        Module1.SetMoveObjectMode((MoveObject*)((byte*)b + 272), 1);
     }
 
     internal static unsafe void ResetDocument(Doc* b)
     {
-        Module1.bmt(b, 0);
+        Module1.QuickFindNext(b, 0);
     }
 
     internal static unsafe void ClearSlist(stlp_std.sq* b)
@@ -919,21 +919,21 @@ internal partial class Module1
 
     internal static unsafe void RefreshDocState(Doc* b)
     {
-        Module1.cnd((LcOpState*)Module1.cib((LcOmDoc*)b));
+        Module1.RefreshState((LcOpState*)Module1.GetDocState((LcOmDoc*)b));
     }
 
     /// <summary>
-    /// cob(true) and cob(false) bracket every window query, so the call is always paired even when
+    /// SetComAutomationAction(true) and SetComAutomationAction(false) bracket every window query, so the call is always paired even when
     /// the frame or handle is missing. A missing window reports not visible (0).
     /// </summary>
     internal static unsafe int GetVisible(Doc* b)
     {
-        Module1.cob(true);
+        Module1.SetComAutomationAction(true);
         int result = 0;
-        Frame* frame = *(Frame**)Module1.bat;
+        Frame* frame = *(Frame**)Module1.CurrentFrame;
         if (frame != null)
         {
-            CWnd* window = Module1.cnx(frame);
+            CWnd* window = Module1.GetFrameWindow(frame);
             if (window != null)
             {
                 HWND__* handle = *(HWND__**)((byte*)window + 32);
@@ -944,7 +944,7 @@ internal partial class Module1
             }
         }
 
-        Module1.cob(false);
+        Module1.SetComAutomationAction(false);
         return result;
     }
 
@@ -954,16 +954,16 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetVisible(Doc* b, int bNewValue)
     {
-        Module1.cob(true);
+        Module1.SetComAutomationAction(true);
         if (bNewValue == 1 && Module1.IsMainWindowHidden())
         {
             Module1.RestoreMainWindow();
         }
 
-        Frame* frame = *(Frame**)Module1.bat;
+        Frame* frame = *(Frame**)Module1.CurrentFrame;
         if (frame != null)
         {
-            CWnd* window = Module1.cnx(frame);
+            CWnd* window = Module1.GetFrameWindow(frame);
             if (window != null)
             {
                 HWND__* handle = *(HWND__**)((byte*)window + 32);
@@ -976,7 +976,7 @@ internal partial class Module1
             }
         }
 
-        Module1.cob(false);
+        Module1.SetComAutomationAction(false);
     }
 
     /// <summary>
@@ -985,21 +985,21 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void LockUserControl(Doc* b)
     {
-        Module1.cob(true);
+        Module1.SetComAutomationAction(true);
         if (*((byte*)b + 352) == 0)
         {
             *(sbyte*)((byte*)b + 352) = 1;
-            Module1.CoLockObjectExternal((IUnknown*)Module1.cnl((CCmdTarget*)b, 0), 1, 1);
+            Module1.CoLockObjectExternal((IUnknown*)Module1.GetCmdTargetUnknown((CCmdTarget*)b, 0), 1, 1);
         }
 
-        Module1.cob(false);
+        Module1.SetComAutomationAction(false);
     }
 
     internal static unsafe int QueryKernel(Doc* b)
     {
-        Module1.cob(true);
-        int result = Module1.cnj((LcOpKernel*)Module1.cmp((LcOmDoc*)b));
-        Module1.cob(false);
+        Module1.SetComAutomationAction(true);
+        int result = Module1.IsKernelBusy((LcOpKernel*)Module1.GetDocKernel((LcOmDoc*)b));
+        Module1.SetComAutomationAction(false);
         return result;
     }
 
@@ -1012,21 +1012,21 @@ internal partial class Module1
     {
         if (*((byte*)b + 352) == 0)
         {
-            Module1.cnk((LcOpKernel*)Module1.cmp((LcOmDoc*)b));
-            Module1.SendMessageW(*(HWND__**)((byte*)Module1.cnx(*(Frame**)Module1.bat) + 32), 16U, 0U, 0);
+            Module1.RequestKernelClose((LcOpKernel*)Module1.GetDocKernel((LcOmDoc*)b));
+            Module1.SendMessageW(*(HWND__**)((byte*)Module1.GetFrameWindow(*(Frame**)Module1.CurrentFrame) + 32), 16U, 0U, 0);
         }
     }
 
     internal static unsafe void ResetDocumentDefault(Doc* b)
     {
-        Module1.bmt(b, 0);
+        Module1.QuickFindNext(b, 0);
     }
 
     /// <summary>
     /// Starts as an empty short string: capacity 7, length 0, terminator at offset 0. The text is
     /// then assigned from the measured length.
     /// </summary>
-    internal static unsafe std.rd* ConstructWideString(std.rd* b, char* _Ptr)
+    internal static unsafe std.wstring* ConstructWideString(std.wstring* b, char* _Ptr)
     {
         *(int*)((byte*)b + 20) = 7;
         *(int*)((byte*)b + 16) = 0;
@@ -1043,7 +1043,7 @@ internal partial class Module1
         }
 
         uint length = unchecked((uint)(int)((nint)end - (nint)_Ptr >> 1));
-        Module1.bnw(b, _Ptr, length);
+        Module1.AssignWideString(b, _Ptr, length);
         return b;
     }
 
@@ -1052,7 +1052,7 @@ internal partial class Module1
     /// they are stored inline. The string is then reset to the empty short state, so a second
     /// destroy is harmless.
     /// </summary>
-    internal static unsafe void DestroyWideString(std.rd* b)
+    internal static unsafe void DestroyWideString(std.wstring* b)
     {
         if (8U <= *(uint*)((byte*)b + 20))
         {
@@ -1064,20 +1064,20 @@ internal partial class Module1
         *(short*)b = 0;
     }
 
-    internal static unsafe uint GetWideStringLength(std.rd* b)
+    internal static unsafe uint GetWideStringLength(std.wstring* b)
     {
         return unchecked((uint)(*(int*)((byte*)b + 16)));
     }
 
     internal static unsafe sw* ConstructPageVector(sw* b)
     {
-        Module1.cfp((LcUVoidPtrVector*)b);
+        Module1.ConstructVoidPtrVector((LcUVoidPtrVector*)b);
         return b;
     }
 
     internal static unsafe void AddPage(sw* b, CPropertyPage* x)
     {
-        Module1.cjt((LcUVoidPtrVector*)b, (void*)x);
+        Module1.PushBackVoidPtr((LcUVoidPtrVector*)b, (void*)x);
     }
 
     internal static unsafe CPropertyPage* GetPage(sx* b)
@@ -1134,11 +1134,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// _Val may point into this same vector. Its index is taken before bok can reallocate, and the
+    /// _Val may point into this same vector. Its index is taken before GrowStringVector can reallocate, and the
     /// source is recomputed from the new base afterwards. Otherwise a grow would leave _Val
     /// dangling.
     /// </summary>
-    internal static unsafe void PushBackString(std.ra* b, std.rd* _Val)
+    internal static unsafe void PushBackString(std.ra* b, std.wstring* _Val)
     {
         uint last = *(uint*)((byte*)b + 4);
         bool inside = (nuint)_Val < last && *(uint*)b <= (nuint)_Val;
@@ -1149,11 +1149,11 @@ internal partial class Module1
             // Grows by one slot only when the end has reached capacity.
             if ((int)last == *(int*)((byte*)b + 8))
             {
-                Module1.bok(b, 1U);
+                Module1.GrowStringVector(b, 1U);
             }
 
-            std.rd* source = (std.rd*)(index * 28 + *(int*)b);
-            std.rd* target = *(std.rd**)((byte*)b + 4);
+            std.wstring* source = (std.wstring*)(index * 28 + *(int*)b);
+            std.wstring* target = *(std.wstring**)((byte*)b + 4);
             bool constructed = false;
             try
             {
@@ -1164,7 +1164,7 @@ internal partial class Module1
                     *(int*)((byte*)target + 20) = 7;
                     *(int*)((byte*)target + 16) = 0;
                     *(short*)target = 0;
-                    Module1.bnw(target, source);
+                    Module1.AssignWideString(target, source);
                 }
 
                 constructed = true;
@@ -1183,10 +1183,10 @@ internal partial class Module1
         {
             if ((int)last == *(int*)((byte*)b + 8))
             {
-                Module1.bok(b, 1U);
+                Module1.GrowStringVector(b, 1U);
             }
 
-            std.rd* target = *(std.rd**)((byte*)b + 4);
+            std.wstring* target = *(std.wstring**)((byte*)b + 4);
             bool constructed = false;
             try
             {
@@ -1195,7 +1195,7 @@ internal partial class Module1
                     *(int*)((byte*)target + 20) = 7;
                     *(int*)((byte*)target + 16) = 0;
                     *(short*)target = 0;
-                    Module1.bnw(target, _Val);
+                    Module1.AssignWideString(target, _Val);
                 }
 
                 constructed = true;
@@ -1234,10 +1234,10 @@ internal partial class Module1
             return (LcOaExPublishAttribute*)value;
         }
 
-        return (LcOaExPublishAttribute*)Module1.ckd(*(int*)((byte*)b + 8), *(int*)((byte*)b + 12));
+        return (LcOaExPublishAttribute*)Module1.LookupPublishAttribute(*(int*)((byte*)b + 8), *(int*)((byte*)b + 12));
     }
 
-    internal static unsafe std.rd* AssignWideString(std.rd* b, char* _Ptr)
+    internal static unsafe std.wstring* AssignWideString(std.wstring* b, char* _Ptr)
     {
         char* end = _Ptr;
         if (*(short*)_Ptr != 0)
@@ -1250,7 +1250,7 @@ internal partial class Module1
         }
 
         uint length = unchecked((uint)(int)((nint)end - (nint)_Ptr >> 1));
-        return Module1.bnw(b, _Ptr, length);
+        return Module1.AssignWideString(b, _Ptr, length);
     }
 
     internal static unsafe std.ti* ConstructWithAllocator(std.ti* b, std.te* _Al)
@@ -1291,7 +1291,7 @@ internal partial class Module1
             {
                 stlp_std.priv._Slist_node_base* current = node;
                 node = *(stlp_std.priv._Slist_node_base**)node;
-                Module1.cmn(current, 24U, LcUMemory.Alignment.LcAlloc8Byte);
+                Module1.FreeHostMemory(current, 24U, LcUMemory.Alignment.LcAlloc8Byte);
             }
             while (node != null);
         }
@@ -1315,7 +1315,7 @@ internal partial class Module1
         int first = *(int*)b;
         if (first != 0)
         {
-            Module1.cmn((void*)first, unchecked((uint)(*(int*)((byte*)b + 8) - first >> 2 << 2)), LcUMemory.Alignment.LcAlloc8Byte);
+            Module1.FreeHostMemory((void*)first, unchecked((uint)(*(int*)((byte*)b + 8) - first >> 2 << 2)), LcUMemory.Alignment.LcAlloc8Byte);
         }
     }
 
@@ -1324,7 +1324,7 @@ internal partial class Module1
         return (stlp_std.tn*)(*(int*)b + 8);
     }
 
-    internal static unsafe bool IsInsideStringVector(std.ra* b, std.rd* _Ptr)
+    internal static unsafe bool IsInsideStringVector(std.ra* b, std.wstring* _Ptr)
     {
         int num;
         if ((nuint)_Ptr < *(uint*)((byte*)b + 4) && *(uint*)b <= (nuint)_Ptr)
@@ -1347,9 +1347,9 @@ internal partial class Module1
     {
         if (*(int*)b != 0)
         {
-            Module1.cil((std._Container_base0*)b);
-            std.rd* end = *(std.rd**)((byte*)b + 4);
-            std.rd* item = *(std.rd**)b;
+            Module1.OrphanAllIterators((std._Container_base0*)b);
+            std.wstring* end = *(std.wstring**)((byte*)b + 4);
+            std.wstring* item = *(std.wstring**)b;
 
             if (item != end)
             {
@@ -1363,7 +1363,7 @@ internal partial class Module1
                     *(int*)((byte*)item + 20) = 7;
                     *(int*)((byte*)item + 16) = 0;
                     *(short*)item = 0;
-                    item = (std.rd*)((byte*)item + 28);
+                    item = (std.wstring*)((byte*)item + 28);
                 }
                 while (item != end);
             }
@@ -1376,7 +1376,7 @@ internal partial class Module1
         *(int*)((byte*)b + 8) = 0;
     }
 
-    internal static unsafe void DestroyStringRange(std.ra* b, std.rd* e, std.rd* h)
+    internal static unsafe void DestroyStringRange(std.ra* b, std.wstring* e, std.wstring* h)
     {
     }
 
@@ -1423,7 +1423,7 @@ internal partial class Module1
     /// The length is stored and a terminator is written at that index, in whichever buffer is
     /// active. _Newsize must not exceed the capacity.
     /// </summary>
-    internal static unsafe void SetWideStringLength(std.rd* b, uint _Newsize)
+    internal static unsafe void SetWideStringLength(std.wstring* b, uint _Newsize)
     {
         *(int*)((byte*)b + 16) = unchecked((int)_Newsize);
 
@@ -1447,6 +1447,6 @@ internal partial class Module1
 
     internal static unsafe CPropertyPage** GetPageArray(sw* b)
     {
-        return (CPropertyPage**)Module1.cfq((LcUVoidPtrVector*)b);
+        return (CPropertyPage**)Module1.GetVoidPtrVectorData((LcUVoidPtrVector*)b);
     }
 }

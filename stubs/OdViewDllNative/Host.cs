@@ -32,7 +32,7 @@ public static unsafe class HostApplication
         frame->bars.m_VPDialogBar.maxTagId = maxTagId;
         frame->bars.m_VPDialogBar.currentTagId = minTagId;
         frame->selectionTree = (LcOmStateSelectionTreeCtrl*)Module1.Zeroed(4);
-        *Module1.bat = frame;
+        *Module1.CurrentFrame = frame;
         return (IntPtr)frame;
     }
 
@@ -47,7 +47,7 @@ public static unsafe class HostApplication
             doc->partition->units = units.Value;
             doc->partition->root = Module1.Zeroed(4);
         }
-        *Module1.bav = doc;
+        *Module1.CurrentDoc = doc;
         return (IntPtr)doc;
     }
 }
@@ -55,55 +55,55 @@ public static unsafe class HostApplication
 internal unsafe partial class Module1
 {
     /// <summary>The host's current main frame, current document and its window-enabling flag.</summary>
-    internal static Frame** bat = (Frame**)Zeroed(4);
-    internal static Doc** bav = (Doc**)Zeroed(4);
-    internal static int* bau = (int*)Zeroed(4);
+    internal static Frame** CurrentFrame = (Frame**)Zeroed(4);
+    internal static Doc** CurrentDoc = (Doc**)Zeroed(4);
+    internal static int* InAppEnableWindowCode = (int*)Zeroed(4);
     private static readonly Dictionary<long, IntPtr> s_publishAttributes = new Dictionary<long, IntPtr>();
 
-    internal static App* clg() => HostApplication.s_app;
+    internal static App* GetApp() => HostApplication.s_app;
 
-    internal static App* cqy() => HostApplication.s_app;
+    internal static App* GetAppInstance() => HostApplication.s_app;
 
-    internal static void cqw(App* app, bool active) => app->active = active ? 1 : 0;
+    internal static void SetAppActive(App* app, bool active) => app->active = active ? 1 : 0;
 
-    internal static bool cqc() => HostApplication.Automated;
+    internal static bool IsAutomated() => HostApplication.Automated;
 
-    internal static void cpy() => HostApplication.ProgressWhenAutomated = true;
+    internal static void EnableProgressWhenAutomated() => HostApplication.ProgressWhenAutomated = true;
 
-    internal static void cpx() => HostApplication.ProgressWhenAutomated = false;
+    internal static void DisableProgressWhenAutomated() => HostApplication.ProgressWhenAutomated = false;
 
-    internal static bool cre() => HostApplication.ComAutomationAction;
+    internal static bool IsComAutomationAction() => HostApplication.ComAutomationAction;
 
-    internal static void cob(bool automationAction) => HostApplication.ComAutomationAction = automationAction;
+    internal static void SetComAutomationAction(bool automationAction) => HostApplication.ComAutomationAction = automationAction;
 
-    internal static void cqa(Frame* frame) => frame->progressVisible = 1;
+    internal static void ShowFrameProgress(Frame* frame) => frame->progressVisible = 1;
 
-    internal static void cqb(Frame* frame) => frame->progressVisible = 0;
+    internal static void HideFrameProgress(Frame* frame) => frame->progressVisible = 0;
 
-    internal static void cpz(App* app) => app->splash = 0;
+    internal static void RemoveSplash(App* app) => app->splash = 0;
 
-    internal static bool crd(App* app) => app->splash != 0;
+    internal static bool IsSplashDisplayed(App* app) => app->splash != 0;
 
-    internal static void crc(Frame* frame, bool modal) => frame->cipDialogs++;
+    internal static void DisplayCipDialog(Frame* frame, bool modal) => frame->cipDialogs++;
 
-    internal static CWnd* cnx(Frame* frame) => (CWnd*)frame;
+    internal static CWnd* GetFrameWindow(Frame* frame) => (CWnd*)frame;
 
-    internal static FrameBars* cqr(Frame* frame) => &frame->bars;
+    internal static FrameBars* GetFrameBars(Frame* frame) => &frame->bars;
 
-    internal static ulong cqs(LcOmVPDialogBar* bar) => bar->maxTagId;
+    internal static ulong GetMaxTagId(LcOmVPDialogBar* bar) => bar->maxTagId;
 
-    internal static ulong cqq(LcOmVPDialogBar* bar) => bar->minTagId;
+    internal static ulong GetMinTagId(LcOmVPDialogBar* bar) => bar->minTagId;
 
-    internal static ulong cqp(LcOmVPDialogBar* bar) => bar->currentTagId;
+    internal static ulong GetCurrentTagId(LcOmVPDialogBar* bar) => bar->currentTagId;
 
-    internal static void cqo(LcOmVPDialogBar* bar, ulong id) => bar->currentTagId = id;
+    internal static void SetCurrentTagId(LcOmVPDialogBar* bar, ulong id) => bar->currentTagId = id;
 
-    internal static LcOmState* cme(LcOmFrame* frame) => (LcOmState*)frame;
+    internal static LcOmState* GetFrameState(LcOmFrame* frame) => (LcOmState*)frame;
 
-    internal static LcOmStateSelectionTreeCtrl* cmm(LcOmState* state) => ((Frame*)state)->selectionTree;
+    internal static LcOmStateSelectionTreeCtrl* GetStateSelectionTree(LcOmState* state) => ((Frame*)state)->selectionTree;
 
     /// <summary>The document constructor: an empty document with its kernel and view state.</summary>
-    internal static Doc* bip(Doc* doc)
+    internal static Doc* ConstructDoc(Doc* doc)
     {
         Clear(doc, (uint)sizeof(Doc));
         doc->kernel = (LcOpKernel*)Zeroed((uint)sizeof(LcOpKernel));
@@ -112,28 +112,28 @@ internal unsafe partial class Module1
         return doc;
     }
 
-    internal static bool cps(Doc* doc) => doc->canClose != 0;
+    internal static bool CanCloseDoc(Doc* doc) => doc->canClose != 0;
 
-    internal static void bmt(Doc* doc, int unused = 0) => doc->quickFindCount++;
+    internal static void QuickFindNext(Doc* doc, int unused = 0) => doc->quickFindCount++;
 
-    internal static LcOaPartition* ckj(DocState* doc) => ((Doc*)doc)->partition;
+    internal static LcOaPartition* GetPartition(DocState* doc) => ((Doc*)doc)->partition;
 
-    internal static Autodesk.Navisworks.Api.Units chh(LcOaPartition* partition) => partition->units;
+    internal static Autodesk.Navisworks.Api.Units GetLinearUnits(LcOaPartition* partition) => partition->units;
 
-    internal static void cmx(LcOaPartition* partition, LcOaPartition.UpdateStyle style, int flags) => partition->updates++;
+    internal static void UpdatePartition(LcOaPartition* partition, LcOaPartition.UpdateStyle style, int flags) => partition->updates++;
 
-    internal static void* chk(LcOaPartition* partition) => partition->root;
+    internal static void* GetPartitionRoot(LcOaPartition* partition) => partition->root;
 
-    internal static LcOpSelection* cki(DocState* doc) => ((Doc*)doc)->selection;
+    internal static LcOpSelection* GetSelection(DocState* doc) => ((Doc*)doc)->selection;
 
-    internal static int cht(LcOpSelection* selection) => selection->count;
+    internal static int GetSelectionCount(LcOpSelection* selection) => selection->count;
 
-    internal static LcOaPathLink* chu(LcOpSelection* selection, int index) => selection->items[index];
+    internal static LcOaPathLink* GetSelectionItem(LcOpSelection* selection, int index) => selection->items[index];
 
-    internal static LcOaFragPath* cnb(LcOaPathLink* link) => link->path;
+    internal static LcOaFragPath* GetLinkPath(LcOaPathLink* link) => link->path;
 
     /// <summary>Copies the path's own transform; 0 when it has none.</summary>
-    internal static int cjx(LcOpState* state, LcOaFragPath* path, LcLTransform3f* trans)
+    internal static int GetPathTransform(LcOpState* state, LcOaFragPath* path, LcLTransform3f* trans)
     {
         if (path->hasTransform == 0)
         {
@@ -143,7 +143,7 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static void cgq(LcLTransform3f* trans)
+    internal static void SetTransformIdentity(LcLTransform3f* trans)
     {
         for (int index = 0; index < 16; index++)
         {
@@ -151,44 +151,44 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static LcOpKernel* cmp(LcOmDoc* doc) => ((Doc*)doc)->kernel;
+    internal static LcOpKernel* GetDocKernel(LcOmDoc* doc) => ((Doc*)doc)->kernel;
 
-    internal static LcOpState* cib(LcOmDoc* doc) => ((Doc*)doc)->state;
+    internal static LcOpState* GetDocState(LcOmDoc* doc) => ((Doc*)doc)->state;
 
-    internal static int cic(LcOpState* kernel) => ((LcOpKernel*)kernel)->state;
+    internal static int GetKernelState(LcOpState* kernel) => ((LcOpKernel*)kernel)->state;
 
-    internal static void cnd(LcOpState* state) => state->refreshes++;
+    internal static void RefreshState(LcOpState* state) => state->refreshes++;
 
-    internal static void bjz(LcOpState* state, WhichName names) => state->names = names;
+    internal static void SetNameDisplay(LcOpState* state, WhichName names) => state->names = names;
 
-    internal static void cly(LcOpKernelEx* kernel) => ((LcOpKernel*)kernel)->updates++;
+    internal static void UpdateKernel(LcOpKernelEx* kernel) => ((LcOpKernel*)kernel)->updates++;
 
-    internal static int cnj(LcOpKernel* kernel) => kernel->busy;
+    internal static int IsKernelBusy(LcOpKernel* kernel) => kernel->busy;
 
-    internal static void cnk(LcOpKernel* kernel) => kernel->closeRequests++;
+    internal static void RequestKernelClose(LcOpKernel* kernel) => kernel->closeRequests++;
 
-    internal static LcOaFragment* bkp(Doc* doc) => doc->currentFragment;
+    internal static LcOaFragment* GetCurrentFragment(Doc* doc) => doc->currentFragment;
 
-    internal static LcOglAppearance* chg(LcOaFragment* fragment) => fragment->appearance;
+    internal static LcOglAppearance* GetFragmentAppearance(LcOaFragment* fragment) => fragment->appearance;
 
-    internal static LcOglAppearance* cnh(LcOpState* kernel, LcOglAppearance* appearance) => appearance;
+    internal static LcOglAppearance* ResolveAppearance(LcOpState* kernel, LcOglAppearance* appearance) => appearance;
 
-    internal static LcOglMaterial* cgv(LcOglAppearance* appearance) => appearance->material;
+    internal static LcOglMaterial* GetAppearanceMaterial(LcOglAppearance* appearance) => appearance->material;
 
-    internal static void bkx(Doc* doc, LcOpSelection* selection) => doc->appliedSelection = selection;
+    internal static void ApplySelection(Doc* doc, LcOpSelection* selection) => doc->appliedSelection = selection;
 
-    internal static LcOmView* cmo(LcOmDoc* doc) => (LcOmView*)((Doc*)doc)->view;
+    internal static LcOmView* GetView(LcOmDoc* doc) => (LcOmView*)((Doc*)doc)->view;
 
-    internal static LcOmViewer* cni(LcOmView* view) => view->viewer;
+    internal static LcOmViewer* GetViewer(LcOmView* view) => view->viewer;
 
-    internal static int clm(MoveObject* moveObject) => moveObject->on;
+    internal static int IsMoveObjectOn(MoveObject* moveObject) => moveObject->on;
 
-    internal static void cln(MoveObject* moveObject, byte on) => moveObject->on = on;
+    internal static void SetMoveObjectEnabled(MoveObject* moveObject, byte on) => moveObject->on = on;
 
-    internal static void clo(MoveObject* moveObject, int on) => moveObject->on = on;
+    internal static void SetMoveObjectMode(MoveObject* moveObject, int on) => moveObject->on = on;
 
     /// <summary>Opens the files into the document: a document without a partition gets an empty one.</summary>
-    internal static bool ckm(DocState* docState, ATL.cg* filenames, int flags)
+    internal static bool OpenFiles(DocState* docState, ATL.cg* filenames, int flags)
     {
         Doc* doc = (Doc*)docState;
         if (filenames == null)
@@ -204,7 +204,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>One attribute object for each pair of values.</summary>
-    internal static LcOaExPublishAttribute* ckd(int first, int second)
+    internal static LcOaExPublishAttribute* LookupPublishAttribute(int first, int second)
     {
         long key = ((long)first << 32) | (uint)second;
         IntPtr attribute;
@@ -216,20 +216,20 @@ internal unsafe partial class Module1
         return (LcOaExPublishAttribute*)attribute;
     }
 
-    internal static void bim(DocSelNotify* notify) => ((Doc*)notify->doc)->selectionNotifications++;
+    internal static void NotifySelectionChanged(DocSelNotify* notify) => ((Doc*)notify->doc)->selectionNotifications++;
 
-    internal static void cet(LcUBaseWeakReference* target, LcUBaseWeakReference* source) => *(int*)target = *(int*)source;
+    internal static void AssignBaseWeakReference(LcUBaseWeakReference* target, LcUBaseWeakReference* source) => *(int*)target = *(int*)source;
 
-    internal static void cfp(LcUVoidPtrVector* vector)
+    internal static void ConstructVoidPtrVector(LcUVoidPtrVector* vector)
     {
         vector->data = null;
         vector->count = 0;
         vector->capacity = 0;
     }
 
-    internal static void** cfq(LcUVoidPtrVector* vector) => vector->data;
+    internal static void** GetVoidPtrVectorData(LcUVoidPtrVector* vector) => vector->data;
 
-    internal static void cjt(LcUVoidPtrVector* vector, void* item)
+    internal static void PushBackVoidPtr(LcUVoidPtrVector* vector, void* item)
     {
         if (vector->count == vector->capacity)
         {
@@ -248,7 +248,7 @@ internal unsafe partial class Module1
 
     /// <summary>The ribbon frame's window procedure: it handles the non-client messages (0 = handled)
     /// and leaves the rest to the default procedure (1).</summary>
-    internal static int ceo(AdApplicationFrame* frame, HWND__* hWnd, uint uMsg, uint wParam, int lParam)
+    internal static int RibbonFrameWindowProc(AdApplicationFrame* frame, HWND__* hWnd, uint uMsg, uint wParam, int lParam)
     {
         return uMsg >= 0x83 && uMsg <= 0x86 ? 0 : 1;
     }

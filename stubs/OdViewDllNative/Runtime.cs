@@ -46,12 +46,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Destructor of the module's static ATL module object.</summary>
-    internal static void bcx()
+    internal static void DestroyAtlModule()
     {
     }
 
     /// <summary>Destructor of the module's static ATL managed class-factory object.</summary>
-    internal static void bfx()
+    internal static void DestroyReleaseManagedClassFactories()
     {
     }
 
@@ -66,17 +66,17 @@ internal unsafe partial class Module1
         dtor(pointer);
     }
 
-    /// <summary>The sizes cmn was given, in order.</summary>
+    /// <summary>The sizes FreeHostMemory was given, in order.</summary>
     internal static readonly List<uint> s_freedSizes = new List<uint>();
 
-    internal static void cmn(void* pointer, uint size, LcUMemory.Alignment alignment)
+    internal static void FreeHostMemory(void* pointer, uint size, LcUMemory.Alignment alignment)
     {
         s_freedSizes.Add(size);
         delete(pointer);
     }
 
     /// <summary>std::wstring assign from count characters; the source may lie inside the string.</summary>
-    internal static std.rd* bnw(std.rd* s, char* ptr, uint count)
+    internal static std.wstring* AssignWideString(std.wstring* s, char* ptr, uint count)
     {
         uint capacity = *(uint*)((byte*)s + 20);
         char* data = 8U <= capacity ? *(char**)s : (char*)s;
@@ -102,19 +102,19 @@ internal unsafe partial class Module1
         return s;
     }
 
-    internal static std.rd* bnw(std.rd* s, std.rd* right)
+    internal static std.wstring* AssignWideString(std.wstring* s, std.wstring* right)
     {
         if (s != right)
         {
             char* data = 8U <= *(uint*)((byte*)right + 20) ? *(char**)right : (char*)right;
-            bnw(s, data, *(uint*)((byte*)right + 16));
+            AssignWideString(s, data, *(uint*)((byte*)right + 16));
         }
         return s;
     }
 
     /// <summary>Makes room for n more strings in a vector of 28-byte strings (begin, end, end of
     /// storage); the strings move bitwise.</summary>
-    internal static void bok(std.ra* v, uint n)
+    internal static void GrowStringVector(std.ra* v, uint n)
     {
         byte* begin = *(byte**)v;
         uint size = (uint)(*(byte**)((byte*)v + 4) - begin) / 28;
@@ -132,17 +132,17 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Adopts the container the other iterator belongs to.</summary>
-    internal static void bdv(std._Iterator_base12* it, std._Iterator_base12* right)
+    internal static void AdoptIteratorContainer(std._Iterator_base12* it, std._Iterator_base12* right)
     {
         *(int*)it = *(int*)right;
     }
 
-    internal static void cil(std._Container_base0* container)
+    internal static void OrphanAllIterators(std._Container_base0* container)
     {
     }
 
     /// <summary>Resets an ATL string to empty.</summary>
-    internal static void cdt(ATL.cg* s)
+    internal static void ResetAtlString(ATL.cg* s)
     {
         *(int*)s = 0;
     }
@@ -153,7 +153,7 @@ internal unsafe partial class Module1
         {
             s_moduleState = (AFX_MODULE_STATE*)Zeroed(16);
         }
-        *(App**)((byte*)s_moduleState + 4) = clg();
+        *(App**)((byte*)s_moduleState + 4) = GetApp();
         return s_moduleState;
     }
 
@@ -177,13 +177,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CDialog::Create: makes the dialog's window (class #32770).</summary>
-    internal static int bhc(CDialog* dialog, ushort nIDTemplate, CWnd* pParentWnd)
+    internal static int CDialogCreate(CDialog* dialog, ushort nIDTemplate, CWnd* pParentWnd)
     {
         dialog->m_hWnd = CreateWindow("#32770");
         return 1;
     }
 
-    internal static AFX_MSGMAP* biz()
+    internal static AFX_MSGMAP* GetBaseMessageMap()
     {
         if (s_docMessageMap == null)
         {
@@ -192,7 +192,7 @@ internal unsafe partial class Module1
         return s_docMessageMap;
     }
 
-    internal static CRuntimeClass* ckg()
+    internal static CRuntimeClass* GetBaseRuntimeClass()
     {
         if (s_docRuntimeClass == null)
         {
@@ -202,25 +202,25 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The command target's IUnknown is the object itself.</summary>
-    internal static IUnknown* cnl(CCmdTarget* target, int bAddRef)
+    internal static IUnknown* GetCmdTargetUnknown(CCmdTarget* target, int bAddRef)
     {
         return (IUnknown*)target;
     }
 
     /// <summary>CWinApp::BeginWaitCursor.</summary>
-    internal static void cnn(CWinApp* app)
+    internal static void BeginWaitCursor(CWinApp* app)
     {
         ((App*)app)->waitCursors++;
     }
 
     /// <summary>COleDispatchDriver: no dispatch (+0), auto release on (+4).</summary>
-    internal static void ciz(COleDispatchDriver* driver)
+    internal static void ConstructOleDispatchDriver(COleDispatchDriver* driver)
     {
         *(int*)driver = 0;
         *(int*)((byte*)driver + 4) = 1;
     }
 
-    internal static void cjb(COleDispatchDriver* driver)
+    internal static void ReleaseDispatch(COleDispatchDriver* driver)
     {
         *(int*)driver = 0;
     }

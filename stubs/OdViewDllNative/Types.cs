@@ -282,7 +282,7 @@ namespace ATL
 namespace std
 {
     internal struct ra { }
-    internal struct rd { }
+    internal struct wstring { }
     internal struct qy { }
     internal struct te { }
     internal struct ti { }

@@ -40,7 +40,7 @@ public unsafe class AppStateTests
     public void WithoutAFrameHideProgressRemovesTheSplashAndFrameCallsDoNothing()
     {
         HostApplication.Start();
-        *Module1.bat = null;
+        *Module1.CurrentFrame = null;
         Bridge.ShowProgress();
         Bridge.SetContextHelpMode(true);
         Bridge.HideProgress();
@@ -74,10 +74,10 @@ public unsafe class AppStateTests
     [Fact]
     public void AnyNonzeroEnableWindowCodeCountsAsInside()
     {
-        *Module1.bau = 0;
+        *Module1.InAppEnableWindowCode = 0;
         Assert.False(Bridge.IsInAppEnableWindowCode());
-        *Module1.bau = 2;
+        *Module1.InAppEnableWindowCode = 2;
         Assert.True(Bridge.IsInAppEnableWindowCode());
-        *Module1.bau = 0;
+        *Module1.InAppEnableWindowCode = 0;
     }
 }

@@ -23,7 +23,7 @@ public class BridgeTests
         Units units;
         Assert.False(Bridge.GetPartitionLinearUnitsSafe(out units));
         Assert.Equal(default(Units), units);
-        *Module1.bav = null;
+        *Module1.CurrentDoc = null;
         Assert.False(Bridge.GetPartitionLinearUnitsSafe(out units));
         Assert.Equal(default(Units), units);
     }

@@ -5,7 +5,7 @@ using Xunit;
 
 public unsafe class ContainerTests
 {
-    static string Text(std.rd* s)
+    static string Text(std.wstring* s)
     {
         Assert.Equal(*(int*)((byte*)s + 16), (int)Module1.WideStringLength(8U <= *(uint*)((byte*)s + 20) ? *(char**)s : (char*)s));
         return new string(8U <= *(uint*)((byte*)s + 20) ? *(char**)s : (char*)s);
@@ -13,7 +13,7 @@ public unsafe class ContainerTests
 
     static void Push(std.ra* v, string text)
     {
-        std.rd* s = (std.rd*)Marshal.AllocHGlobal(28);
+        std.wstring* s = (std.wstring*)Marshal.AllocHGlobal(28);
         fixed (char* p = text) Module1.ConstructWideString(s, p);
         Module1.PushBackString(v, s);
         Module1.DestroyWideString(s);
@@ -24,7 +24,7 @@ public unsafe class ContainerTests
     public void WideStringIsBuiltCutReassignedAndDestroyedTwice(string text)
     {
         byte* bytes = stackalloc byte[28];
-        std.rd* s = (std.rd*)bytes;
+        std.wstring* s = (std.wstring*)bytes;
         fixed (char* p = text) Module1.ConstructWideString(s, p);
         Assert.Equal(text, Text(s));
         Assert.Equal((uint)text.Length, Module1.GetWideStringLength(s));
@@ -61,8 +61,8 @@ public unsafe class ContainerTests
         Assert.Equal(3u, Module1.GetStringVectorSize(vector));
         for (uint i = 0; i < 3; i++) Assert.Equal(texts[i], Text(Module1.GetStringVectorItem(vector, i)));
         Assert.True(Module1.IsInsideStringVector(vector, Module1.GetStringVectorItem(vector, 2)));
-        Assert.False(Module1.IsInsideStringVector(vector, (std.rd*)v[1]));
-        Assert.False(Module1.IsInsideStringVector(vector, (std.rd*)(v[0] - 28)));
+        Assert.False(Module1.IsInsideStringVector(vector, (std.wstring*)v[1]));
+        Assert.False(Module1.IsInsideStringVector(vector, (std.wstring*)(v[0] - 28)));
         Module1.TidyStringVector(vector);
         Module1.TidyStringVector(vector);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { v[0], v[1], v[2] });
@@ -140,7 +140,7 @@ public unsafe class ContainerTests
         int* t = stackalloc int[4] { 0, 0x50, 3, 4 };
         Assert.Equal(0x50, (int)Module1.GetPublishAttribute((td*)t));
         t[1] = 0;
-        Assert.True(Module1.GetPublishAttribute((td*)t) == Module1.ckd(3, 4));
-        Assert.True(Module1.ckd(3, 4) != Module1.ckd(4, 3));
+        Assert.True(Module1.GetPublishAttribute((td*)t) == Module1.LookupPublishAttribute(3, 4));
+        Assert.True(Module1.LookupPublishAttribute(3, 4) != Module1.LookupPublishAttribute(4, 3));
     }
 }

@@ -42,7 +42,7 @@ public unsafe class DocumentTests
         doc->view = (View*)view;
         Assert.True(Bridge.EditViewer() == view->viewer);
         Assert.True(Module1.GetDocView((DocState*)doc) == doc->view);
-        *Module1.bav = null;
+        *Module1.CurrentDoc = null;
         Assert.True(Bridge.EditViewer() == null);
     }
 
@@ -54,14 +54,14 @@ public unsafe class DocumentTests
         Assert.Equal(1, Module1.GetVisible(doc));
         Assert.False(HostApplication.ComAutomationAction);
         Module1.SetVisible(doc, 0);
-        Module1.Window window = Module1.WindowOf((*Module1.bat)->m_hWnd);
+        Module1.Window window = Module1.WindowOf((*Module1.CurrentFrame)->m_hWnd);
         Assert.Equal(0, window.ShowCommand);
         Assert.Equal(0, Module1.GetVisible(doc));
         Module1.SetVisible(doc, 1);
         Assert.Equal(9, window.ShowCommand);
-        (*Module1.bat)->m_hWnd = null;
+        (*Module1.CurrentFrame)->m_hWnd = null;
         Assert.Equal(0, Module1.GetVisible(doc));
-        *Module1.bat = null;
+        *Module1.CurrentFrame = null;
         Assert.Equal(0, Module1.GetVisible(doc));
         Module1.SetVisible(doc, 1);
     }
@@ -83,7 +83,7 @@ public unsafe class DocumentTests
             Assert.True(form.Visible);
             Assert.Equal(0x40008, Module1.WindowOf((HWND__*)form.Handle).ExStyle);
             Assert.Equal(form.Handle, (IntPtr)Module1.s_foregroundWindow);
-            Assert.True(Module1.WindowOf((*Module1.bat)->m_hWnd).Visible);
+            Assert.True(Module1.WindowOf((*Module1.CurrentFrame)->m_hWnd).Visible);
             OdViewFrame.MainForm = null;
         }
     }
@@ -92,7 +92,7 @@ public unsafe class DocumentTests
     public void UserControlLocksOnceAndKeepsTheViewerOpen()
     {
         Doc* doc = Open(Units.Meters);
-        Module1.Window window = Module1.WindowOf((*Module1.bat)->m_hWnd);
+        Module1.Window window = Module1.WindowOf((*Module1.CurrentFrame)->m_hWnd);
         doc->kernel->busy = 4;
         Assert.Equal(4, Module1.QueryKernel(doc));
         Module1.CloseUnlessUserControlled(doc);
@@ -224,11 +224,11 @@ public unsafe class DocumentTests
     public void MainFrameAndTreeAreNullWithoutAFrame()
     {
         Open(Units.Meters);
-        Frame* frame = *Module1.bat;
+        Frame* frame = *Module1.CurrentFrame;
         Assert.True(Module1.GetMainFrame() == frame);
         Assert.True(Module1.GetMainFrameWindowHandle() == frame->m_hWnd);
         Assert.True(Module1.GetSelectionTreeControl() == frame->selectionTree);
-        *Module1.bat = null;
+        *Module1.CurrentFrame = null;
         Assert.True(Module1.GetMainFrameWindowHandle() == null);
         Assert.True(Module1.GetSelectionTreeControl() == null);
     }

@@ -21,7 +21,7 @@ public unsafe class MainWindowTests : IDisposable
     {
         OdViewFrame.MainForm = null;
         MainWindowBridge.Register(null);
-        Module1.auj = false;
+        Module1.MainWindowHidden = false;
         m_window.Dispose();
     }
 

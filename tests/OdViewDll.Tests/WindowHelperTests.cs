@@ -81,7 +81,7 @@ public unsafe class WindowHelperTests
         Module1.RegisterExitCleanup();
         Module1.RegisterModuleExitCleanup();
         Assert.Equal(count + 2, Module1.s_exitFunctions.Count);
-        Assert.Equal((IntPtr)(delegate*<void>)&Module1.bcx, Module1.s_exitFunctions[count]);
-        Assert.Equal((IntPtr)(delegate*<void>)&Module1.bfx, Module1.s_exitFunctions[count + 1]);
+        Assert.Equal((IntPtr)(delegate*<void>)&Module1.DestroyAtlModule, Module1.s_exitFunctions[count]);
+        Assert.Equal((IntPtr)(delegate*<void>)&Module1.DestroyReleaseManagedClassFactories, Module1.s_exitFunctions[count + 1]);
     }
 }

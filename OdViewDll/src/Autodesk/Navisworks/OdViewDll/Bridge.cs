@@ -10,7 +10,7 @@ using Autodesk.Navisworks.Api.Interop;
 namespace Autodesk.Navisworks.OdViewDll {
   public class Bridge {
     public static Boolean IsAutomated() {
-      return Module1.cqc();
+      return Module1.IsAutomated();
     }
 
     /// <summary>
@@ -20,10 +20,10 @@ namespace Autodesk.Navisworks.OdViewDll {
     public unsafe static void HideProgress() {
       App *app;
       Frame *frame;
-      if ((frame = *Module1.bat) != null) {
-        Module1.cqb(frame);
-      } else if ((app = Module1.clg()) != null) {
-        Module1.cpz(app);
+      if ((frame = *Module1.CurrentFrame) != null) {
+        Module1.HideFrameProgress(frame);
+      } else if ((app = Module1.GetApp()) != null) {
+        Module1.RemoveSplash(app);
       }
     }
 
@@ -33,32 +33,32 @@ namespace Autodesk.Navisworks.OdViewDll {
     /// </summary>
     public unsafe static void ShowProgress() {
       Frame *frame;
-      if ((frame = *Module1.bat) != null) {
-        Module1.cqa(frame);
+      if ((frame = *Module1.CurrentFrame) != null) {
+        Module1.ShowFrameProgress(frame);
       }
     }
 
     public unsafe static void RemoveSplashScreen() {
       App *app;
-      if ((app = Module1.clg()) != null) {
-        Module1.cpz(app);
+      if ((app = Module1.GetApp()) != null) {
+        Module1.RemoveSplash(app);
       }      
     }
 
     public static void EnableProgressWhenAutomated() {
-      Module1.cpy();
+      Module1.EnableProgressWhenAutomated();
     }
 
     public static void DisableProgressWhenAutomated() {
-      Module1.cpx();
+      Module1.DisableProgressWhenAutomated();
     }
 
     public static Boolean IsCOMAutomationAction() {
-      return Module1.cre();
+      return Module1.IsComAutomationAction();
     }
 
     public static void SetCOMAutomationAction(Boolean b) {
-      Module1.cob(b);
+      Module1.SetComAutomationAction(b);
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ namespace Autodesk.Navisworks.OdViewDll {
     /// </summary>
     public unsafe static void ClearSecurityCheckState() {
       App *app;
-      if ((app = Module1.clg()) != null) {
+      if ((app = Module1.GetApp()) != null) {
         app->m_security_check_state = 2;
       }
     }
@@ -76,12 +76,12 @@ namespace Autodesk.Navisworks.OdViewDll {
     /// </summary>
     public unsafe static Boolean IsSplashScreenDisplayed() {
       App *app;
-      return ((app = Module1.clg()) != null) ? Module1.crd(app) : false;
+      return ((app = Module1.GetApp()) != null) ? Module1.IsSplashDisplayed(app) : false;
     }
 
 
     public unsafe static void DisplayCIPDialog() {
-      Module1.crc(*Module1.bat, false);
+      Module1.DisplayCipDialog(*Module1.CurrentFrame, false);
     }
 
     /// <summary>
@@ -89,23 +89,23 @@ namespace Autodesk.Navisworks.OdViewDll {
     /// before using the viewer.
     /// </summary>
     public unsafe static LcOmViewer* EditViewer() {
-      Doc *doc = *Module1.bav;
+      Doc *doc = *Module1.CurrentDoc;
 
       if (doc == null) {
         return null;
       }
 
-      View *view = (View*)Module1.cmo((LcOmDoc*)doc);
+      View *view = (View*)Module1.GetView((LcOmDoc*)doc);
 
       if (view == null) {
         return null;
       }
 
-      return Module1.cni((LcOmView*)view);
+      return Module1.GetViewer((LcOmView*)view);
     }
 
     public unsafe static Boolean CanCloseDoc() {
-      return Module1.cps(*Module1.bav);
+      return Module1.CanCloseDoc(*Module1.CurrentDoc);
     }
 
     /// <summary>
@@ -123,20 +123,20 @@ namespace Autodesk.Navisworks.OdViewDll {
     /// </summary>
     public unsafe static void SetContextHelpMode(Boolean mode) {
       Frame *frame;
-      if ((frame = *Module1.bat) != null) {
+      if ((frame = *Module1.CurrentFrame) != null) {
         frame->m_bHelpMode = mode ? 1 : 0;
       }
     }
 
     public unsafe static void OnActivateApp(Boolean active) {
-      Module1.cqw(Module1.cqy(), active);
+      Module1.SetAppActive(Module1.GetAppInstance(), active);
     }
 
     /// <summary>
     /// Any nonzero value counts as true.
     /// </summary>
     public unsafe static Boolean IsInAppEnableWindowCode() {
-      return *Module1.bau != 0;
+      return *Module1.InAppEnableWindowCode != 0;
     }
 
     /// <summary>
@@ -364,32 +364,32 @@ namespace Autodesk.Navisworks.OdViewDll {
     }
 
     public unsafe static ulong GetMaxTagId() {
-      return Module1.cqs((LcOmVPDialogBar*)(&Module1.cqr(*Module1.bat)->m_VPDialogBar));
+      return Module1.GetMaxTagId((LcOmVPDialogBar*)(&Module1.GetFrameBars(*Module1.CurrentFrame)->m_VPDialogBar));
     }
 
     public unsafe static ulong GetMinTagId() {
-      return Module1.cqq((LcOmVPDialogBar*)(&Module1.cqr(*Module1.bat)->m_VPDialogBar));
+      return Module1.GetMinTagId((LcOmVPDialogBar*)(&Module1.GetFrameBars(*Module1.CurrentFrame)->m_VPDialogBar));
     }
 
     public unsafe static ulong GetCurrentTagId() {
-      return Module1.cqp((LcOmVPDialogBar*)(&Module1.cqr(*Module1.bat)->m_VPDialogBar));
+      return Module1.GetCurrentTagId((LcOmVPDialogBar*)(&Module1.GetFrameBars(*Module1.CurrentFrame)->m_VPDialogBar));
     }
 
     public unsafe static void SetCurrentTagId(ulong id) {
-      Module1.cqo((LcOmVPDialogBar*)(&Module1.cqr(*Module1.bat)->m_VPDialogBar), id);
+      Module1.SetCurrentTagId((LcOmVPDialogBar*)(&Module1.GetFrameBars(*Module1.CurrentFrame)->m_VPDialogBar), id);
     }
 
     public unsafe static void QuickFindNext() {
-      Module1.bmt(*Module1.bav);
+      Module1.QuickFindNext(*Module1.CurrentDoc);
     }
 
     /// <summary>
     /// Checks neither document nor partition; GetPartitionLinearUnitsSafe is the variant that does.
     /// </summary>
     public unsafe static Autodesk.Navisworks.Api.Units GetPartitionLinearUnits() {
-      LcOaPartition* partition = Module1.ckj((DocState*)*Module1.bav);
+      LcOaPartition* partition = Module1.GetPartition((DocState*)*Module1.CurrentDoc);
 
-      return Module1.chh(partition);
+      return Module1.GetLinearUnits(partition);
     }
 
     /// <summary>
@@ -399,17 +399,17 @@ namespace Autodesk.Navisworks.OdViewDll {
     public unsafe static Boolean GetPartitionLinearUnitsSafe(
       out Autodesk.Navisworks.Api.Units into) {
 
-      Doc* doc = *Module1.bav;
+      Doc* doc = *Module1.CurrentDoc;
       if (doc == null) {
         into = default(Autodesk.Navisworks.Api.Units);
         return false;
       }
-      LcOaPartition* partition = Module1.ckj((DocState*)doc);
+      LcOaPartition* partition = Module1.GetPartition((DocState*)doc);
       if (partition == null) {
         into = default(Autodesk.Navisworks.Api.Units);
         return false;
       }
-      into = Module1.chh(partition);
+      into = Module1.GetLinearUnits(partition);
       return true;
     }
 

@@ -7,13 +7,13 @@ namespace Autodesk.Navisworks.OdViewDll {
   /// </summary>
   public partial class MakeFrameModal {
     public unsafe MakeFrameModal() {
-      Module1.DisableWindowControl(Module1.cnx(Module1.GetMainFrame()));
+      Module1.DisableWindowControl(Module1.GetFrameWindow(Module1.GetMainFrame()));
     }
 
     protected virtual unsafe void Dispose(bool disposing) {
       if (!m_disposed) {
         m_disposed = true;
-        Module1.EnableWindowControl(Module1.cnx(Module1.GetMainFrame()));
+        Module1.EnableWindowControl(Module1.GetFrameWindow(Module1.GetMainFrame()));
       }
     }
 
