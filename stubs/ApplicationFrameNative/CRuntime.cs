@@ -1,20 +1,18 @@
-// Stand-in for the C runtime and the C++ standard library pieces ApplicationFrame calls (malloc/free,
-// wcsncpy_s, std::wstring, std::vector, std::map; operator new/delete and memmove are in
-// stubs/shared/Heap.cs): not the real MSVC runtime. Memory comes from Marshal.AllocHGlobal; the
-// containers keep the 32-bit MSVC layouts the code reads (std::wstring: 8-char buffer or heap
-// pointer at 0, size at 16, capacity at 20).
+// Stand-in for the C runtime and the C++ standard library pieces ApplicationFrame calls (wcsncpy_s,
+// std::wstring, std::vector, std::map; operator new/delete and memmove are in stubs/shared/Heap.cs):
+// not the real MSVC runtime; malloc and free are the C runtime's own (msvcrt, libc under Mono).
+// Container memory comes from Marshal.AllocHGlobal; the containers keep the 32-bit MSVC layouts the
+// code reads (std::wstring: 8-char buffer or heap pointer at 0, size at 16, capacity at 20).
 using System;
 using System.Runtime.InteropServices;
 
 unsafe partial class Module1
 {
-    /// <summary>malloc: null when the block cannot be had.</summary>
-    internal static void* malloc(uint size)
-    {
-        try { return @new(size); } catch (OutOfMemoryException) { return null; }
-    }
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* malloc(uint size);
 
-    internal static void free(void* pointer) => delete(pointer);
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void free(void* pointer);
 
     /// <summary>Copies at most count characters and the terminator; 22 (EINVAL) or 34 (ERANGE) on failure.</summary>
     internal static int wcsncpy_s(char* dest, uint destSize, char* src, uint count)
