@@ -106,7 +106,7 @@ unsafe partial class Module1
     internal static bool IteratorNotEqual(std.ReactorListConstIterator* self, std.ReactorListConstIterator* _Right)
     {
         // This returns true when the two stored node pointers differ.
-        return (byte)(((byte)((*(int*)self == *(int*)_Right) ? 1 : 0)) == 0 ? 1 : 0) != 0;
+        return *(int*)self != *(int*)_Right;
     }
 
     internal static int GetObject(void* h, int c, void* pv)
@@ -278,13 +278,13 @@ unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool MapIteratorEqual(std.ButtonWindowMapConstIterator* self, std.ButtonWindowMapConstIterator* _Right)
     {
-        return ((*(int*)self == *(int*)_Right) ? 1 : 0) != 0;
+        return *(int*)self == *(int*)_Right;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool MapIteratorNotEqual(std.ButtonWindowMapConstIterator* self, std.ButtonWindowMapConstIterator* _Right)
     {
-        return (byte)(((byte)((*(int*)self == *(int*)_Right) ? 1 : 0)) == 0 ? 1 : 0) != 0;
+        return *(int*)self != *(int*)_Right;
     }
 
     internal static std.be._Node** GetRootReference(std.ButtonWindowMap* map)
