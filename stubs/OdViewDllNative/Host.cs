@@ -62,8 +62,6 @@ internal unsafe partial class Module1
 
     internal static App* GetApp() => HostApplication.s_app;
 
-    internal static App* GetAppInstance() => HostApplication.s_app;
-
     internal static void SetAppActive(App* app, bool active) => app->active = active ? 1 : 0;
 
     internal static bool IsAutomated() => HostApplication.Automated;

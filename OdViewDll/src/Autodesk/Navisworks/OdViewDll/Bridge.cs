@@ -129,7 +129,7 @@ namespace Autodesk.Navisworks.OdViewDll {
     }
 
     public unsafe static void OnActivateApp(Boolean active) {
-      Module1.SetAppActive(Module1.GetAppInstance(), active);
+      Module1.SetAppActive(Module1.GetApp(), active);
     }
 
     /// <summary>
